@@ -118,15 +118,14 @@ namespace QuasaNo
                 if (NameField != null)
                 {
                     // Only the first entry of each name list reaches the contact; the full lists
-                    // travel in the extension record. Each list must hold at least one entry, or
-                    // indexing throws and the rest of the conversion is skipped.
-                    ct.displayName = NameField.Names[0];
-                    ct.givenName = NameField.First_Names[0];
-                    ct.surname = NameField.Last_Names[0];
-                    ct.middleName = NameField.Middle_Names[0];
-                    ct.yomiGivenName = NameField.Pronu_First_Names[0];
-                    ct.yomiSurname = NameField.Pronu_Last_Names[0];
-                    ct.nickName = NameField.Nick_Names[0];
+                    // travel in the extension record.
+                    if (NameField.Names != null) if (NameField.Names.Count > 0) ct.displayName = NameField.Names[0];
+                    if (NameField.First_Names != null) if (NameField.First_Names.Count > 0) ct.givenName = NameField.First_Names[0];
+                    if (NameField.Last_Names != null) if (NameField.Last_Names.Count > 0) ct.surname = NameField.Last_Names[0];
+                    if (NameField.Middle_Names != null) if (NameField.Middle_Names.Count > 0) ct.middleName = NameField.Middle_Names[0];
+                    if (NameField.Pronu_First_Names != null) if (NameField.Pronu_First_Names.Count > 0) ct.yomiGivenName = NameField.Pronu_First_Names[0];
+                    if (NameField.Pronu_Last_Names != null) if (NameField.Pronu_Last_Names.Count > 0) ct.yomiSurname = NameField.Pronu_Last_Names[0];
+                    if (NameField.Nick_Names != null) if (NameField.Nick_Names.Count > 0) ct.nickName = NameField.Nick_Names[0];
 
                     // The name block is copied into the extension by serializing to JSON and
                     // reading it back as OfficeExtension_Name, so properties match by JSON name; a

@@ -69,7 +69,7 @@ namespace QuasaNo
             StatusCode_ForWebException = 0;
         }
 
-        public DranoVel_Error(string msg, ErrorType type, int code)
+        public DranoVel_Error(string msg, ErrorType type, int code = 0)
         {
             Message = msg;
             Type = type;
@@ -483,5 +483,89 @@ namespace QuasaNo
 
         [JsonProperty(PropertyName = "otherAddress")]
         public Address otherAddress { get; set; }
+    }
+
+    public enum ErrorType { Success, UnKnown, WebException, Exception, SollanoException }
+
+    public enum PPErrorCode { NoInitialization = 1, InvalidParameter, InvalidToken, ObjectIsBusing }
+
+    public enum PhotoType { NONE, JPG, PNG, GIF, BMP }
+
+    public delegate void GetAllCallback(int CountSoFar);
+
+    /// <summary>
+    /// A Graph contact: the writable members plus the ones the service sets.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public class Contact : WritableContact
+    {
+        [JsonProperty(PropertyName = "id")]
+        public string id { get; set; }
+
+        [JsonProperty(PropertyName = "createdDateTime")]
+        public string createdDateTime { get; set; }
+
+        [JsonProperty(PropertyName = "lastModifiedDateTime")]
+        public string lastModifiedDateTime { get; set; }
+
+        [JsonProperty(PropertyName = "changeKey")]
+        public string changeKey { get; set; }
+
+        [JsonProperty(PropertyName = "parentFolderId")]
+        public string parentFolderId { get; set; }
+
+        [JsonProperty(PropertyName = "extensions")]
+        public List<Extension> extensions { get; set; }
+    }
+
+    [JsonObject(MemberSerialization.OptIn)]
+    public class ContactsFolder
+    {
+        [JsonProperty(PropertyName = "id")]
+        public string id { get; set; }
+
+        [JsonProperty(PropertyName = "displayName")]
+        public string displayName { get; set; }
+
+        [JsonProperty(PropertyName = "parentFolderId")]
+        public string parentFolderId { get; set; }
+    }
+
+    /// <summary>
+    /// One page of a Graph contact list.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public class OfficeContacts
+    {
+        [JsonProperty(PropertyName = "value")]
+        public List<Contact> contactList { get; set; }
+
+        [JsonProperty(PropertyName = "@odata.nextLink")]
+        public string NextLink { get; set; }
+    }
+
+    /// <summary>
+    /// One page of a Graph contact folder list.
+    /// </summary>
+    [JsonObject(MemberSerialization.OptIn)]
+    public class OfficeContactsFolder
+    {
+        [JsonProperty(PropertyName = "value")]
+        public List<ContactsFolder> folderList { get; set; }
+
+        [JsonProperty(PropertyName = "@odata.nextLink")]
+        public string NextLink { get; set; }
+    }
+
+    /// <summary>
+    /// Clears the browser cache that the sign-in window's WebBrowser uses.
+    /// </summary>
+    public static class CacheHelper
+    {
+        public static void RemoveAllCache()
+        {
+            // 8 = temporary internet files
+            System.Diagnostics.Process.Start("RunDll32.exe", "InetCpl.cpl,ClearMyTracksByProcess 8")?.WaitForExit();
+        }
     }
 }

@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Installs what the build and the tests need, builds everything and runs the tests under Mono.
+set -euo pipefail
+cd "$(dirname "$0")"
+if ! { command -v mono && command -v xvfb-run && command -v xauth && ldconfig -p | grep -q libgdiplus; } >/dev/null; then
+  SUDO=$(command -v sudo || true)
+  $SUDO apt-get update
+  $SUDO apt-get install -y mono-devel libgdiplus xvfb xauth
+fi
+dotnet build Cards.sln -c Debug
+export MONO_IOMAP=all
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll "$@"
