@@ -7,6 +7,7 @@ if ! { command -v mono && command -v xvfb-run && command -v xauth && ldconfig -p
   $SUDO apt-get update
   $SUDO apt-get install -y mono-devel libgdiplus xvfb xauth
 fi
+gcc -shared -fPIC -o stubs/wininet/libwininet.so stubs/wininet/wininet.c
 dotnet build Cards.sln -c Debug
 export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"

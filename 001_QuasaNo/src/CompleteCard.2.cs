@@ -107,8 +107,8 @@ namespace QuasaNo
 
         /// <summary>
         /// Writes the card into a contact and an extension record. The contact gets the first value
-        /// of each kind; every group is also copied whole into the extension so MergeToCardType can
-        /// restore what the contact cannot hold.
+        /// of each kind; the entries it cannot hold go into the extension's numbered slots so
+        /// MergeToCardType can restore them.
         /// </summary>
         public void ConvertToOfficeType(ref QuasaNo.Contact ct, ref OfficeExtension extension)
         {
@@ -117,7 +117,7 @@ namespace QuasaNo
                 ct.id = Office365ContactID;
                 if (NameField != null)
                 {
-                    // Only the first entry of each name list reaches the contact; the full lists
+                    // Only the first entry of each name list reaches the contact; the others
                     // travel in the extension record.
                     if (NameField.Names != null) if (NameField.Names.Count > 0) ct.displayName = NameField.Names[0];
                     if (NameField.First_Names != null) if (NameField.First_Names.Count > 0) ct.givenName = NameField.First_Names[0];
@@ -127,11 +127,9 @@ namespace QuasaNo
                     if (NameField.Pronu_Last_Names != null) if (NameField.Pronu_Last_Names.Count > 0) ct.yomiSurname = NameField.Pronu_Last_Names[0];
                     if (NameField.Nick_Names != null) if (NameField.Nick_Names.Count > 0) ct.nickName = NameField.Nick_Names[0];
 
-                    // The name block is copied into the extension by serializing to JSON and
-                    // reading it back as OfficeExtension_Name, so properties match by JSON name; a
-                    // card property with no matching name is dropped, and one missing on the card
-                    // stays at its default in the extension.
-                    extension.NameField = JsonConvert.DeserializeObject<OfficeExtension_Name>(JsonConvert.SerializeObject(NameField));
+                    // Entry i of each list goes to the extension slot numbered i + 1, e.g. the
+                    // second name to Name2; the slots begin after what the contact holds.
+                    extension.NameField = ToSlots<OfficeExtension_Name>(NameField);
                 }
                 if (CompanyField != null)
                 {
@@ -140,19 +138,17 @@ namespace QuasaNo
                     if (CompanyField.Positions != null) if (CompanyField.Positions.Count > 0) ct.jobTitle = CompanyField.Positions[0];
                     if (CompanyField.Departments != null) if (CompanyField.Departments.Count > 0) ct.department = CompanyField.Departments[0];
 
-                    extension.CompanyField = JsonConvert.DeserializeObject<OfficeExtension_Company>(JsonConvert.SerializeObject(CompanyField));
+                    extension.CompanyField = ToSlots<OfficeExtension_Company>(CompanyField);
                 }
 
                 if (PhoneField != null)
                 {
-                    PhoneField.Office_TELs = new List<string>();
-                    PhoneField.Home_TELs = new List<string>();
-                    PhoneField.Mobiles = new List<string>();
-                    if (PhoneField.Office_TELs.Count > 0) ct.businessPhones.Add(PhoneField.Office_TELs[0]);
-                    if (PhoneField.Home_TELs.Count > 0) ct.homePhones.Add(PhoneField.Home_TELs[0]);
-                    if (PhoneField.Mobiles.Count > 0) ct.mobilePhone = PhoneField.Mobiles[0];
+                    // Two office numbers, two home numbers and one mobile fit in the contact.
+                    if (PhoneField.Office_TELs != null) ct.businessPhones.AddRange(PhoneField.Office_TELs.Take(2));
+                    if (PhoneField.Home_TELs != null) ct.homePhones.AddRange(PhoneField.Home_TELs.Take(2));
+                    if (PhoneField.Mobiles != null) if (PhoneField.Mobiles.Count > 0) ct.mobilePhone = PhoneField.Mobiles[0];
 
-                    extension.PhoneField = JsonConvert.DeserializeObject<OfficeExtension_Phone>(JsonConvert.SerializeObject(PhoneField));
+                    extension.PhoneField = ToSlots<OfficeExtension_Phone>(PhoneField);
                 }
                 if (AddressField != null)
                 {
@@ -165,7 +161,7 @@ namespace QuasaNo
                     if (AddressField.Home_Addresss != null) if (AddressField.Home_Addresss.Count > 0) ct.homeAddress = AddressField.Home_Addresss[0];
                     if (AddressField.Other_Addresss != null) if (AddressField.Other_Addresss.Count > 0) ct.otherAddress = AddressField.Other_Addresss[0];
 
-                    extension.AddressField = JsonConvert.DeserializeObject<OfficeExtension_Address>(JsonConvert.SerializeObject(AddressField));
+                    extension.AddressField = ToSlots<OfficeExtension_Address>(AddressField);
                 }
                 if (EmailField != null)
                 {
@@ -177,7 +173,7 @@ namespace QuasaNo
                     if (EmailField.Office_Emails != null) if (EmailField.Office_Emails.Count > 0) ct.emailAddresses.Add(EmailField.Office_Emails[0]);
                     if (EmailField.Other_Emails != null) if (EmailField.Other_Emails.Count > 0) ct.emailAddresses.Add(EmailField.Other_Emails[0]);
 
-                    extension.EmailField = JsonConvert.DeserializeObject<OfficeExtension_Email>(JsonConvert.SerializeObject(EmailField));
+                    extension.EmailField = ToSlots<OfficeExtension_Email>(EmailField);
                 }
                 if (WebField != null)
                 {
@@ -185,14 +181,12 @@ namespace QuasaNo
                     // leaves the contact value unchanged.
                     if (WebField.Office_Webs != null) ct.businessHomePage = WebField.Office_Webs.Count > 0 ? WebField.Office_Webs[0] : "";
 
-                    extension.WebField = JsonConvert.DeserializeObject<OfficeExtension_Web>(JsonConvert.SerializeObject(WebField));
+                    extension.WebField = ToSlots<OfficeExtension_Web>(WebField);
                 }
                 if (IMField != null)
                 {
                     ct.imAddresses = new List<string>();
-                    // AIMs must be non-null here, unlike the lists checked before use above; a
-                    // null list throws and ends the conversion.
-                    var cnt = IMField.AIMs.Count();
+                    var cnt = IMField.AIMs != null ? IMField.AIMs.Count() : 0;
                     // At most three IM addresses go to the contact. With five AIMs, cnt becomes 3
                     // and entries 0 to 2 are copied.
                     cnt = cnt >= 3 ? 3 : cnt;
@@ -201,7 +195,7 @@ namespace QuasaNo
                         ct.imAddresses.Add(IMField.AIMs[i]);
                     }
 
-                    extension.IMField = JsonConvert.DeserializeObject<OfficeExtension_IM>(JsonConvert.SerializeObject(IMField));
+                    extension.IMField = ToSlots<OfficeExtension_IM>(IMField);
                 }
                 if (DateField != null)
                 {
@@ -210,10 +204,11 @@ namespace QuasaNo
                         try
                         {
                             // The first birthday string is parsed with the current culture and
-                            // rewritten as yyyy-MM-dd. For example "1985/3/7" becomes
-                            // "1985-03-07". A string that cannot be parsed leaves the birthday
-                            // null instead of ending the conversion.
-                            if (DateField.Birthdays.Count > 0) ct.birthday = Convert.ToDateTime(DateField.Birthdays[0]).ToString("yyyy-MM-dd");
+                            // rewritten as yyyy-MM-dd, keeping the date it names in its own time
+                            // zone. For example "1985/3/7" becomes "1985-03-07". A missing string
+                            // or one that cannot be parsed leaves the birthday null instead of
+                            // ending the conversion.
+                            if (DateField.Birthdays.Count > 0) ct.birthday = DateTimeOffset.Parse(DateField.Birthdays[0]).ToString("yyyy-MM-dd");
                         }
                         catch (Exception)
                         {
@@ -225,7 +220,7 @@ namespace QuasaNo
                         ct.birthday = null;
                     }
 
-                    extension.DateField = JsonConvert.DeserializeObject<OfficeExtension_Date>(JsonConvert.SerializeObject(DateField));
+                    extension.DateField = ToSlots<OfficeExtension_Date>(DateField);
                 }
                 ct.personalNotes = Note;
                 if (CategoryID != null)
@@ -252,7 +247,7 @@ namespace QuasaNo
                 }
                 if (UserField != null)
                 {
-                    extension.UserField = JsonConvert.DeserializeObject<OfficeExtension_User>(JsonConvert.SerializeObject(UserField));
+                    extension.UserField = ToSlots<OfficeExtension_User>(UserField);
                 }
                 if (WCTField != null)
                 {
@@ -269,7 +264,7 @@ namespace QuasaNo
                 extension.OwnerAccount = OwnerAccount;
                 if (ZipCodeField != null)
                 {
-                    extension.ZipCodeField = JsonConvert.DeserializeObject<OfficeExtension_ZipCode>(JsonConvert.SerializeObject(ZipCodeField));
+                    extension.ZipCodeField = ToSlots<OfficeExtension_ZipCode>(ZipCodeField);
                 }
                 if (IntraField != null)
                 {
@@ -283,7 +278,7 @@ namespace QuasaNo
                 extension.OldCardID = OldCardID;
                 if (SocialField != null)
                 {
-                    extension.SocialField = JsonConvert.DeserializeObject<OfficeExtension_Social>(JsonConvert.SerializeObject(SocialField));
+                    extension.SocialField = ToSlots<OfficeExtension_Social>(SocialField);
                 }
             }
             catch (Exception ex)
@@ -525,7 +520,7 @@ namespace QuasaNo
                         try
                         {
                             // Parsed with the current culture and written as yyyy-MM-dd.
-                            ct.birthday = Convert.ToDateTime(extension.data.birthday).ToString("yyyy-MM-dd");
+                            ct.birthday = DateTimeOffset.Parse(extension.data.birthday).ToString("yyyy-MM-dd");
                         }
                         catch (Exception)
                         {
@@ -549,8 +544,8 @@ namespace QuasaNo
 
         /// <summary>
         /// Merges a contact and its extension record back into this card. Each field group that is
-        /// non-null on the card is rebuilt from the extension, then the contact values replace its
-        /// primary entries; groups that are null on the card stay null.
+        /// non-null on the card is rebuilt from the contact values, then the entries kept in the
+        /// extension's numbered slots follow them; groups that are null on the card stay null.
         /// </summary>
         public void MergeToCardType(Contact ct, OfficeExtension extension)
         {
@@ -559,10 +554,7 @@ namespace QuasaNo
                 Office365ContactID = ct.id;
                 if (NameField != null)
                 {
-                    // The whole name group is replaced from the extension, then each name list is
-                    // reset to hold only the contact value, so extra names kept in the extension
-                    // are dropped.
-                    NameField = JsonConvert.DeserializeObject<CompleteCard_Name>(JsonConvert.SerializeObject(extension.NameField));
+                    NameField = new CompleteCard_Name();
                     NameField.Names = new List<string>();
                     NameField.First_Names = new List<string>();
                     NameField.Last_Names = new List<string>();
@@ -579,10 +571,11 @@ namespace QuasaNo
                     NameField.Pronu_First_Names.Add(ct.yomiGivenName);
                     NameField.Pronu_Last_Names.Add(ct.yomiSurname);
                     NameField.Nick_Names.Add(ct.nickName);
+                    FromSlots(extension.NameField, NameField);
                 }
                 if (CompanyField != null)
                 {
-                    CompanyField = JsonConvert.DeserializeObject<CompleteCard_Company>(JsonConvert.SerializeObject(extension.CompanyField));
+                    CompanyField = new CompleteCard_Company();
                     CompanyField.Companys = new List<string>();
                     CompanyField.Pronu_Companys = new List<string>();
                     CompanyField.Positions = new List<string>();
@@ -591,13 +584,12 @@ namespace QuasaNo
                     CompanyField.Pronu_Companys.Add(ct.yomiCompanyName);
                     CompanyField.Positions.Add(ct.jobTitle);
                     CompanyField.Departments.Add(ct.department);
+                    FromSlots(extension.CompanyField, CompanyField);
                 }
 
                 if (PhoneField != null)
                 {
-                    PhoneField = JsonConvert.DeserializeObject<CompleteCard_Phone>(JsonConvert.SerializeObject(extension.PhoneField));
-                    // When the contact has no business phone list, the office numbers from the
-                    // extension are kept as they are.
+                    PhoneField = new CompleteCard_Phone();
                     if (ct.businessPhones != null)
                     {
                         PhoneField.Office_TELs = new List<string>();
@@ -616,12 +608,13 @@ namespace QuasaNo
                     // that is null.
                     PhoneField.Mobiles = new List<string>();
                     PhoneField.Mobiles.Add(ct.mobilePhone);
+                    FromSlots(extension.PhoneField, PhoneField);
                 }
 
 
                 if (AddressField != null)
                 {
-                    AddressField = JsonConvert.DeserializeObject<CompleteCard_Address>(JsonConvert.SerializeObject(extension.AddressField));
+                    AddressField = new CompleteCard_Address();
                     AddressField.Office_Addresss = new List<Address>();
                     AddressField.Home_Addresss = new List<Address>();
                     AddressField.Other_Addresss = new List<Address>();
@@ -630,11 +623,11 @@ namespace QuasaNo
                     AddressField.Office_Addresss.Add(ct.businessAddress);
                     AddressField.Home_Addresss.Add(ct.homeAddress);
                     AddressField.Other_Addresss.Add(ct.otherAddress);
+                    FromSlots(extension.AddressField, AddressField);
                 }
                 if (EmailField != null)
                 {
-                    EmailField = JsonConvert.DeserializeObject<CompleteCard_Email>(JsonConvert.SerializeObject(extension.EmailField));
-                    // With no contact e-mail list, the e-mail lists from the extension are kept.
+                    EmailField = new CompleteCard_Email();
                     if (ct.emailAddresses != null)
                     {
                         EmailField.Home_Emails = new List<EmailAddress>();
@@ -646,18 +639,20 @@ namespace QuasaNo
                         if (ct.emailAddresses.Count > 1) EmailField.Office_Emails.Add(ct.emailAddresses[1]);
                         if (ct.emailAddresses.Count > 2) EmailField.Other_Emails.Add(ct.emailAddresses[2]);
                     }
+                    FromSlots(extension.EmailField, EmailField);
                 }
                 if (WebField != null)
                 {
-                    WebField = JsonConvert.DeserializeObject<CompleteCard_Web>(JsonConvert.SerializeObject(extension.WebField));
+                    WebField = new CompleteCard_Web();
                     WebField.Office_Webs = new List<string>();
                     // The web list is reset to the single contact home page, which may be an empty
                     // string.
                     WebField.Office_Webs.Add(ct.businessHomePage);
+                    FromSlots(extension.WebField, WebField);
                 }
                 if (IMField != null)
                 {
-                    IMField = JsonConvert.DeserializeObject<CompleteCard_IM>(JsonConvert.SerializeObject(extension.IMField));
+                    IMField = new CompleteCard_IM();
                     if (ct.imAddresses != null)
                     {
                         IMField.AIMs = new List<string>();
@@ -667,14 +662,16 @@ namespace QuasaNo
                         if (ct.imAddresses.Count > 1) IMField.AIMs.Add(ct.imAddresses[1]);
                         if (ct.imAddresses.Count > 2) IMField.AIMs.Add(ct.imAddresses[2]);
                     }
+                    FromSlots(extension.IMField, IMField);
                 }
                 if (DateField != null)
                 {
-                    DateField = JsonConvert.DeserializeObject<CompleteCard_Date>(JsonConvert.SerializeObject(extension.DateField));
+                    DateField = new CompleteCard_Date();
                     DateField.Birthdays = new List<string>();
                     // The birthday is stored as the yyyy-MM-dd text from the contact, or null, as
                     // the only entry.
                     DateField.Birthdays.Add(ct.birthday);
+                    FromSlots(extension.DateField, DateField);
                 }
                 Note = ct.personalNotes;
                 // Categories are appended, not replaced, so merging the same contact twice repeats
@@ -696,7 +693,7 @@ namespace QuasaNo
                 }
                 if (UserField != null)
                 {
-                    UserField = JsonConvert.DeserializeObject<CompleteCard_User>(JsonConvert.SerializeObject(extension.UserField));
+                    UserField = FromSlots(extension.UserField, new CompleteCard_User());
                 }
                 if (WCTField != null)
                 {
@@ -713,7 +710,7 @@ namespace QuasaNo
                 OwnerAccount = extension.OwnerAccount;
                 if (ZipCodeField != null)
                 {
-                    ZipCodeField = JsonConvert.DeserializeObject<CompleteCard_ZipCode>(JsonConvert.SerializeObject(extension.ZipCodeField));
+                    ZipCodeField = FromSlots(extension.ZipCodeField, new CompleteCard_ZipCode());
                 }
                 if (IntraField != null)
                 {
@@ -727,7 +724,7 @@ namespace QuasaNo
                 OldCardID = extension.OldCardID;
                 if (SocialField != null)
                 {
-                    SocialField = JsonConvert.DeserializeObject<CompleteCard_Social>(JsonConvert.SerializeObject(extension.SocialField));
+                    SocialField = FromSlots(extension.SocialField, new CompleteCard_Social());
                 }
             }
             catch (Exception ex)
@@ -736,6 +733,46 @@ namespace QuasaNo
                 // their new values and later fields keep their old ones.
                 string str = ex.Message;
             }
+        }
+
+        /// <summary>
+        /// Puts the list entries that the contact cannot hold into the extension's numbered slots:
+        /// entry i of a list such as Office_TELs goes to the slot Office_TEL(i + 1) where the
+        /// extension has one, since each kind's slots begin after the entries the contact holds.
+        /// </summary>
+        static T ToSlots<T>(object group) where T : new()
+        {
+            T slots = new T();
+            foreach (var field in group.GetType().GetFields())
+            {
+                var list = field.GetValue(group) as System.Collections.IList;
+                for (int i = 0; list != null && i < list.Count; i++)
+                {
+                    var slot = typeof(T).GetProperty(field.Name.Substring(0, field.Name.Length - 1) + (i + 1));
+                    if (slot != null) slot.SetValue(slots, list[i]);
+                }
+            }
+            return slots;
+        }
+
+        /// <summary>
+        /// Gives the extension's numbered slots back to the card group: each filled slot is added,
+        /// in number order, to the end of its list, after the entries taken from the contact.
+        /// </summary>
+        static T FromSlots<T>(object slots, T group)
+        {
+            foreach (var field in typeof(T).GetFields())
+            {
+                for (int n = 1; slots != null && n <= 16; n++)
+                {
+                    var slot = slots.GetType().GetProperty(field.Name.Substring(0, field.Name.Length - 1) + n);
+                    object value = slot != null ? slot.GetValue(slots) : null;
+                    if (value == null) continue;
+                    if (field.GetValue(group) == null) field.SetValue(group, Activator.CreateInstance(field.FieldType));
+                    ((System.Collections.IList)field.GetValue(group)).Add(value);
+                }
+            }
+            return group;
         }
     }
 }

@@ -724,7 +724,7 @@ namespace QuasaNo
             if (RestApiObject.IsBusy() == true)
                 return new DranoVel_Error("Object Is Busying", ErrorType.SollanoException, (int)PPErrorCode.ObjectIsBusing);
 
-            DranoVel_Error ppo_Error = RestApiObject.GetFolderList(Office365AccessToken, ContactPartDataList.displayName, ref FolderList, ref NextLink);
+            DranoVel_Error ppo_Error = RestApiObject.GetFolderList(Office365AccessToken, OrderBy, ref FolderList, ref NextLink);
             return ppo_Error;
         }
 
@@ -1310,11 +1310,11 @@ namespace QuasaNo
             int i = 0;
             do
             {
-                // The range runs from i to i + BytesOnce, and i moves to the end of that range.
-                // The loop ends on the stream length reaching FileInfo.size, not on i, so
-                // DownLoadFileFromOneDrive must append to FileStream.
+                // The range runs from i to i + BytesOnce - 1 (both ends included), and i moves
+                // one past its end. The loop ends on the stream length reaching FileInfo.size, not
+                // on i, so DownLoadFileFromOneDrive must append to FileStream.
                 int i_Tmp = i + BytesOnce;
-                ppo_Error = RestApiObject.DownLoadFileFromOneDrive(Office365AccessToken, DownloadUrl, i, i_Tmp, ref FileStream);
+                ppo_Error = RestApiObject.DownLoadFileFromOneDrive(Office365AccessToken, DownloadUrl, i, i_Tmp - 1, ref FileStream);
                 i = i_Tmp;
                 
                 if (DownloadHandle != null)
@@ -1493,7 +1493,7 @@ namespace QuasaNo
             if (RestApiObject.IsBusy() == true)
                 return new DranoVel_Error("Object Is Busying", ErrorType.SollanoException, (int)PPErrorCode.ObjectIsBusing);
 
-            Contact newContact = new Contact();
+            Contact newContact = InitContact();
             OfficeExtension newExt = new OfficeExtension();
             // A missing Card_ID gets a new GUID before conversion, so the contact, extension and
             // image names all share it.
@@ -1617,7 +1617,7 @@ namespace QuasaNo
             if (RestApiObject.IsBusy() == true)
                 return new DranoVel_Error("Object Is Busying", ErrorType.SollanoException, (int)PPErrorCode.ObjectIsBusing);
 
-            Contact newContact = new Contact();
+            Contact newContact = InitContact();
             OfficeExtension newExt = new OfficeExtension();
             // A missing Card_ID gets a new GUID here, because the OneDrive image names are built
             // from it.

@@ -10,6 +10,7 @@ using System.Windows;
 using System.Web;                    //HttpUtility
 using System.ComponentModel;         //Win32Exception
 using System.Security.Cryptography.X509Certificates;
+using System.Configuration;
 
 namespace QuasaNo
 {
@@ -32,6 +33,13 @@ namespace QuasaNo
         private HttpWebRequest AllFolderRequest = null;
         private HttpWebRequest UploadLargeFileRequest = null;
         private HttpWebRequest DownloadFileRequest = null;
+
+        // The address roots of the sign-in service and of Graph. The program's configuration
+        // (appSettings "LoginRoot" and "GraphRoot") can point them at another machine. It is read
+        // from its file, because under Mono HttpUtility takes ConfigurationManager.AppSettings over.
+        static readonly KeyValueConfigurationCollection Settings = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
+        internal static readonly string LoginRoot = Settings["LoginRoot"]?.Value ?? "https://login.microsoftonline.com";
+        internal static readonly string GraphRoot = Settings["GraphRoot"]?.Value ?? "https://graph.microsoft.com";
         #endregion
 
         // =========================================================================================
@@ -89,7 +97,7 @@ namespace QuasaNo
             HttpWebRequest NewRequest = null;
             try
             {
-                string url = "https://login.microsoftonline.com/common/oauth2/v2.0/logoutsession";
+                string url = LoginRoot + "/common/oauth2/v2.0/logoutsession";
                 NewRequest = (HttpWebRequest)HttpWebRequest.Create(url);
                 NewRequest.Method = "GET";
                 NewRequest.ContentType = "application/x-www-form-urlencoded";
@@ -145,7 +153,7 @@ namespace QuasaNo
             HttpWebRequest NewRequest = null;
             try
             {
-                string url = "https://login.microsoftonline.com/common/oauth2/v2.0/token";
+                string url = LoginRoot + "/common/oauth2/v2.0/token";
                 NewRequest = (HttpWebRequest)HttpWebRequest.Create(url);
                 NewRequest.Method = "POST";
                 NewRequest.ContentType = "application/x-www-form-urlencoded";
@@ -213,7 +221,7 @@ namespace QuasaNo
             HttpWebRequest NewRequest = null;
             try
             {
-                string url = "https://login.microsoftonline.com/common/oauth2/v2.0/token";
+                string url = LoginRoot + "/common/oauth2/v2.0/token";
                 NewRequest = (HttpWebRequest)HttpWebRequest.Create(url);
                 NewRequest.Method = "POST";
                 NewRequest.ContentType = "application/x-www-form-urlencoded";
@@ -275,7 +283,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/beta/me/photo/$value";
+                string url = GraphRoot + "/beta/me/photo/$value";
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
@@ -358,7 +366,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me";
+                string url = GraphRoot + "/v1.0/me";
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
                 Request.Timeout = 100000;
@@ -442,7 +450,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contactFolders";
+                string url = GraphRoot + "/v1.0/me/contactFolders";
                 
                 if (NeedRequestNextLink != null && NeedRequestNextLink.Length > 0)
                 {
@@ -545,7 +553,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contactFolders";
+                string url = GraphRoot + "/v1.0/me/contactFolders";
                 // The guard above means FolderID is always non-empty here, so the URL always
                 // addresses a single folder.
                 if (FolderID != null && FolderID.Length > 0)
@@ -640,7 +648,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts";
+                string url = GraphRoot + "/v1.0/me/contacts";
                 if (NeedRequestNextLink != null && NeedRequestNextLink.Length > 0)
                 {
                     // The next link is used verbatim. FolderID, OrderBy and PartialData only shape
@@ -651,7 +659,7 @@ namespace QuasaNo
                 {
                     if (FolderID != null && FolderID.Length > 0)
                     {
-                        url = "https://graph.microsoft.com/v1.0/me/contactfolders/" + FolderID + "/contacts";
+                        url = GraphRoot + "/v1.0/me/contactfolders/" + FolderID + "/contacts";
                     }
 
                     if (OrderBy != null && OrderBy.Length > 0)
@@ -763,10 +771,10 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts";
+                string url = GraphRoot + "/v1.0/me/contacts";
                 if (FolderID != null && FolderID.Length > 0)
                 {
-                    url = "https://graph.microsoft.com/v1.0/me/contactfolders/" + FolderID + "/contacts";
+                    url = GraphRoot + "/v1.0/me/contactfolders/" + FolderID + "/contacts";
                 }
 
                 if (ContactID != null && ContactID.Length > 0)
@@ -873,7 +881,7 @@ namespace QuasaNo
             try
             {
                 // $top=1 keeps the probe response small, whatever the size of the address book.
-                string url = "https://graph.microsoft.com/v1.0/me/contacts?$top=1";
+                string url = GraphRoot + "/v1.0/me/contacts?$top=1";
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
                 Request.PreAuthenticate = true;
@@ -940,7 +948,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contactFolders";
+                string url = GraphRoot + "/v1.0/me/contactFolders";
                 if (ParentFolderID != null && ParentFolderID.Length > 0)
                 {
                     url += "/" + ParentFolderID + "/childFolders";
@@ -1038,7 +1046,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contactFolders/" + UpdatedFolderID;
+                string url = GraphRoot + "/v1.0/me/contactFolders/" + UpdatedFolderID;
                 //設定request
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "PATCH";
@@ -1129,7 +1137,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contactFolders/" + DeletedFolderID;
+                string url = GraphRoot + "/v1.0/me/contactFolders/" + DeletedFolderID;
                 //設定request
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "DELETE";
@@ -1194,10 +1202,10 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts";
+                string url = GraphRoot + "/v1.0/me/contacts";
                 if (FolderID != null && FolderID.Length > 0)
                 {
-                    url = "https://graph.microsoft.com/v1.0/me/contactfolders/" + FolderID + "/contacts";
+                    url = GraphRoot + "/v1.0/me/contactfolders/" + FolderID + "/contacts";
                 }
                 //設定request
                 Request = (HttpWebRequest)WebRequest.Create(url);
@@ -1281,7 +1289,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + ContactID + "/photo/$value";
+                string url = GraphRoot + "/v1.0/me/contacts/" + ContactID + "/photo/$value";
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "PUT";
@@ -1377,7 +1385,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + ContactID + "/photo/$value"; 
+                string url = GraphRoot + "/v1.0/me/contacts/" + ContactID + "/photo/$value"; 
            
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
@@ -1474,7 +1482,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + UpdatedContact.id;
+                string url = GraphRoot + "/v1.0/me/contacts/" + UpdatedContact.id;
 
                 //設定request
                 Request = (HttpWebRequest)WebRequest.Create(url);
@@ -1557,7 +1565,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + ContactID;
+                string url = GraphRoot + "/v1.0/me/contacts/" + ContactID;
                
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "DELETE";
@@ -1621,7 +1629,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + ContactID + "/extensions";
+                string url = GraphRoot + "/v1.0/me/contacts/" + ContactID + "/extensions";
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "POST";
@@ -1702,7 +1710,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + ContactID + "/extensions/" + ExtName;
+                string url = GraphRoot + "/v1.0/me/contacts/" + ContactID + "/extensions/" + ExtName;
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
@@ -1770,7 +1778,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/contacts/" + ContactID + "/extensions/" + ExtName;
+                string url = GraphRoot + "/v1.0/me/contacts/" + ContactID + "/extensions/" + ExtName;
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "DELETE";
@@ -1832,7 +1840,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/drive";
+                string url = GraphRoot + "/v1.0/me/drive";
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
@@ -1902,7 +1910,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me";
+                string url = GraphRoot + "/v1.0/me";
 
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "GET";
@@ -1973,7 +1981,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/drive/root:/" + FilePathInWeb + "/"+ FileNameInWeb + ":/createUploadSession";
+                string url = GraphRoot + "/v1.0/me/drive/root:/" + FilePathInWeb + "/"+ FileNameInWeb + ":/createUploadSession";
 
                 UploadLargeFileRequest = (HttpWebRequest)WebRequest.Create(url);
                 UploadLargeFileRequest.Method = "POST";
@@ -2071,9 +2079,9 @@ namespace QuasaNo
                 HttpWebResponse response = (HttpWebResponse)UploadLargeFileRequest.GetResponse();
                 // Records the HTTP status before it is checked, so the caller can tell the cases
                 // apart through the returned record. 202 means more chunks are expected, 201 means
-                // the file is complete. Both cases are reported with ErrorType.WebException and
-                // the status as the code.
-                errorInfo.UpdateInfo("", ErrorType.WebException, (int)(response.StatusCode), (int)response.StatusCode);
+                // the file is complete. Both cases are reported as Success with the status in
+                // StatusCode_ForWebException.
+                errorInfo.UpdateInfo("", ErrorType.Success, 0, (int)response.StatusCode);
 
                 // 202 Accepted is the normal reply for intermediate chunks, and 201 Created is the
                 // reply for the final one. Any other 2xx fails here.
@@ -2211,7 +2219,7 @@ namespace QuasaNo
             {
                 // FolderName is inserted as given, so a nested path such as "A/B" addresses a
                 // subfolder.
-                string url = string.Format("https://graph.microsoft.com/v1.0/me/drive/root:/{0}:/children", FolderName);
+                string url = string.Format(GraphRoot + "/v1.0/me/drive/root:/{0}:/children", FolderName);
 
                 DownloadFileRequest = (HttpWebRequest)WebRequest.Create(url);
                 DownloadFileRequest.Method = "GET";
@@ -2278,7 +2286,7 @@ namespace QuasaNo
             DranoVel_Error errorInfo = new DranoVel_Error("", ErrorType.Success, 0);
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/drive/items/" + DownLoadFileID;
+                string url = GraphRoot + "/v1.0/me/drive/items/" + DownLoadFileID;
 
                 DownloadFileRequest = (HttpWebRequest)WebRequest.Create(url);
                 DownloadFileRequest.Method = "GET";
@@ -2427,7 +2435,7 @@ namespace QuasaNo
 
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/drive/items/" + FileID;
+                string url = GraphRoot + "/v1.0/me/drive/items/" + FileID;
                 //設定request
                 Request = (HttpWebRequest)WebRequest.Create(url);
                 Request.Method = "DELETE";
@@ -2497,7 +2505,7 @@ namespace QuasaNo
             HttpWebRequest LocalRequest = null;
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/drive/root:/" + FilePathInWeb + "/" + FileNameInWeb + ":/createUploadSession";
+                string url = GraphRoot + "/v1.0/me/drive/root:/" + FilePathInWeb + "/" + FileNameInWeb + ":/createUploadSession";
 
                 LocalRequest = (HttpWebRequest)WebRequest.Create(url);
                 LocalRequest.Method = "PUT";
@@ -2583,7 +2591,7 @@ namespace QuasaNo
             HttpWebRequest LocalRequest = null;
             try
             {
-                string url = "https://graph.microsoft.com/v1.0/me/drive/items/E913FAAF9D05852A!462/content";
+                string url = GraphRoot + "/v1.0/me/drive/items/E913FAAF9D05852A!462/content";
 
                 LocalRequest = (HttpWebRequest)WebRequest.Create(url);
                 LocalRequest.Method = "GET";

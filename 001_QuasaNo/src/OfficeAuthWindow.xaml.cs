@@ -43,9 +43,10 @@ namespace QuasaNo
         public static extern bool InternetSetOption(System.IntPtr hInternet, int dwOption, IntPtr lpBuffer, int dwBufferLength);
 
 		/// <summary>
-		/// Only logout writes to LastError; sign-in failures are not recorded here.
+		/// Only logout writes to LastError; sign-in failures are not recorded here, so it stays
+		/// null for a cancelled sign-in.
 		/// </summary>
-		public DranoVel_Error LastError = new DranoVel_Error();
+		public DranoVel_Error LastError = null;
 		private string m_requestURL = "";
 		private string tempTokenUri = "";
 
@@ -75,7 +76,7 @@ namespace QuasaNo
 System.Console.WriteLine(webbrowser.Source.GetLeftPart(UriPartial.Path)); // DEBUG
 			string targetUri = redirect_uri;
 			const string tokenHeader = "?code=";
-			const string logoHeader = "https://login.microsoftonline.com/?error";
+			string logoHeader = MicrosoftGraphRestAPI.LoginRoot + "/?error";
 			// On the login host's error page the browser goes back to the original authorize
 			// request so the user can retry. This relies on m_requestURL being set in
 			// Window_Loaded before the first navigation.
@@ -128,7 +129,7 @@ System.Console.WriteLine(webbrowser.Source.GetLeftPart(UriPartial.Path)); // DEB
 		//ウィンドウがロードされたらブラウザにリクエストURIを読み込ませる。
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			string tokenUri = "https://login.microsoftonline.com/common/oauth2/v2.0/authorize?";
+			string tokenUri = MicrosoftGraphRestAPI.LoginRoot + "/common/oauth2/v2.0/authorize?";
 			tokenUri += "client_id=" + this.apiKey + "&";
 			tokenUri += "response_type=code&";
 
@@ -168,7 +169,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
             try
             {
                 //リクエストURIの作成
-                requestUri = string.Format("https://login.microsoftonline.com/common/oauth2/v2.0/logout?post_logout_redirect_uri={0}", redirect_uri);
+                requestUri = string.Format(MicrosoftGraphRestAPI.LoginRoot + "/common/oauth2/v2.0/logout?post_logout_redirect_uri={0}", redirect_uri);
 
                 //HTTP Web 要求の作成
                 _httpWebRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(requestUri);
@@ -204,6 +205,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
             catch (System.Net.WebException webex)
             {
                 //例外メッセージの処理結果（bodyデータ）がデータとして返ってくるので中身を見て判断
+                this.LastError = new DranoVel_Error();
                 using (WebResponse response = webex.Response)
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)response;
@@ -266,7 +268,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 		/// </summary>
 		public string GetLoginUrl()
 		{
-			string tokenUri = "https://login.microsoftonline.com/common/oauth2/v2.0/authorize?";
+			string tokenUri = MicrosoftGraphRestAPI.LoginRoot + "/common/oauth2/v2.0/authorize?";
 			tokenUri += "client_id=" + this.apikey + "&";
 			tokenUri += "response_type=code&";
 			tokenUri += "redirect_uri=" + System.Web.HttpUtility.UrlEncode(this.redirect_uri) + "&";
@@ -541,8 +543,8 @@ System.Console.WriteLine(tokenUri); // DEBUG
 		/// <summary>
 		/// Copies fields from ct into extension.data, which is passed by ref; the instance the
 		/// method is called on is never used. Single-valued fields overwrite the first name and job
-		/// entry. Every list field receives new entries on each call, and existing entries are
-		/// never removed, so repeated merges make the lists grow.
+		/// entry. In an existing list the contact's entries take the places of the first entries of
+		/// their kind, so a repeated merge gives the same lists.
 		/// </summary>
 		public void MergeToCardType(Contact ct, ref WCContactData extension)
 		{
@@ -597,13 +599,14 @@ System.Console.WriteLine(tokenUri); // DEBUG
 					extension.data.jobinfos.Add(ji);
 				}
 
-				// An existing list keeps its old entries, and the new numbers go in front. Example
+				// An existing list keeps its other entries, and the new numbers go in front. Example
 				// with [X], business B1,B2, home H1 and mobile M: first [B1,B2,X], then
 				// [H1,B1,B2,X], then [M,H1,B1,B2,X].
 				if ( extension.data.phones != null )
 				{
 					if ( ct.businessPhones != null )
 					{
+						RemoveFirst(extension.data.phones, p => p.type == PHONETYPE.BUSINESS_TEL, Math.Min(2, ct.businessPhones.Count));
 						int i = 0;
 						foreach (string phonenumber in ct.businessPhones)
 						{
@@ -619,6 +622,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 					}
 					if ( ct.homePhones != null )
 					{
+						RemoveFirst(extension.data.phones, p => p.type == PHONETYPE.HOME_TEL, Math.Min(2, ct.homePhones.Count));
 						int i = 0;
 						foreach (string phonenumber in ct.homePhones)
 						{
@@ -630,12 +634,11 @@ System.Console.WriteLine(tokenUri); // DEBUG
 							i++;
 						}
 					}
-					// The mobile number is stored with type HOME_TEL, so it cannot be told apart
-					// from home numbers by type.
 					if ( ct.mobilePhone != null )
 					{
+						RemoveFirst(extension.data.phones, p => p.type == PHONETYPE.CELL, 1);
 						Phone phone = new Phone();
-							phone.type = PHONETYPE.HOME_TEL;
+							phone.type = PHONETYPE.CELL;
 							phone.value = ct.mobilePhone;
 							extension.data.phones.Insert(0,phone);
 					}
@@ -674,7 +677,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 					if ( ct.mobilePhone != null )
 					{
 						Phone phone = new Phone();
-							phone.type = PHONETYPE.HOME_TEL;
+							phone.type = PHONETYPE.CELL;
 							phone.value = ct.mobilePhone;
 							extension.data.phones.Add(phone);
 					}
@@ -685,10 +688,13 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				// updated.
 				if ( extension.data.addresses != null )
 				{
+					RemoveFirst(extension.data.addresses, a => a.type == ADDRESSTYPE.HOME, 1);
+					RemoveFirst(extension.data.addresses, a => a.type == ADDRESSTYPE.BUSINESS, 1);
+					RemoveFirst(extension.data.addresses, a => a.type == ADDRESSTYPE.OTHER, 1);
 					Address ad1 = new Address();
 
 					ad1.city = ct.homeAddress.city;
-					ad1.countryCode = ct.homeAddress.postalCode;
+					ad1.zip = ct.homeAddress.postalCode;
 					ad1.countryName = ct.homeAddress.countryOrRegion;
 					ad1.type = ADDRESSTYPE.HOME;
 					ad1.state = ct.homeAddress.state;
@@ -699,7 +705,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 
 					Address ad2 = new Address();
 					ad2.city = ct.businessAddress.city;
-					ad2.countryCode = ct.businessAddress.postalCode;
+					ad2.zip = ct.businessAddress.postalCode;
 					ad2.countryName = ct.businessAddress.countryOrRegion;
 					ad2.type = ADDRESSTYPE.BUSINESS;
 					ad2.state = ct.businessAddress.state;
@@ -708,7 +714,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 
 					Address ad3 = new Address();
 					ad3.city = ct.otherAddress.city;
-					ad3.countryCode = ct.otherAddress.postalCode;
+					ad3.zip = ct.otherAddress.postalCode;
 					ad3.countryName = ct.otherAddress.countryOrRegion;
 					ad3.type = ADDRESSTYPE.OTHER;
 					ad3.state = ct.otherAddress.state;
@@ -721,7 +727,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 
 					Address ad1 = new Address();
 					ad1.city = ct.homeAddress.city;
-					ad1.countryCode = ct.homeAddress.postalCode;
+					ad1.zip = ct.homeAddress.postalCode;
 					ad1.countryName = ct.homeAddress.countryOrRegion;
 					ad1.type = ADDRESSTYPE.HOME;
 					ad1.state = ct.homeAddress.state;
@@ -730,7 +736,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 
 					Address ad2 = new Address();
 					ad2.city = ct.businessAddress.city;
-					ad2.countryCode = ct.businessAddress.postalCode;
+					ad2.zip = ct.businessAddress.postalCode;
 					ad2.countryName = ct.businessAddress.countryOrRegion;
 					ad2.type = ADDRESSTYPE.BUSINESS;
 					ad2.state = ct.businessAddress.state;
@@ -739,7 +745,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 
 					Address ad3 = new Address();
 					ad3.city = ct.otherAddress.city;
-					ad3.countryCode = ct.otherAddress.postalCode;
+					ad3.zip = ct.otherAddress.postalCode;
 					ad3.countryName = ct.otherAddress.countryOrRegion;
 					ad3.type = ADDRESSTYPE.OTHER;
 					ad3.state = ct.otherAddress.state;
@@ -753,6 +759,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				// position: HOME, BUSINESS, OTHER. The entry's name goes into guid.
 				if ( extension.data.emails != null )
 				{
+					RemoveFirst(extension.data.emails, e => true, Math.Min(3, ct.emailAddresses.Count));
 					Email em = null;
 					if ( ct.emailAddresses.Count > 0 )
 					{
@@ -814,6 +821,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				// One BUSINESS entry is added on every call, even when businessHomePage is null.
 				if ( extension.data.urls != null )
 				{
+					RemoveFirst(extension.data.urls, u => u.type == URLTYPE.BUSINESS, 1);
 					Url ul = new Url();
 					ul.type = URLTYPE.BUSINESS;
 					ul.value = ct.businessHomePage;
@@ -833,6 +841,7 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				// they go in front of existing entries in reverse order.
 				if ( extension.data.ims != null )
 				{
+					RemoveFirst(extension.data.ims, m => m.type == IMTYPE.AIM, Math.Min(3, ct.imAddresses.Count));
 					Im im = null;
 					if ( ct.imAddresses.Count > 0 )
 					{
@@ -889,6 +898,19 @@ System.Console.WriteLine(tokenUri); // DEBUG
 			catch (Exception ex )
 			{
 				string s = ex.Message;
+			}
+		}
+
+		/// <summary>
+		/// Drops the first n entries that match from a list, so that the contact's entries take
+		/// their places instead of being added to them.
+		/// </summary>
+		static void RemoveFirst<T>(List<T> list, Predicate<T> match, int n)
+		{
+			for (int i = 0; i < list.Count && n > 0; )
+			{
+				if (match(list[i])) { list.RemoveAt(i); n--; }
+				else i++;
 			}
 		}
 

@@ -260,14 +260,14 @@ namespace QuasaNo
             else
                 categories = new List<string>();
 
-            // A birthday that Convert.ToDateTime cannot parse in the current culture becomes null
-            // instead of throwing, and a valid one is reduced to a date only, e.g. "3/5/1990
-            // 10:00" becomes "1990-03-05" under a US culture.
+            // A birthday that cannot be parsed in the current culture becomes null instead of
+            // throwing, and a valid one is reduced to the date it names in its own time zone,
+            // e.g. "3/5/1990 10:00" becomes "1990-03-05" under a US culture.
             if (ct.birthday != null && ct.birthday.Length > 0)
             {
                 try
                 {
-                    birthday = Convert.ToDateTime(ct.birthday).ToString("yyyy-MM-dd");
+                    birthday = DateTimeOffset.Parse(ct.birthday).ToString("yyyy-MM-dd");
                 }
                 catch (Exception)
                 {

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using QuasaNo;
 using Xunit;
 
@@ -25,6 +27,70 @@ namespace Tests.QuasaNo
             Assert.Equal("Ann Lee", back.NameField.Names[0]);
             Assert.Equal("Lee Trading", back.CompanyField.Companys[0]);
             Assert.Equal("ann@lee.test", back.EmailField.Home_Emails[0].address);
+        }
+
+        [Fact]
+        public void ConvertToOfficeTypeKeepsPhonesAndConvertsACardWithoutIMs()
+        {
+            CompleteCard card = new CompleteCard { Card_ID = "card-1", Note = "met at the fair" };
+            card.PhoneField.Office_TELs = new List<string> { "100", "101", "102" };
+            card.PhoneField.Mobiles = new List<string> { "200" };
+            Contact contact = new Contact { businessPhones = new List<string>(), homePhones = new List<string>() };
+            OfficeExtension extension = new OfficeExtension();
+            card.ConvertToOfficeType(ref contact, ref extension);
+            Assert.Equal(new[] { "100", "101" }, contact.businessPhones);
+            Assert.Equal("200", contact.mobilePhone);
+            Assert.Equal("102", extension.PhoneField.Office_TEL3);
+            Assert.Equal("met at the fair", contact.personalNotes);
+            Assert.Equal("card-1", extension.Card_ID);
+        }
+
+        [Fact]
+        public void BirthdayKeepsItsDateWestOfUtcAndAMissingOneStaysMissing()
+        {
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "America/New_York");
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                // The birthday as a contact comes back from Graph.
+                CompleteCard card = new CompleteCard();
+                card.MergeToCardType(new Contact { birthday = "1980-02-03T00:00:00Z" }, new OfficeExtension());
+                Contact contact = new Contact();
+                OfficeExtension extension = new OfficeExtension();
+                card.ConvertToOfficeType(ref contact, ref extension);
+                Assert.Equal("1980-02-03", contact.birthday);
+                Assert.Equal("1980-02-03", new WritableContact(new Contact { birthday = "1980-02-03T00:00:00Z" }).birthday);
+
+                card.MergeToCardType(new Contact(), new OfficeExtension());
+                card.ConvertToOfficeType(ref contact, ref extension);
+                Assert.Null(contact.birthday);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
+        [Fact]
+        public void ScannedCardMergeTakesThePlacesOfWhatItMergedBefore()
+        {
+            Contact contact = new Contact
+            {
+                businessPhones = new List<string> { "100" }, homePhones = new List<string>(), mobilePhone = "200",
+                homeAddress = new Address(), businessAddress = new Address("Main St", "Taipei", null, "Taiwan", "110"), otherAddress = new Address(),
+                emailAddresses = new List<EmailAddress> { new EmailAddress("Ann", "ann@lee.test") }, imAddresses = new List<string> { "ann" }
+            };
+            WCContactData scanned = new WCContactData { data = new WCContactData.Data() };
+            scanned.MergeToCardType(contact, ref scanned);
+            scanned.data.phones.Add(new WCContactData.Phone { type = WCContactData.PHONETYPE.HOME_FAX, value = "300" });
+            scanned.MergeToCardType(contact, ref scanned);
+            Assert.Equal(new[] { "100", "200", "300" }, scanned.data.phones.Select(p => p.value).OrderBy(v => v));
+            Assert.Equal(3, scanned.data.addresses.Count);
+            Assert.Single(scanned.data.emails);
+            Assert.Single(scanned.data.urls);
+            Assert.Single(scanned.data.ims);
         }
     }
 }
