@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows;
 using System.ComponentModel;
-using WelritoXMLManager;
 using System.Runtime.Serialization;
 using System.Collections.ObjectModel;
 using WSBUtility;
-using ChineseConverter;
 namespace WSBKernel
 {
     /// <summary>
@@ -395,7 +393,7 @@ namespace WSBKernel
     /// </summary>
     /// <typeparam name="T"></typeparam>
     [Serializable]
-    public class WSGroups<T> : IEnumerable, INotifyPropertyChanged where T : ISerializable, new()
+    public class WSGroups<T> : IEnumerable, INotifyPropertyChanged, ISerializable where T : ISerializable, new()
     {
         /// <summary>
         /// Holds the repeated groups. MaxCount of -1 means no limit; any negative value lifts the

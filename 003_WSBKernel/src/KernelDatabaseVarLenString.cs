@@ -89,13 +89,13 @@ namespace WSBKernel
     public class MLG_WSBCARDFIELD
     {
         /// <summary>
-        /// Only First_Name is numbered explicitly, and each later member takes the previous value
-        /// plus one, so Company is 11. Inserting, removing or reordering a member renumbers
-        /// everything after it. No member has value 0.
+        /// Only NONE and First_Name are numbered explicitly, and each later member takes the previous
+        /// value plus one, so Company is 11. Inserting, removing or reordering a member renumbers
+        /// everything after it. NONE (0) names no field.
         /// </summary>
         public enum strID : int
         {
-            First_Name = 1, Middle_Name, Last_Name, Name, Prefix,
+            NONE = 0, First_Name = 1, Middle_Name, Last_Name, Name, Prefix,
             Suffix, Pronu_Name, Pronu_First_Name, Pronu_Last_Name, Pronu_Middle_Name,
             Company, Pronu_Company, Position, Department, Office_Address,
             Home_Address, Other_Address, Office_TEL, Home_TEL, Other_TEL,

@@ -33,6 +33,8 @@ namespace WSBKernel
         UD_ASIA = 1,
         UD_ALPHA,
         UD_UNRECOG,
+        UD_CROP = UD_ASIA,
+        UD_OWN = UD_ALPHA,
     };
 
     /// <summary>
@@ -949,7 +951,10 @@ namespace WSBKernel
 		PP_CHARSET_CZECH = 0x0405,
 		PP_CHARSET_SLOVAK = 0x041B,
 		PP_CHARSET_ARABIC = 0x0401,
-		PP_CHARSET_THAILAND = 0x1054
+		PP_CHARSET_THAILAND = 0x1054,
+		PP_CHARSET_RUSSIAN_AUTO = PP_CHARSET_RUSSIAN,
+		PP_CHARSET_HEBREW = 0x040D,
+		PP_CHARSET_ROMANIAN = 0x0418
     }
 
     /// <summary>
@@ -1154,8 +1159,10 @@ namespace WSBKernel
 
         OldCardID =         0x0558,
         /// <summary>
-        /// The only category from 0x0550 onward with no matching WCFieldID member.
+        /// One of the two categories from 0x0550 onward with no matching WCFieldID member;
+        /// Transcription is the other.
         /// </summary>
         IsTempCard =        0x0559,
+        Transcription =     0x055A,
 	};
 }

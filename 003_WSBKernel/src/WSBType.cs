@@ -40,6 +40,9 @@ namespace WSBKernel
         ID_BCR_TITLE_MESSENGER = 5170,
         ID_BCR_ENG_MiddleNAME = 5078,
         ICR_FIRST_NAME = 5082,
-        ICR_LAST_NAME = 5081
+        ICR_LAST_NAME = 5081,
+        ICR_PHNENT = ICR_ADDRESS,
+        ICR_CNAME = ICR_NAME,
+        ICR_ENG_LNAME = ID_BCR_ENG_SURNAME
     }
 }

@@ -436,7 +436,7 @@ namespace WSBKernel
         {
             return base.ToString();
         }
-        public String ToDetailString()
+        public new String ToDetailString()
         {
             String strOut = "";
 

@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Net;
 using System.Windows.Media;
-using ChineseConverter;
 
 namespace WSBKernel
 {
@@ -24,8 +23,6 @@ namespace WSBKernel
     public class WSCard : WSCardBase, IComparable, ISerializable, INotifyPropertyChanged, IEquatable<WSCard>
     {
         public bool IsTheSameCard = false;
-        private ImageSource m_UploadImageUrl;
-        private ImageSource m_CardStatusImageUrl;
         private List<CardAccountInfo> m_CardShareUserList;
         /// <summary>
         /// Longest side, in pixels, for the reduced copy written by ResizeGoogleImage.
@@ -5933,13 +5930,14 @@ namespace WSBKernel
         /// <summary>
         /// The extra Bitmap copy detaches the result from outStream. A GDI+ Bitmap built from a
         /// stream needs that stream open for its lifetime, and outStream is disposed on return.
+        /// The parameter, a BitmapImage, is typed object so that the class loads where WPF is absent.
         /// </summary>
-        private System.Drawing.Bitmap BitmapImage2Bitmap(BitmapImage bitmapImage)
+        private System.Drawing.Bitmap BitmapImage2Bitmap(object bitmapImage)
         {
             using (MemoryStream outStream = new MemoryStream())
             {
                 BitmapEncoder enc = new BmpBitmapEncoder();
-                enc.Frames.Add(BitmapFrame.Create(bitmapImage));
+                enc.Frames.Add(BitmapFrame.Create((BitmapImage)bitmapImage));
                 enc.Save(outStream);
                 System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(outStream);
                 return new System.Drawing.Bitmap(bitmap);

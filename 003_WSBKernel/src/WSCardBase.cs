@@ -1,7 +1,5 @@
 using System.Windows;
 using WSBUtility;
-using WelritoXMLManager;
-using ChineseConverter;
 #pragma warning disable CA1303
 namespace WSBKernel
 {
