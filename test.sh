@@ -7,6 +7,8 @@ if ! { command -v mono && command -v xvfb-run && command -v xauth && ldconfig -p
   $SUDO apt-get update
   $SUDO apt-get install -y mono-devel libgdiplus xvfb xauth
 fi
+mkdir -p stubs/bin
+for c in stubs/*/*.c; do gcc -shared -fPIC -O2 -o "stubs/bin/lib$(basename "$c" .c).so" "$c"; done
 dotnet build Cards.sln -c Debug
 export MONO_IOMAP=all
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"

@@ -41,13 +41,12 @@ namespace WSBKernel
 
 
         /// <summary>
-        /// Keeps the converter output when the lengths match. When it is shorter, the source tail
-        /// past that length is appended: 10 source chars and 8 converted give converted plus source
-        /// chars 8 and 9.
+        /// Keeps the converter output unless it is shorter; then the source tail past that length is
+        /// appended: 10 source chars and 8 converted give converted plus source chars 8 and 9.
         /// </summary>
         private static string RepairWhiteSpace(string strOrig, string strConvert)
         {
-            string strReturn = "";
+            string strReturn = strConvert;
             if (strOrig.Length == strConvert.Length)
                 strReturn = strConvert;
             else

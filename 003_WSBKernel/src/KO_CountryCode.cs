@@ -143,7 +143,7 @@ namespace WSBKernel
 			case WCUI_CharSet.CROATIAN:
 				return strID.cc_hr;
 			case WCUI_CharSet.CZECH:
-				return strID.cc_za;
+				return strID.cc_cz;
 			case WCUI_CharSet.DANISH:
 				return strID.cc_dk;
 			case WCUI_CharSet.DUTCH:
@@ -181,7 +181,7 @@ namespace WSBKernel
 			case WCUI_CharSet.RUSSIAN:
 				return strID.cc_ru;
 			case WCUI_CharSet.SLOVAK:
-				return strID.cc_si;
+				return strID.cc_sk;
 			case WCUI_CharSet.SPANISH:
 				return strID.cc_es;
 			case WCUI_CharSet.SWEDISH:

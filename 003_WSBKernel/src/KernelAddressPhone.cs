@@ -58,8 +58,8 @@ namespace WSBKernel
         public enum CALLPHONE_COUNTRYID : int
         {
             TW = 1, US = 2, CN = 3, HK = 4,
-            CA = 5, UK = 6, IND = 7, SG = 8,
-            MY = 9, INA = 10, JP = 11, KR = 12,
+            CA = 5, UK = 6, IN = 7, SG = 8,
+            MY = 9, ID = 10, JP = 11, KR = 12,
             AU = 13, DE = 14, FR = 15, IT = 16,
             ES = 17, PT = 18, NL = 19, BR = 20,
             AT = 21, BE = 22, CH = 23, NO = 24,
@@ -144,9 +144,8 @@ namespace WSBKernel
             else
                 sCountry = new StringBuilder(strCountry, 1024);
 
-            // Starts at 1, so if the native call throws, the result is (ADDR_FMT)1 rather than
-            // AF_NONE.
-            int nRet = 1;
+            // Starts at the current format, which stays if the native call throws.
+            int nRet = (int)FmtID;
             try
             {
                 nRet = KernelAddressPhone.AddressFormatID(strStreet, strCity, strState, strZipCode,

@@ -2924,7 +2924,7 @@ namespace WSBKernel
             UpdateTimeField(WCFieldID.Crt_Time, nCurrTime, bReNew);
             UpdateTimeField(WCFieldID.Mdy_Time, nCurrTime, bUpdate);
             if (bUpdateLogo)
-                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
+                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateLogo);
             if (bUpdateFrontImg)
                 UpdateTimeField(WCFieldID.Front_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
             if (bUpdateBackImg)
@@ -2939,7 +2939,7 @@ namespace WSBKernel
             DateTime nCurrTime = DateTime.Now;
             UpdateTimeField(WCFieldID.Crt_Time, nCurrTime, bReNew);
             if (bUpdateLogo)
-                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
+                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateLogo);
             if (bUpdateFrontImg)
                 UpdateTimeField(WCFieldID.Front_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
             if (bUpdateBackImg)
@@ -3710,10 +3710,10 @@ namespace WSBKernel
                     bRet = m_rNormalField.RemoveField(fID);
                     break;
                 case SHARE_GROUP.SG_ADDRESS:
-                    m_gsAddr.RemoveField(fID);
+                    bRet = m_gsAddr.RemoveField(fID);
                     break;
                 case SHARE_GROUP.SG_IMAGEFILE:
-                    m_gfPic.RemoveField(fID);
+                    bRet = m_gfPic.RemoveField(fID);
                     break;
             }
             return bRet;
@@ -3848,9 +3848,9 @@ namespace WSBKernel
         }
 
         /// <summary>
-        /// Takes the zip from the address with the same sequence as fID. Index_Full_Name and
-        /// Other_ZipCode read the office address; Index_Full_Name_Aaia reads the home address.
-        /// Anything else gives "".
+        /// Takes the zip from the address with the same sequence as fID. Index_Full_Name
+        /// (Office_ZipCode) reads the office address, Index_Full_Name_Aaia (Home_ZipCode) the home
+        /// address and Other_ZipCode the other address. Anything else gives "".
         /// </summary>
         public string GetZipCode(WCFieldID fID)
         {
@@ -3878,7 +3878,7 @@ namespace WSBKernel
                     break;
                 case WCFieldCateID.Other_ZipCode:
                     {
-                        addrID = WSField.GetFieldID(WCFieldCateID.Office_Address, iSeq);
+                        addrID = WSField.GetFieldID(WCFieldCateID.Other_Address, iSeq);
                         WSField wf = m_gsAddr.GetField(addrID);
                         if (wf != null)
                             strZip = wf.ToZip;
@@ -5112,6 +5112,8 @@ namespace WSBKernel
                     return 6;
                 case SHARE_GROUP.SG_IMAGEFILE:
                     return 7;
+                case SHARE_GROUP.SG_SHA1:
+                    return 6;
                 default:
                     return 0;
             }
@@ -6091,7 +6093,6 @@ namespace WSBKernel
                 bi.BeginInit();
                 bi.StreamSource = fs;
                 bi.CacheOption = BitmapCacheOption.OnLoad;
-                bi.DecodePixelWidth = 10;
                 bi.EndInit();
                 bi.Freeze();
             }

@@ -962,10 +962,7 @@ namespace WSBKernel
             else
                 m_rBinField = null;
             //构造相同格式再存入DB
-            string strValue = dt.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
-
-            FieldLengthChange(ref strValue, nCateID);
-            SetValue(strValue);
+            SetValue(dt);
         }
         //fid
         public WSField(WCFieldID fid,string strValue)

@@ -486,11 +486,12 @@ using System.Text;
 		
 
 		/// <summary>
-		/// Newline-separated, five fields, with a trailing newline. Nulls come out as empty lines.
+		/// Newline-separated, five fields, with a trailing newline; the country is written as its
+		/// key, which FromDBString reads back. Nulls come out as empty lines.
 		/// </summary>
 		public string ToSyncString()
 		{
-			string ret = Street + "\n" + city + "\n" + state + "\n" + zip + "\n" + country + "\n";
+			string ret = Street + "\n" + city + "\n" + state + "\n" + zip + "\n" + strCountryCode + "\n";
 			return ret;
 		}
 		public string ToDBString()
@@ -692,8 +693,8 @@ using System.Text;
 					{
 						s = strDBString.Substring(i, strDBString.Length - i);
 						bNotEmpty = true;
-						bRun = false;
 					}
+					bRun = false;
 				}
 				if (bNotEmpty)
 				{
