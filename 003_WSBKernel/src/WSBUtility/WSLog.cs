@@ -32,7 +32,7 @@ namespace WSBUtility
             {
                 string dir = string.IsNullOrEmpty(env?.TempPath) ? Path.GetTempPath() : env.TempPath;
                 string line = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1} [{2}] {3}{4}", DateTime.Now, s_names[(int)level], module,
-                    args.Length > 0 ? string.Format(text, args) : text, Environment.NewLine);
+                    args != null && args.Length > 0 ? string.Format(text, args) : text, Environment.NewLine);
                 lock (s_lock)
                 {
                     Directory.CreateDirectory(dir);
