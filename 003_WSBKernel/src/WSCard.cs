@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using System.Windows;
 using System.Net;
 using System.Windows.Media;
-using ChineseConverter;
 
 namespace WSBKernel
 {
@@ -24,8 +23,6 @@ namespace WSBKernel
     public class WSCard : WSCardBase, IComparable, ISerializable, INotifyPropertyChanged, IEquatable<WSCard>
     {
         public bool IsTheSameCard = false;
-        private ImageSource m_UploadImageUrl;
-        private ImageSource m_CardStatusImageUrl;
         private List<CardAccountInfo> m_CardShareUserList;
         /// <summary>
         /// Longest side, in pixels, for the reduced copy written by ResizeGoogleImage.
@@ -2927,7 +2924,7 @@ namespace WSBKernel
             UpdateTimeField(WCFieldID.Crt_Time, nCurrTime, bReNew);
             UpdateTimeField(WCFieldID.Mdy_Time, nCurrTime, bUpdate);
             if (bUpdateLogo)
-                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
+                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateLogo);
             if (bUpdateFrontImg)
                 UpdateTimeField(WCFieldID.Front_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
             if (bUpdateBackImg)
@@ -2942,7 +2939,7 @@ namespace WSBKernel
             DateTime nCurrTime = DateTime.Now;
             UpdateTimeField(WCFieldID.Crt_Time, nCurrTime, bReNew);
             if (bUpdateLogo)
-                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
+                UpdateTimeField(WCFieldID.Logo_Pic_Local_Mdy_Time, nCurrTime, bUpdateLogo);
             if (bUpdateFrontImg)
                 UpdateTimeField(WCFieldID.Front_Pic_Local_Mdy_Time, nCurrTime, bUpdateFrontImg);
             if (bUpdateBackImg)
@@ -3713,10 +3710,10 @@ namespace WSBKernel
                     bRet = m_rNormalField.RemoveField(fID);
                     break;
                 case SHARE_GROUP.SG_ADDRESS:
-                    m_gsAddr.RemoveField(fID);
+                    bRet = m_gsAddr.RemoveField(fID);
                     break;
                 case SHARE_GROUP.SG_IMAGEFILE:
-                    m_gfPic.RemoveField(fID);
+                    bRet = m_gfPic.RemoveField(fID);
                     break;
             }
             return bRet;
@@ -3851,9 +3848,9 @@ namespace WSBKernel
         }
 
         /// <summary>
-        /// Takes the zip from the address with the same sequence as fID. Index_Full_Name and
-        /// Other_ZipCode read the office address; Index_Full_Name_Aaia reads the home address.
-        /// Anything else gives "".
+        /// Takes the zip from the address with the same sequence as fID. Index_Full_Name
+        /// (Office_ZipCode) reads the office address, Index_Full_Name_Aaia (Home_ZipCode) the home
+        /// address and Other_ZipCode the other address. Anything else gives "".
         /// </summary>
         public string GetZipCode(WCFieldID fID)
         {
@@ -3881,7 +3878,7 @@ namespace WSBKernel
                     break;
                 case WCFieldCateID.Other_ZipCode:
                     {
-                        addrID = WSField.GetFieldID(WCFieldCateID.Office_Address, iSeq);
+                        addrID = WSField.GetFieldID(WCFieldCateID.Other_Address, iSeq);
                         WSField wf = m_gsAddr.GetField(addrID);
                         if (wf != null)
                             strZip = wf.ToZip;
@@ -5115,6 +5112,8 @@ namespace WSBKernel
                     return 6;
                 case SHARE_GROUP.SG_IMAGEFILE:
                     return 7;
+                case SHARE_GROUP.SG_SHA1:
+                    return 6;
                 default:
                     return 0;
             }
@@ -5933,13 +5932,14 @@ namespace WSBKernel
         /// <summary>
         /// The extra Bitmap copy detaches the result from outStream. A GDI+ Bitmap built from a
         /// stream needs that stream open for its lifetime, and outStream is disposed on return.
+        /// The parameter, a BitmapImage, is typed object so that the class loads where WPF is absent.
         /// </summary>
-        private System.Drawing.Bitmap BitmapImage2Bitmap(BitmapImage bitmapImage)
+        private System.Drawing.Bitmap BitmapImage2Bitmap(object bitmapImage)
         {
             using (MemoryStream outStream = new MemoryStream())
             {
                 BitmapEncoder enc = new BmpBitmapEncoder();
-                enc.Frames.Add(BitmapFrame.Create(bitmapImage));
+                enc.Frames.Add(BitmapFrame.Create((BitmapImage)bitmapImage));
                 enc.Save(outStream);
                 System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(outStream);
                 return new System.Drawing.Bitmap(bitmap);
@@ -6093,7 +6093,6 @@ namespace WSBKernel
                 bi.BeginInit();
                 bi.StreamSource = fs;
                 bi.CacheOption = BitmapCacheOption.OnLoad;
-                bi.DecodePixelWidth = 10;
                 bi.EndInit();
                 bi.Freeze();
             }
