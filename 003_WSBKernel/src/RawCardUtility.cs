@@ -18,6 +18,11 @@ namespace WSBKernel
         LABEL_ACT = 0x8,
         LABEL_PERSON = 0x10,
         LABEL_SECRETARY = 0x20,
+        // Labels the card database names besides these.
+        WCLID_ENTERPRISE = 0x40,
+        MAPPING_LABEL = 0x80,
+        BLACKLIST_LABEL = 0x100,
+        SCANCONTACT_LABEL = 0x200,
     }
 
     /// <summary>
@@ -79,6 +84,8 @@ namespace WSBKernel
         /// Explicitly 0x29, which leaves 0x28 unused. This mirrors the gap in the local group.
         /// </summary>
         SPCATE_GOOGLE_FAVORITE = 0x29,
+        /*exchange: the root of the card database's enterprise label*/
+        WCSC_EXCHANGE = 0x31,
     };
 
     // Listed fields that we implemented, refer to:
@@ -735,6 +742,14 @@ namespace WSBKernel
         ExportedCrmAccount =  0x5350,
         ExportedCrmRecordID =  0x5360,
         ExportedCrmTargetType =  0x5370,
+        /// <summary>
+        /// Fields the card database names and no card here holds, each alone in its category.
+        /// </summary>
+        WCFID_DELTIME =  0x5600,
+        WCFID_PHOTO =  0x5610,
+        WCFID_BARCODE =  0x5620,
+        WCFID_SIGN =  0x5630,
+        WCFID_CREDITCARD_PIN_NUM =  0x5640,
 
         // Social Field
         Facebook1 =  0x5510,
@@ -1164,5 +1179,7 @@ namespace WSBKernel
         /// </summary>
         IsTempCard =        0x0559,
         Transcription =     0x055A,
+        // A query category of the card database; no field belongs to it.
+        AddressBook =       0x055B,
 	};
 }

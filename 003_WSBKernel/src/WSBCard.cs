@@ -232,7 +232,8 @@ namespace WSBKernel
         CUF_MODIFY_ALL_TO_DB=2,
         CUF_MODIFY_PARTIAL_TO_DB=3,
         CUF_GET_FROM_DB=4,
-        CUF_MAIL_SELECT=5
+        CUF_MAIL_SELECT=5,
+        WSCARD_USE_FOR_COMPANY=6
 
     }
     public enum COUNTRY_IN_ADDRESS_DISPLAY

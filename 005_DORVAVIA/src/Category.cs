@@ -130,7 +130,7 @@ namespace DORVAVIA
 
             // A parent equal to the root id skips the parent and duplicate-name checks and falls
             // through to the plain insert at the end of the method.
-            if (aCategory.ParentID.CompareTo(WCSpecCategory.ConvertID2String(WCSpecCate.SPEC_ROOT)) != 0)
+            if (aCategory.ParentID.CompareTo(WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY)) != 0)
             {
                 //检查父类是否存在
                 szSql = "Select count(*) from Category Where CategoryID like '%" + EscapeSql(aCategory.ParentID.ToString()) + "%' And LabelID = '" + aCategory.LabelID.ToString() + "';";
@@ -252,7 +252,7 @@ namespace DORVAVIA
                 foreach (var item in vWSCards)
                 {
                     // Each card's times are refreshed before the category is removed from it.
-                    item.UpdateTime(isContentTime: true, isCreateTime: true);
+                    item.UpdateTime(bReNew: true, bUpdate: true);
 
                     resCategory = this.m_DB.DeleteCategoryInCard(item, szCategoryID);
 
@@ -378,7 +378,7 @@ namespace DORVAVIA
                 }
                 foreach (var item in vWSCards)
                 {
-                    item.UpdateTime(isContentTime: true, isCreateTime: true);
+                    item.UpdateTime(bReNew: true, bUpdate: true);
 
                     resCategory = this.m_DB.DeleteCategoryInCard(item, szCategoryID);
 
@@ -1089,7 +1089,7 @@ namespace DORVAVIA
             try
             {
                 string CatID;
-                string what = "ParentID = '" + WCSpecCategory.ConvertID2String(WCSpecCate.SPEC_ROOT) + "'";
+                string what = "ParentID = '" + WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY) + "'";
                 DataRow[] rootFiles = dt.Select(what);
 
                 if (rootFiles.GetUpperBound(0) >= 0)

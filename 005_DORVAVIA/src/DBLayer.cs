@@ -624,9 +624,9 @@ namespace DORVAVIA {
                 m_vLabelID.Add((WCLabelID.MAPPING_LABEL));
             }
 
-            if (((int)aLabelID & (int)(WCLabelID.CONTACT_LABEL)) > 0)
+            if (((int)aLabelID & (int)(WCLabelID.LABEL_LOCAL)) > 0)
             {
-                m_vLabelID.Add((WCLabelID.CONTACT_LABEL));
+                m_vLabelID.Add((WCLabelID.LABEL_LOCAL));
             }
 
             if (((int)aLabelID & (int)(WCLabelID.BLACKLIST_LABEL)) > 0)
@@ -1330,7 +1330,7 @@ namespace DORVAVIA {
                         if (DateTime.Compare(vLabelCard[iLatestID].LastModifytime, aCard.LastModifytime) < 0) 
                         {
                             //modify existing record with a new card
-                            aCard.UserFor = CARD_USE_FOR.only_For_Database;
+                            aCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                             // RetCode is forced to 30 after SetCard returns, even when SetCard
                             // itself failed. Callers must check Success as well as the code to
                             // tell an update apart.
@@ -2442,7 +2442,7 @@ namespace DORVAVIA {
                     if (DestCard.LastModifytime < aCard.LastModifytime)
                     {
                         //modify dst card with new card
-                        aCard.UserFor = CARD_USE_FOR.only_For_Database;
+                        aCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                         myResult = aDB.SetCard(aCard, bTransaction);
                         myResult.RetCode = 30;
                     }

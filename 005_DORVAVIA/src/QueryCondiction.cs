@@ -34,7 +34,7 @@ namespace DORVAVIA
             {
                 case WCFieldCateID.Name:
                 case WCFieldCateID.AddressBook:
-                case WCFieldCateID.CompanyName:
+                case WCFieldCateID.Company:
                 case WCFieldCateID.Department:
                     // The category number is compared as a quoted string against FieldType, e.g.
                     // category 3 gives "FieldType = '3' And ".
@@ -108,7 +108,7 @@ namespace DORVAVIA
 
             if (aField.CateID == WCFieldCateID.Name ||
                 aField.CateID == WCFieldCateID.AddressBook ||
-                aField.CateID == WCFieldCateID.CompanyName ||
+                aField.CateID == WCFieldCateID.Company ||
                 aField.CateID == WCFieldCateID.Department)
             {
                 strDBField = "FieldID = '" + ((Int32)aField.FieldID).ToString() + "' And ";
@@ -183,7 +183,7 @@ namespace DORVAVIA
 
             if (aField.CateID == WCFieldCateID.Name ||
                 aField.CateID == WCFieldCateID.AddressBook ||
-                aField.CateID == WCFieldCateID.CompanyName ||
+                aField.CateID == WCFieldCateID.Company ||
                 aField.CateID == WCFieldCateID.Department)
             {
                 strDBField = "FieldID = '" + ((Int32)aField.FieldID).ToString() + "' And ";

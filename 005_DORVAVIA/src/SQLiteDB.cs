@@ -593,7 +593,7 @@ namespace DORVAVIA
                                 String filedValue = aReader.GetString(6);
 
 
-                                WSField sid = new WSField(WCFieldID.CARD_ID);
+                                WSField sid = new WSField(WCFieldID.Card_ID);
                                 if (sid != null) sid.SetValue(Value);
 
                                 WSField aField = new WSField((WCFieldID)iFieldID);
@@ -604,7 +604,7 @@ namespace DORVAVIA
                                 // empty ContactID would index into an empty list.
                                 if (ContactID.CompareTo(Value) != 0)
                                 {
-                                    WSCard aCard = new WSCard(CARD_USE_FOR.FOR_UI_REUSLT);
+                                    WSCard aCard = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
                                     if (aCard != null)
                                     {
                                         aCard.LabelID = (WCLabelID)LabelID;
@@ -694,7 +694,7 @@ namespace DORVAVIA
                                 String Value = aReader.GetString(3);
                                 int iFieldID = aReader.GetInt32(5);
                                 String filedValue = aReader.GetString(6);
-                                WSField sid = new WSField(WCFieldID.CARD_ID);
+                                WSField sid = new WSField(WCFieldID.Card_ID);
                                 if (sid != null) sid.SetValue(Value);
 
                                 WSField aField = new WSField((WCFieldID)iFieldID);
@@ -702,7 +702,7 @@ namespace DORVAVIA
 
                                 if (ContactID.CompareTo(Value) != 0)
                                 {
-                                    WSCard aCard = new WSCard(CARD_USE_FOR.FOR_UI_REUSLT);
+                                    WSCard aCard = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
                                     if (aCard != null)
                                     {
                                         aCard.LabelID = (WCLabelID)LabelID;
@@ -905,14 +905,14 @@ namespace DORVAVIA
 
             foreach (WSField aField in vField)
             {
-                if (aField.FieldID == WCFieldID.MODIFY_TIME)
+                if (aField.FieldID == WCFieldID.Mdy_Time)
                     bHasTime = true;
             }
 
             //If no time, add current time
             if (!bHasTime)
             {
-                WSField aField = new WSField(WCFieldID.MODIFY_TIME);
+                WSField aField = new WSField(WCFieldID.Mdy_Time);
                 aField.SetValue(DateTime.Now);
                 vField.Add(aField);
             }
@@ -2009,7 +2009,7 @@ namespace DORVAVIA
                         if (wSpec.GetID() == WCSpecCategory.GetRoot(aDBlabel.LabelID))
                         {
                             aCategory.CategoryID = wSpec.ToString();
-                            aCategory.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.ROOT);
+                            aCategory.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY);
                             aCategory.CategoryName = wSpec.Name;
 
                             aCategory.CreateTime = DateTime.Now;

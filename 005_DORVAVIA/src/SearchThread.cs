@@ -11,7 +11,7 @@ using System.Threading;
 using System.Data.SqlClient;
 using System.Data.SQLite;
 using System.Data;
-using DBLayer;
+using static DORVAVIA.DBLayer;
 using DORVAVIA.WSDBCARD;
 
 namespace DORVAVIA
@@ -506,7 +506,7 @@ namespace DORVAVIA
                                     continue;
                                 }
 
-                                WSField idField = new WSField(WCFieldID.CONTACT_ID_OF_CARD);
+                                WSField idField = new WSField(WCFieldID.Card_ID);
                                 if (idField != null)
                                 {
                                     idField.SetValue(ContactID);
@@ -548,7 +548,7 @@ namespace DORVAVIA
                                         }
                                     }
 
-                                    WSCard card = new WSCard(CARD_USE_FOR.CARD_USE_FOR_STORAGE);
+                                    WSCard card = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
                                     if (card != null)
                                     {
                                         card.LabelID = (WCLabelID)LabelID;

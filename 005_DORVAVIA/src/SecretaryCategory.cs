@@ -174,7 +174,7 @@ namespace DORVAVIA
             WSResult WSR = new WSResult();
             // Only a category whose ParentID equals the WC_CATE_NONE string counts as a root.
             // Roots skip the duplicate check and are always inserted directly.
-            if (aCategory.ParentID.CompareTo(WCSpecCategory.ConvertID2String(WCSpecCate.WC_CATE_NONE)) != 0)
+            if (aCategory.ParentID.CompareTo(WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY)) != 0)
             {
                 string CmdText = String.Format("Select count(*) from SecretaryCategory Where CategoryID like '%{0}%' And LabelID = '{1}';",
                     aCategory.ParentID.ToString(), aCategory.LabelID.ToString());
@@ -1003,7 +1003,7 @@ namespace DORVAVIA
             WSResult WSR = new WSResult();
             try
             {
-                string QueryExpression = "ParentID = '" + WCSpecCategory.ConvertID2String(WCSpecCate.WC_CATE_NONE) + "'";
+                string QueryExpression = "ParentID = '" + WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY) + "'";
                 DataRow[] foundRows = dt.Select(QueryExpression);
                 if (foundRows.GetUpperBound(0) >= 0)
                 {

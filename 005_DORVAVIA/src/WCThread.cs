@@ -6,7 +6,6 @@ using System.Data;
 using System.Windows.Forms;
 using WSBKernel;
 using DORVAVIA.WSDBCARD;
-using DBLayer;
 using WSBUtility;
 
 
@@ -239,7 +238,7 @@ namespace DORVAVIA
                                 int iFieldID = reader.GetInt32(5);//属性域ID
                                 string strValue = reader.GetString(6);//属性值
 
-                                WSField curField = new WSField(WSBKernel.WCFieldID.ContactID);
+                                WSField curField = new WSField(WSBKernel.WCFieldID.Card_ID);
                                 if(curField != null)
                                 {
                                     curField.SetValue(strContactID);
@@ -278,7 +277,7 @@ namespace DORVAVIA
                                         }
                                     }
 
-                                    WSCard curCard = new WSCard(CARD_USE_FOR.USE_FOR_MOVEANDCOPY);
+                                    WSCard curCard = new WSCard(CARD_USE_FOR.CUF_GET_FROM_DB);
                                     if (curCard != null)
                                     {
                                         curCard.LabelID = (WCLabelID)iLabelID;

@@ -562,7 +562,7 @@ namespace DORVAVIA
                             retVal = ModifyCardLabelField(myContact.LabelID, aCard.m_Card.CardID);
                             if (retVal.Success)
                             {
-                                WSField wsfi = new WSField(WCFieldID.WCFID_CATEGORY, aCard.m_Card.Category.ToDBString());
+                                WSField wsfi = new WSField(WCFieldID.CategoryID, aCard.m_Card.Category.ToDBString());
                                 List<WSField> vField = new List<WSField>();
                                 vField.Add(wsfi);
                                 ModifyCardFields(aCard.m_Card.CardID, vField);
@@ -644,7 +644,7 @@ namespace DORVAVIA
                                 retVal = ModifyCardLabelField(myContact.LabelID, aCard.m_Card.CardID);
                                 if (retVal.Success)
                                 {
-                                    WSField wsfi = new WSField(WCFieldID.WCFID_CATEGORY, aCard.m_Card.Category.ToDBString());
+                                    WSField wsfi = new WSField(WCFieldID.CategoryID, aCard.m_Card.Category.ToDBString());
                                     List<WSField> vField = new List<WSField>();
                                     vField.Add(wsfi);
                                     retVal = ModifyCardFields(aCard.m_Card.CardID, vField);
@@ -1023,7 +1023,7 @@ namespace DORVAVIA
 
                         foreach (WCFieldID fid in fidList)
                         {
-                            if (fid != WCFieldID.WCFID_CREATTIME || fid != WCFieldID.WCFID_DELTIME ||
+                            if (fid != WCFieldID.Crt_Time || fid != WCFieldID.WCFID_DELTIME ||
                                 fid != WCFieldID.WCFID_PHOTO || fid != WCFieldID.WCFID_BARCODE ||
                                 fid != WCFieldID.WCFID_SIGN)
                             {
@@ -1034,7 +1034,7 @@ namespace DORVAVIA
                                 myField.FieldType = myField.FieldID / 16;
                                 // An empty modify time is regenerated from the card before it is
                                 // saved, so the stored row never holds an empty time.
-                                if (fid == WCFieldID.WCFID_MODIFYTIME)
+                                if (fid == WCFieldID.Mdy_Time)
                                 {
                                     string ssss = aCard.m_Card.GetField(fid).ToDBString();
 
@@ -1043,7 +1043,7 @@ namespace DORVAVIA
                                         if (ssss.Length <= 0)
                                         {
                                             aCard.m_Card.UpdateTime(false, true);
-                                            ssss = aCard.m_Card.GetField(WCFieldID.WCFID_MODIFYTIME).ToDBString();
+                                            ssss = aCard.m_Card.GetField(WCFieldID.Mdy_Time).ToDBString();
                                         }
 
                                         myField.strValue = ssss;
@@ -1092,7 +1092,7 @@ namespace DORVAVIA
 
                         foreach (WCFieldID fid in fidList)
                         {
-                            if (fid != WCFieldID.WCFID_CREATTIME || fid != WCFieldID.WCFID_DELTIME)
+                            if (fid != WCFieldID.Crt_Time || fid != WCFieldID.WCFID_DELTIME)
                             {
                                 Fields myField = new Fields(null);
                                 myField.ContactID = aCard.m_Card.CardID.ToString();
@@ -1100,7 +1100,7 @@ namespace DORVAVIA
                                 myField.FieldID = (int)fid;
                                 myField.FieldType = myField.FieldID / 16;
 
-                                if (fid == WCFieldID.WCFID_MODIFYTIME)
+                                if (fid == WCFieldID.Mdy_Time)
                                 {
 
                                     string ssss = aCard.m_Card.GetField(fid).ToDBString();
@@ -1110,7 +1110,7 @@ namespace DORVAVIA
                                         if (ssss.Length <= 0)
                                         {
                                             aCard.m_Card.UpdateTime(false, true);
-                                            ssss = aCard.m_Card.GetField(WCFieldID.WCFID_MODIFYTIME).ToDBString();
+                                            ssss = aCard.m_Card.GetField(WCFieldID.Mdy_Time).ToDBString();
                                         }
 
                                         myField.strValue = ssss;
@@ -1205,7 +1205,7 @@ namespace DORVAVIA
                 if (Lable != null)
                 {
                     Lable.ContactID = CardID;
-                    Lable.FieldID = (int)WCFieldID.WCFID_LABELTYPE;
+                    Lable.FieldID = (int)WCFieldID.LabelID;
                     Lable.FieldType = (int)WCFieldTYPE.WSFIELD_TYPE_CARD_RECORD;
                     Lable.strValue = LabelID.ToString();
 
@@ -1287,18 +1287,18 @@ namespace DORVAVIA
                                 {
                                     switch (aCard.m_Card.LabelID)
                                     {
-                                        case WCLabelID.WCLID_PERSONAL:
-                                            strPID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL);
+                                        case WCLabelID.LABEL_LOCAL:
+                                            strPID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                                             break;
                                         case WCLabelID.WCLID_ENTERPRISE:
                                             strPID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_EXCHANGE);
                                             break;
-                                        case WCLabelID.WCLID_OUTLOOK:
+                                        case WCLabelID.LABEL_OUTLOOK:
                                             {
                                                 System.Windows.Forms.MessageBox.Show("OutLook category not defined!");
                                                 break;
                                             }
-                                        case WCLabelID.WCLID_ACT:
+                                        case WCLabelID.LABEL_ACT:
                                             {
                                                 System.Windows.Forms.MessageBox.Show("Act category not defined!");
                                                 break;
@@ -1314,18 +1314,18 @@ namespace DORVAVIA
 
                                         switch (aCard.m_Card.LabelID)
                                         {
-                                            case WCLabelID.WCLID_PERSONAL:
-                                                category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL);
+                                            case WCLabelID.LABEL_LOCAL:
+                                                category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                                                 break;
                                             case WCLabelID.WCLID_ENTERPRISE:
                                                 category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_EXCHANGE);
                                                 break;
-                                            case WCLabelID.WCLID_OUTLOOK:
+                                            case WCLabelID.LABEL_OUTLOOK:
                                                 {
                                                     System.Windows.Forms.MessageBox.Show("OutLook category not defined!");
                                                     break;
                                                 }
-                                            case WCLabelID.WCLID_ACT:
+                                            case WCLabelID.LABEL_ACT:
                                                 {
                                                     System.Windows.Forms.MessageBox.Show("Act category not defined!");
                                                     break;
@@ -1373,7 +1373,7 @@ namespace DORVAVIA
                                         }
                                         else
                                         {
-                                            category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL);
+                                            category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                                         }
 
 
@@ -1427,7 +1427,7 @@ namespace DORVAVIA
                                         }
                                         else
                                         {
-                                            category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL);
+                                            category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                                         }
 
                                         retVal = m_DB.category.AddCategory(category);
@@ -1456,18 +1456,18 @@ namespace DORVAVIA
 
                             switch (aCard.m_Card.LabelID)
                             {
-                                case WCLabelID.WCLID_PERSONAL:
-                                    strParent = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL);
+                                case WCLabelID.LABEL_LOCAL:
+                                    strParent = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                                     break;
                                 case WCLabelID.WCLID_ENTERPRISE:
                                     strParent = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_EXCHANGE);
                                     break;
-                                case WCLabelID.WCLID_OUTLOOK:
+                                case WCLabelID.LABEL_OUTLOOK:
                                 {
                                     System.Windows.Forms.MessageBox.Show("OutLook category not defined!");
                                     break;
                                 }
-                                case WCLabelID.WCLID_ACT:
+                                case WCLabelID.LABEL_ACT:
                                 {
                                     System.Windows.Forms.MessageBox.Show("Act category not defined!");
                                     break;
@@ -1486,18 +1486,18 @@ namespace DORVAVIA
 
                                 switch (aCard.m_Card.LabelID)
                                 {
-                                    case WCLabelID.WCLID_PERSONAL:
-                                        category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL);
+                                    case WCLabelID.LABEL_LOCAL:
+                                        category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT);
                                         break;
                                     case WCLabelID.WCLID_ENTERPRISE:
                                         category.ParentID = WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_EXCHANGE);
                                         break;
-                                    case WCLabelID.WCLID_OUTLOOK:
+                                    case WCLabelID.LABEL_OUTLOOK:
                                     {
                                         System.Windows.Forms.MessageBox.Show("OutLook category not defined!");
                                         break;
                                     }
-                                    case WCLabelID.WCLID_ACT:
+                                    case WCLabelID.LABEL_ACT:
                                     {
                                         System.Windows.Forms.MessageBox.Show("Act category not defined!");
                                         break;
@@ -1553,7 +1553,7 @@ namespace DORVAVIA
                 if (bSetHomeToBeUnfiled)
                 {
                     aCard.m_Card.Category.RemoveAll();
-                    aCard.m_Card.Category.AddCate(WCSpecCategory.ConvertID2String(WCSpecCate.WCSC_LOCAL), "");
+                    aCard.m_Card.Category.AddCate(WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT), "");
                 }
 
                 retVal.Success = true;
@@ -1574,11 +1574,11 @@ namespace DORVAVIA
 
                 if (MdyTime != null)
                 {
-                    MdyTime.FieldID = (int)WCFieldID.WCFID_MODIFYTIME;
+                    MdyTime.FieldID = (int)WCFieldID.Mdy_Time;
                     MdyTime.FieldType = (int)WCFieldTYPE.WSFIELD_TYPE_CARD_DATE;
                     MdyTime.ContactID = aCard.m_Card.CardID;
 
-                    MdyTime.strValue = aCard.m_Card.GetField(WCFieldID.WCFID_MODIFYTIME).ToDBString();
+                    MdyTime.strValue = aCard.m_Card.GetField(WCFieldID.Mdy_Time).ToDBString();
 
                     retVal = myField.SetFields(MdyTime);
                 }
