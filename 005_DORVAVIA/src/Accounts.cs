@@ -256,6 +256,7 @@ namespace DORVAVIA
             {
                 // The result of the delete decides whether EndTransaction or Rollback is called,
                 // and that result is what the method returns.
+                m_DB.BeginTransaction(ref SqlTransaction);
                 rslt = m_DB.ExCuteComand(strCommand);
                 if (rslt.Success)
                     m_DB.EndTransaction(ref SqlTransaction);

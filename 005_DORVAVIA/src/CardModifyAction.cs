@@ -767,6 +767,7 @@ namespace DORVAVIA
                     startLog = string.Format("Delete From CardModifyAction Where ContactID in ({0}) and Isupload = 2;", vCardId);
                 if (m_DB != null)
                 {
+                    m_DB.BeginTransaction(ref aTransaction);
                     if (m_DB != null)
                         aret = m_DB.ExCuteComand(startLog);
                     if (aret.Success)
@@ -797,6 +798,7 @@ namespace DORVAVIA
                 string startLog = "Delete From CardModifyAction;";
                 if (m_DB != null)
                 {
+                    m_DB.BeginTransaction(ref aTransaction);
                     aret = m_DB.ExCuteComand(startLog);
                     if (aret.Success)
                         m_DB.EndTransaction(ref aTransaction);

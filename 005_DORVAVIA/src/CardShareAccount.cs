@@ -247,6 +247,7 @@ namespace DORVAVIA
             String sql = "Delete From CardShareAccount Where ContactID = '" + EscapeSql(szCardID) + "';";
             if (m_DB != null)
             {
+                if (aTransaction == null) m_DB.BeginTransaction(ref aTransaction);
                 rs = m_DB.ExCuteComand(sql);
                 if (rs.Success) m_DB.EndTransaction(ref aTransaction); else m_DB.Rollback(ref aTransaction);
 
@@ -489,6 +490,7 @@ namespace DORVAVIA
             String sql = "Delete From CardWithCategory Where ContactID = '" + EscapeSql(CardWithCategory.ContactID) + "';";
             if (m_DB != null)
             {
+                m_DB.BeginTransaction(ref aTransaction);
                 rs = m_DB.ExCuteComand(sql);
                 if (rs.Success) m_DB.EndTransaction(ref aTransaction); else m_DB.Rollback(ref aTransaction);
 

@@ -265,7 +265,7 @@ namespace DORVAVIA
                 {
                     // The category row is removed last, so a failure while stripping cards leaves
                     // the category in place.
-                    string szSql = "Delete From Category Where CategoryID like '%" + EscapeSql(szCategoryID.ToString())+ "%' And LabelID = '" + LabelID.ToString() + "';";
+                    string szSql = "Delete From Category Where CategoryID = '" + EscapeSql(szCategoryID.ToString())+ "' And LabelID = '" + LabelID.ToString() + "';";
 
                     resCategory = this.m_DB.ExCuteComand(szSql);
                     if (bTransaction)
@@ -296,7 +296,7 @@ namespace DORVAVIA
             }
             else
             {
-                string szSql = "Delete From Category Where CategoryID like '%" + EscapeSql(szCategoryID.ToString())+"%' And LabelID = '" + LabelID.ToString() + "';";
+                string szSql = "Delete From Category Where CategoryID = '" + EscapeSql(szCategoryID.ToString())+"' And LabelID = '" + LabelID.ToString() + "';";
 
                 resCategory = this.m_DB.ExCuteComand(szSql);
             }
@@ -323,9 +323,7 @@ namespace DORVAVIA
 
             int nLabelID = 0;
 
-            // Only the first matching row's label is used; with the LIKE match, several rows can
-            // match and the choice among them depends on row order.
-            string szSql = "Select LabelID From Category Where CategoryID like '%"+EscapeSql(szCategoryID)+"%';";
+            string szSql = "Select LabelID From Category Where CategoryID = '"+EscapeSql(szCategoryID)+"';";
             // With no connection nLabelID stays 0 and the method reports that the category does
             // not exist.
             if (this.m_DB.SqlConnect != null)
@@ -387,7 +385,7 @@ namespace DORVAVIA
                 }
                 if (resCategory.Success)
                 {
-                    szSql = "Delete From Category Where CategoryID like '%" + EscapeSql(szCategoryID.ToString()) + "%' And LabelID = '" + nLabelID.ToString() + "';";
+                    szSql = "Delete From Category Where CategoryID = '" + EscapeSql(szCategoryID.ToString()) + "' And LabelID = '" + nLabelID.ToString() + "';";
 
                     resCategory = this.m_DB.ExCuteComand(szSql);
                     if (bTransaction)
@@ -416,7 +414,7 @@ namespace DORVAVIA
             }
             else
             {
-                szSql = "Delete From Category Where CategoryID like '%" + EscapeSql(szCategoryID.ToString()) + "%' And LabelID = '" + nLabelID.ToString() + "';";
+                szSql = "Delete From Category Where CategoryID = '" + EscapeSql(szCategoryID.ToString()) + "' And LabelID = '" + nLabelID.ToString() + "';";
 
                 resCategory = this.m_DB.ExCuteComand(szSql);
             }
@@ -986,7 +984,7 @@ namespace DORVAVIA
 
             DateTime nowTime = DateTime.Now;
             nowTime = nowTime.ToUniversalTime();
-            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "' where CategoryID like '%" + EscapeSql(szCategoryID)+"%';";
+            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "' where CategoryID = '" + EscapeSql(szCategoryID)+"';";
             res = this.m_DB.ExCuteComand(szSql);
 
             // The stored UTC time is handed back in local time, matching what the readers return.
@@ -1007,7 +1005,7 @@ namespace DORVAVIA
 
             DateTime nowTime = DateTime.Now;
             nowTime = nowTime.ToUniversalTime();
-            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "' where CategoryID like '%" + EscapeSql(szCategoryID) + "%';";
+            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "' where CategoryID = '" + EscapeSql(szCategoryID) + "';";
             res = this.m_DB.ExCuteComand(szSql);
 
             return res;
@@ -1027,7 +1025,7 @@ namespace DORVAVIA
                 return res;
             }
 
-            string szSql = "Update Category Set ParentID = '"+ EscapeSql(szParentID)+"' , ModifyTime = '"+ System.DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss.fff") + "' Where CategoryID like '%"+EscapeSql(szCategoryID)+"%';";
+            string szSql = "Update Category Set ParentID = '"+ EscapeSql(szParentID)+"' , ModifyTime = '"+ System.DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss.fff") + "' Where CategoryID = '"+EscapeSql(szCategoryID)+"';";
             res = this.m_DB.ExCuteComand(szSql);
 
             return res;

@@ -99,6 +99,7 @@ namespace DORVAVIA
             vCategoryModifyAction = new List<CategoryModifyAction>();
             WSResult rs = new WSResult();
             rs.Success = true;
+            System.Threading.Thread.CurrentThread.CurrentCulture = aCulture;
             return rs;
         }
         public WSResult GetAllCategoryModifyAction(out List<CategoryModifyAction> vCategoryModifyAction)
@@ -213,6 +214,7 @@ namespace DORVAVIA
             String sql = "Delete From CategoryModifyAction Where CategoryID = '" + EscapeSql(CategoryAction.CategoryID) + "';";
             if (m_DB != null)
             {
+                m_DB.BeginTransaction(ref aTransaction);
                 rs = m_DB.ExCuteComand(sql);
                 if (rs.Success) m_DB.EndTransaction(ref aTransaction); else m_DB.Rollback(ref aTransaction);
             }
@@ -238,6 +240,7 @@ namespace DORVAVIA
             String sql = "Delete From CategoryModifyAction";
             if (m_DB != null)
             {
+                m_DB.BeginTransaction(ref aTransaction);
                 rs = m_DB.ExCuteComand(sql);
                 if (rs.Success) m_DB.EndTransaction(ref aTransaction); else m_DB.Rollback(ref aTransaction);
             }

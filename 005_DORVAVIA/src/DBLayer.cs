@@ -191,12 +191,13 @@ namespace DORVAVIA {
                     this.m_DBListHistory.Add(aDB);
 
                     // The DB must already be in m_DBList before this call, because IsDBLabelMatch
-                    // finds it through GetDB(DBid). If the labels do not match, the DB is removed
-                    // from both lists again, but its file is not closed here.
+                    // finds it through GetDB(DBid). If the labels do not match, the file is closed
+                    // and the DB is removed from both lists again.
                     wsResult = this.IsDBLabelMatch(DBid, vDBLabel);
                     if (!wsResult.Success)
                     {
                         // remove current db file failed
+                        aDB.CloseFile();
                         m_DBList.Remove(aDB);
                         this.m_DBListHistory.Remove(aDB);
                         return wsResult;
@@ -1282,7 +1283,7 @@ namespace DORVAVIA {
                 if (bCheckID | bCheckDual)
                 {
                     //Check Recycle CardID Exist, delete card
-                    String szRecycleQuery = "Select * From CardView Where ContactID = '" + EscapeSqlValue(aCard.CardID) + "' and LabelID = '" + ((int)aCard.LabelID).ToString() + "' and bDelete = " + Convert.ToInt32(true).ToString() + "";//bDelete = 1
+                    String szRecycleQuery = "Select count(*) From CardView Where ContactID = '" + EscapeSqlValue(aCard.CardID) + "' and LabelID = '" + ((int)aCard.LabelID).ToString() + "' and bDelete = " + Convert.ToInt32(true).ToString() + "";//bDelete = 1
                     QueryCondiction query_Recycle = new QueryCondiction(szRecycleQuery);
                     int number_Recycle = 0;
                     aDB.GetCardNumber(query_Recycle, ref number_Recycle);

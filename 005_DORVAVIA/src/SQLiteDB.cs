@@ -1464,6 +1464,7 @@ namespace DORVAVIA
                     m_QueryPool.Add(aSearch);
                     aSearch.start();
                 }
+                aResult.Success = true;
             }
             else
             {
@@ -1489,6 +1490,7 @@ namespace DORVAVIA
                     m_QueryPool.Add(aSearch);
                     aSearch.start();
                 }
+                aResult.Success = true;
             }
             else
             {
@@ -1905,26 +1907,25 @@ namespace DORVAVIA
                             sPath += '\\';
                         }
                     }
-                    // Only InvalidOperationException is caught here. A missing script file raises
-                    // a different exception type, which is not caught here.
                     SqlStream = new StreamReader(sPath + "WCSQL.sql");
                     WSLog.WriteLog(m_enviObj, "SQLiteDB", LOG_LEVEL.VERBOSE, sPath + "WCSQL.sql");
                 }
-                catch (InvalidOperationException ex)
+                catch (Exception ex)
                 {
                     aResult.RetMsg = ex.Message;
                     aResult.Success = false;
                     aResult.RetCode = (int)RESULT_CODE.GENERAL_ERROR;
+                    RemoveUnfinishedFile(sqlDB, DBFileName);
                     return aResult;
                 }
                 String line;
                 String command = "";
-                // Lines are joined without separators until a line contains ';'. The whole buffer
-                // then runs as one statement. A ';' inside a string literal or a comment would
-                // split a statement early.
+                // Lines are joined until a line contains ';'. The whole buffer then runs as one
+                // statement. A ';' inside a string literal or a comment would split a statement
+                // early.
                 while ((line = SqlStream.ReadLine()) != null)
                 {
-                    command += line;
+                    command += line + "\n";
 
                     //Sql分行，以;為標記
                     if (line.Contains(";"))
@@ -1938,11 +1939,12 @@ namespace DORVAVIA
                                 // after the last ';' in the file is never run.
                                 command = "";
                             }
-                            catch (InvalidOperationException ex)
+                            catch (Exception ex)
                             {
                                 aResult.RetMsg = ex.Message;
                                 aResult.RetCode = (int)RESULT_CODE.GENERAL_ERROR;
                                 aResult.Success = false;
+                                RemoveUnfinishedFile(sqlDB, DBFileName);
                                 return aResult;
                             }
                         }
@@ -1954,7 +1956,7 @@ namespace DORVAVIA
                 //set db version
                 if (dbType == WCCategoryType.Multi_Layer)
                 {
-                    SetDataBaseVersion(DBVersion.VERSION2_1.ToString());
+                    SetDataBaseVersion("2.10");
                 }
                 // The connection is closed and cleared after creation. Callers must still call
                 // OpenFile to use the new database.
@@ -1971,6 +1973,17 @@ namespace DORVAVIA
 
             WSLog.WriteLog(m_enviObj, "SQLiteDB", LOG_LEVEL.VERBOSE, "CreateFile...done");
             return aResult;
+        }
+
+        /// <summary>
+        /// Closes and deletes a file whose schema could not be built, so that the next CreateFile
+        /// makes it again instead of taking it for a database.
+        /// </summary>
+        private void RemoveUnfinishedFile(SQLiteConnection sqlDB, String szFileName)
+        {
+            sqlDB.Dispose();
+            m_SqlConnect = null;
+            File.Delete(szFileName);
         }
 
         /// <summary>
@@ -2098,10 +2111,9 @@ namespace DORVAVIA
         }
 
         /// <summary>
-        /// Opens an existing database file and makes it this object's current connection. The
-        /// connection is stored and the path is recorded before Open is called, so both stay set
-        /// even when Open throws. A read-only file attribute still opens, but the result carries
-        /// READ_ONLY_DB and bReadOnly becomes true.
+        /// Opens an existing database file and makes it this object's current connection; a
+        /// connection that fails to open is dropped. A read-only file attribute still opens, but
+        /// the result carries READ_ONLY_DB and bReadOnly becomes true.
         /// </summary>
         public WSResult OpenFile(String szFileName, String strPWD = null)
         {
@@ -2195,8 +2207,11 @@ namespace DORVAVIA
                 catch (SQLiteException ex)
                 {
                     m_bConnected = false;
-                    // Error code 26 is reported to callers as SQL_BUSY. Every other SQLite error
-                    // on open is reported as NO_CONNECTION_DB.
+                    sqlDB.Dispose();
+                    m_SqlConnect = null;
+                    // Error code 26 (SQLITE_NOTADB: not a database, or a wrong password) is
+                    // reported as SQL_BUSY. Every other SQLite error on open is reported as
+                    // NO_CONNECTION_DB.
                     if (ex.ErrorCode == 26)
                     {
                         aResult.RetCode = (int)RESULT_CODE.SQL_BUSY;
@@ -2261,10 +2276,10 @@ namespace DORVAVIA
                     // their file handles before the rename test below.
                     GC.Collect();
 
-                    // The dated name is built from the path up to the first ".db". For example,
+                    // The dated name is built from the path up to its extension. For example,
                     // "cards.db" becomes "cards20240101.db". If that name exists, "(1)", "(2)" and
                     // so on are appended, and those names have no ".db" suffix.
-                    int i = m_DBPath.IndexOf(".db");
+                    int i = m_DBPath.Length - Path.GetExtension(m_DBPath).Length;
                     String NewPath = m_DBPath.Remove(i) + String.Format("{0:yyyyMMdd}", DateTime.Now) + ".db";
                     int j = 1;
                     while (File.Exists(NewPath))

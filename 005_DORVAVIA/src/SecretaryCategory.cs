@@ -249,7 +249,7 @@ namespace DORVAVIA
             DateTime ModifyTime = DateTime.UtcNow;
             string CmdText = "Update SecretaryCategory Set CategoryName = '" + szCategoryName.Replace("'", "''")
                 + "' , ModifyTime = '" + GetDateTimeNow2Formte(ModifyTime)
-                + "' where CategoryID like '%" + EscapeQuote(szCategoryID) + "%';";
+                + "' where CategoryID = '" + EscapeQuote(szCategoryID) + "';";
             WSR = m_DB.ExCuteComand(CmdText);
             outTime = ModifyTime.ToLocalTime();
             return WSR;
@@ -267,7 +267,7 @@ namespace DORVAVIA
             DateTime ModifyTime = DateTime.UtcNow;
             string CmdText = "Update SecretaryCategory Set CategoryName = '" + szCategoryName.Replace("'", "''")
                 + "' , ModifyTime = '" + GetDateTimeNow2Formte(ModifyTime)
-                + "' where CategoryID like '%" + EscapeQuote(szCategoryID) + "%';";
+                + "' where CategoryID = '" + EscapeQuote(szCategoryID) + "';";
             WSR = m_DB.ExCuteComand(CmdText);
             return WSR;
         }
@@ -284,7 +284,7 @@ namespace DORVAVIA
             // Only ParentID and ModifyTime change. The new parent is not checked for existence
             // here.
             string CmdText = "Update SecretaryCategory Set ParentID = '" + EscapeQuote(szParentID) + "' , ModifyTime = '"
-                + GetDateTimeNow2Formte(DateTime.UtcNow) + "' Where CategoryID like '%" + EscapeQuote(szCategoryID) + "%';";
+                + GetDateTimeNow2Formte(DateTime.UtcNow) + "' Where CategoryID = '" + EscapeQuote(szCategoryID) + "';";
             WSR = m_DB.ExCuteComand(CmdText);
             return WSR;
         }
@@ -344,7 +344,7 @@ namespace DORVAVIA
                 // the delete.
                 if (WSR.Success)
                 {
-                    CmdText = "Delete From SecretaryCategory Where CategoryID like '%" + EscapeQuote(szCategoryID.ToString()) + "%'" +
+                    CmdText = "Delete From SecretaryCategory Where CategoryID = '" + EscapeQuote(szCategoryID.ToString()) + "'" +
                         " And LabelID = '" + LabelID.ToString() + "';";
                     WSR = m_DB.ExCuteComand(CmdText);
                     if (bTransaction)
@@ -370,7 +370,7 @@ namespace DORVAVIA
             }
             else
             {
-                CmdText = "Delete From SecretaryCategory Where CategoryID like '%" + EscapeQuote(szCategoryID.ToString()) + "%'" +
+                CmdText = "Delete From SecretaryCategory Where CategoryID = '" + EscapeQuote(szCategoryID.ToString()) + "'" +
                     " And LabelID = '" + LabelID.ToString() + "';";
                 WSR = m_DB.ExCuteComand(CmdText);
             }
@@ -413,7 +413,7 @@ namespace DORVAVIA
             int nCateID = 0;
             // The LabelID of the category is looked up first and then used for both the card query
             // and the delete. If several rows match, the first row read decides.
-            String CmdText = "Select LabelID From SecretaryCategory Where CategoryID like '%" + EscapeQuote(szCategoryID) + "%';";
+            String CmdText = "Select LabelID From SecretaryCategory Where CategoryID = '" + EscapeQuote(szCategoryID) + "';";
             if (m_DB.SqlConnect != null)
             {
                 using (SQLiteCommand aCommand = new SQLiteCommand(CmdText, m_DB.SqlConnect))
@@ -472,7 +472,7 @@ namespace DORVAVIA
                 }
                 if (WSR.Success)
                 {
-                    CmdText = "Delete From SecretaryCategory Where CategoryID like '%" + EscapeQuote(szCategoryID.ToString()) + "%'" +
+                    CmdText = "Delete From SecretaryCategory Where CategoryID = '" + EscapeQuote(szCategoryID.ToString()) + "'" +
                         " And LabelID = '" + nCateID.ToString() + "';";
                     WSR = m_DB.ExCuteComand(CmdText);
                     if (bTransaction)
@@ -498,7 +498,7 @@ namespace DORVAVIA
             }
             else
             {
-                CmdText = "Delete From SecretaryCategory Where CategoryID like '%" + EscapeQuote(szCategoryID.ToString()) + "%'" +
+                CmdText = "Delete From SecretaryCategory Where CategoryID = '" + EscapeQuote(szCategoryID.ToString()) + "'" +
                     " And LabelID = '" + nCateID.ToString() + "';";
                 WSR = m_DB.ExCuteComand(CmdText);
             }

@@ -185,8 +185,8 @@ namespace DORVAVIA
             {
                 // The returned result is that of the insert itself, not of ending or rolling back
                 // the transaction.
+                m_DB.BeginTransaction(ref vTran);
                 RetVal = m_DB.ExCuteComand(comm);
-                  
 
                 if (RetVal.Success == true)
                     m_DB.EndTransaction(ref vTran);
@@ -243,12 +243,8 @@ namespace DORVAVIA
                                     {
                                         vSecr.CategoryID = record["CategoryID"].ToString();
                                         vSecr.ContactID = record["ContactID"].ToString();
-                                        // These direct casts need LabelID to come back as a boxed
-                                        // Int32 and bDel as a Boolean. A DBNull or any other
-                                        // stored type throws InvalidCastException and ends the
-                                        // whole read.
-                                        vSecr.LabelID = (int)record["LabelID"];
-                                        vSecr.bDel = (Boolean)record["bDel"];
+                                        vSecr.LabelID = Convert.ToInt32(record["LabelID"]);
+                                        vSecr.bDel = (Boolean)record["bDelete"];
 
                                         vSecretaryContact.Add(vSecr);
                                     }
@@ -259,6 +255,7 @@ namespace DORVAVIA
                                 // and disposing the DataSet leaves the returned list intact.
                                 myDataSet.Clear();
                                 myDataSet.Dispose();
+                                RetVal.Success = true;
                             }
                         }
                         else
@@ -340,8 +337,8 @@ namespace DORVAVIA
                                     {
                                         vSecr.CategoryID = record["CategoryID"].ToString();
                                         vSecr.ContactID = record["ContactID"].ToString();
-                                        vSecr.LabelID = (int)record["LabelID"];
-                                        vSecr.bDel = (Boolean)record["bDel"];
+                                        vSecr.LabelID = Convert.ToInt32(record["LabelID"]);
+                                        vSecr.bDel = (Boolean)record["bDelete"];
 
                                         vSecretaryContact.Add(vSecr);
                                     }
@@ -350,6 +347,7 @@ namespace DORVAVIA
 
                                 myDataSet.Clear();
                                 myDataSet.Dispose();
+                                RetVal.Success = true;
                             }
                         }
                         else

@@ -892,8 +892,6 @@ namespace DORVAVIA
                     retVal.RetMsg = "Card is invaild";
                     retVal.RetCode = 18;
 
-                    m_mut.ReleaseMutex();
-
                     return retVal;
                 }
 
@@ -902,8 +900,6 @@ namespace DORVAVIA
                     retVal.Success = false;
                     retVal.RetMsg = "Card is invaild";
                     retVal.RetCode = 18;
-
-                    m_mut.ReleaseMutex();
 
                     return retVal;
                 }
@@ -933,7 +929,6 @@ namespace DORVAVIA
                     }
                     else
                     {
-                        m_mut.ReleaseMutex();
                         return retVal;
                     }
 
@@ -946,8 +941,6 @@ namespace DORVAVIA
                     retVal.Success = false;
                     retVal.RetMsg = "Card is invalid";
                     retVal.RetCode = 18;
-
-                    m_mut.ReleaseMutex();
 
                     return retVal;
                 }
@@ -1023,8 +1016,8 @@ namespace DORVAVIA
 
                         foreach (WCFieldID fid in fidList)
                         {
-                            if (fid != WCFieldID.Crt_Time || fid != WCFieldID.WCFID_DELTIME ||
-                                fid != WCFieldID.WCFID_PHOTO || fid != WCFieldID.WCFID_BARCODE ||
+                            if (fid != WCFieldID.Crt_Time && fid != WCFieldID.WCFID_DELTIME &&
+                                fid != WCFieldID.WCFID_PHOTO && fid != WCFieldID.WCFID_BARCODE &&
                                 fid != WCFieldID.WCFID_SIGN)
                             {
                                 Fields myField = new Fields(null);
@@ -1092,7 +1085,7 @@ namespace DORVAVIA
 
                         foreach (WCFieldID fid in fidList)
                         {
-                            if (fid != WCFieldID.Crt_Time || fid != WCFieldID.WCFID_DELTIME)
+                            if (fid != WCFieldID.Crt_Time && fid != WCFieldID.WCFID_DELTIME)
                             {
                                 Fields myField = new Fields(null);
                                 myField.ContactID = aCard.m_Card.CardID.ToString();

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Windows;
+using DORVAVIA;
+using WSBUtility;
 
 namespace WSAMain
 {
@@ -9,9 +11,21 @@ namespace WSAMain
     /// </summary>
     public partial class App : Application
     {
+        /// <summary>
+        /// The open card database and its ID in CardDB.
+        /// </summary>
+        public DBLayer CardDB { get; private set; }
+        public Guid CardDBID { get; private set; }
+
         protected override void OnStartup(StartupEventArgs e)
         {
-            KernelStart.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Cards"));
+            EnviObj env = KernelStart.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Cards"));
+            CardDB = new DBLayer(env);
+            Guid id;
+            WSResult opened = CardDatabaseStart.Open(CardDB, env.ProjectPath, out id);
+            if (!opened.Success)
+                WSLog.WriteLog(env, "App", LOG_LEVEL.ERROR, "The card database did not open: " + opened.RetMsg);
+            CardDBID = id;
             base.OnStartup(e);
         }
     }
