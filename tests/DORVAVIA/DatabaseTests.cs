@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using DORVAVIA;
 using WSBKernel;
 using Xunit;
 using Tests.WSBKernel;
+using WSAMain;
 using static Tests.DORVAVIA.CardDatabase;
 
 namespace Tests.DORVAVIA
@@ -38,7 +38,7 @@ namespace Tests.DORVAVIA
             Guid closedID = db.ID;
             Assert.True(db.Layer.CloseDB(db.ID));
             Assert.False(db.Layer.IsDBConnected(closedID));
-            Assert.True(WSAMain.CardDatabaseStart.Open(db.Layer, db.Folder, out db.ID).Success);
+            Assert.True(CardDatabaseStart.Open(db.Layer, db.Folder, out db.ID).Success);
             Assert.True(db.Layer.IsDBConnected(db.ID));
             Assert.Equal(1, db.Count(Root));
             Guid again;
@@ -164,7 +164,7 @@ namespace Tests.DORVAVIA
             List<WSCard> cards = new List<WSCard> { KernelFixture.NewCard("Ann", "Lee", "Acme"), KernelFixture.NewCard("Bob", "Lee", "Bolt") };
             cards.ForEach(c => c.LabelID = WCLabelID.LABEL_LOCAL);
             List<float> percents = new List<float>();
-            System.Threading.ManualResetEvent added = new System.Threading.ManualResetEvent(false);
+            var added = new System.Threading.ManualResetEvent(false);
             Guid commandID;
             Assert.True(db.Layer.AddCard(db.ID, cards, (Guid id, ref WSCard card, SQLCommandState state, float percent) =>
             {
