@@ -172,7 +172,7 @@ namespace WSAListView
         // call fails.
         WSSystem.GetSystem().GetGlobalObj().CardCollection.iCurrentWebPage = iPage;
         System.Threading.Thread.Sleep(1);
-        WSCard testCard = new WSCard(CARD_USE_FOR.kCard_MyPublicContact);
+        WSCard testCard = new WSCard(CARD_USE_FOR.WSCARD_USE_FOR_COMPANY);
         WAGetSharedContactsConfig getSharedConfig = new WAGetSharedContactsConfig();
         // A single space in the category ID or owner ID is treated as empty.
         getSharedConfig.CategoryID = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID == " " ? "" : WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID;
@@ -287,7 +287,7 @@ namespace WSAListView
       try
       {
         DateRange dateRange = (DateRange)e.Argument;
-        WSCard testCard = new WSCard(CARD_USE_FOR.kCard_MyPublicContact);
+        WSCard testCard = new WSCard(CARD_USE_FOR.WSCARD_USE_FOR_COMPANY);
         WAGetSharedContactsConfig getSharedConfig = new WAGetSharedContactsConfig();
         getSharedConfig.accountGuid = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().OwnerID == " " ? "" : WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().OwnerID ;
         getSharedConfig.CategoryID = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID == " " ? "" : WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID ;

@@ -530,10 +530,10 @@ namespace WSACategory
             // DefaultSort order.
             switch (WSSystem.GetSystem().GetProduct().UILanguage)
             {
-                case WCUI_CharSet.WC_GB2312CHARSET:
-                case WCUI_CharSet.WC_BIG5CHARSET:
-                case WCUI_CharSet.WSJPCHARSET:
-                case WCUI_CharSet.WCKOREANCHARSET:
+                case WCUI_CharSet.CHINESE_SC:
+                case WCUI_CharSet.CHINESE_TC:
+                case WCUI_CharSet.JAPANESE:
+                case WCUI_CharSet.KOREAN:
                     foreach (Category c in cateBtnListAsia)
                     {
                         m_Category_Tmp.Add(c);

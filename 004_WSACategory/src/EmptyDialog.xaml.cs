@@ -92,7 +92,7 @@ namespace WSACategory
                     WSSystem.GetSystem().GetDB().SetQueryLabelID(label);
 
                     List<WSCard> cards;
-                    WSField field = new WSField(WCFieldID.CARD_MAIN_FIELD_CATEGORYIDS, m_CategoryID);
+                    WSField field = new WSField(WCFieldID.CategoryID, m_CategoryID);
                     // Matches cards whose category IDs field is LIKE m_CategoryID, within the
                     // current label.
                     QueryCondiction t1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.LIKE, false);
@@ -117,7 +117,7 @@ namespace WSACategory
                             // The arithmetic is integer before the double is assigned: card 1 of 3
                             // gives 33, and card 3 of 3 gives 100.
                             double percentage = (i + 1) * 100 / cards.Count;
-                            ret = WSSystem.GetSystem().GetDB().DeleteCard(projectID, cards[i], false, false);
+                            ret = WSSystem.GetSystem().GetDB().DeleteCard(projectID, cards[i], false);
                             // The first failed delete stops the loop, and the cards after it are
                             // left in place.
                             if (!ret.Success)
@@ -130,8 +130,8 @@ namespace WSACategory
                                 // Marks the card as deleted for the next sync.
                                 CardModifyAction action = new CardModifyAction(null, null);
                                 action.ContactID = cards[i].CardID;
-                                action.Action = SyncAction.DELETE;
-                                action.IsUpload = UploadType.DELETE;
+                                action.Action = SyncAction.AD_DELETE;
+                                action.IsUpload = UploadType.UNUPLOADED;
                                 ret = WSSystem.GetSystem().GetDB().ChangeSyncCard(projectID, action);
                             }
                             worker.ReportProgress((int)percentage, i);

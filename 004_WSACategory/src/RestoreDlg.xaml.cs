@@ -85,7 +85,7 @@ namespace WSACategory
                     // the same shared DB object.
                     WSSystem.GetSystem().GetDB().InitialQueryCondiction();
                     WSSystem.GetSystem().GetDB().SetQueryLabelID(theLabelID);
-                    WSField theWSField = new WSField(WCFieldID.WS_CARD_FIELDID_MARKED,
+                    WSField theWSField = new WSField(WCFieldID.CategoryID,
                         WCSpecCategory.ConvertID2String((WCSpecCate)WCUIDDefine.DEF_UI_PLUGIN_SPECIAL_ID));
                     QueryCondiction theCondiction1
                         = WSSystem.GetSystem().GetDB().SetQueryCondiction(theWSField, Compare_Condiction.EQUAL, false);

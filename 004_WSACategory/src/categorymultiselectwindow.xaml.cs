@@ -443,7 +443,7 @@ namespace WSACategory
                         }
                         else
                         {
-                            WSResult res = WSSystem.GetSystem().GetDB().ModifyCardCategory(dbID, aCard, true);
+                            WSResult res = WSSystem.GetSystem().GetDB().ModifyCardCategory(dbID, aCard);
                             if (res.Success == false)
                                 WriteLog(LOG_LEVEL.WARN, "Save category failed: " + res.RetMsg);
                         }

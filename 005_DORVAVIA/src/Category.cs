@@ -22,6 +22,10 @@ namespace DORVAVIA
         private int m_LabelID;
         public DateTime CreateTime;
         public DateTime ModifyTime;
+        /// <summary>
+        /// The place in the user's order of the categories; -1 when none is set.
+        /// </summary>
+        public int Sequence { get; set; } = -1;
 
         private SQLiteDB m_DB;
         private EnviObj m_enviObj;

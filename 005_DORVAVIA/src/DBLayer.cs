@@ -1678,6 +1678,14 @@ namespace DORVAVIA {
             return wsResult;
         }
 
+        /// <summary>
+        /// Records a change of a card in the change log that the next sync reads.
+        /// </summary>
+        public WSResult ChangeSyncCard(Guid DBid, CardModifyAction SyncCard)
+        {
+            return new CardModifyAction(GetDB(DBid), m_EnviObj).AddCardModifyAction(SyncCard);
+        }
+
         //
         // 摘要:
         // 將回收桶中聯絡人進行「回復到」作業功能

@@ -1548,6 +1548,17 @@ namespace DORVAVIA
         {
             return m_Category.GetAllCategory(out vCategory);
         }
+        /// <summary>
+        /// The categories keyed by their ID.
+        /// </summary>
+        public WSResult GetAllCategory(ref Dictionary<string, Category> vCategory)
+        {
+            WSResult aResult = m_Category.GetAllCategory(out List<Category> vList);
+            vCategory = vList == null ? null : new Dictionary<string, Category>();
+            foreach (Category c in vList ?? new List<Category>())
+                vCategory[c.CategoryID] = c;
+            return aResult;
+        }
         public WSResult SetCategoryName(int LabelID, String szCategoryID, String szCategoryName)
         {
             return m_Category.SetCategoryName(LabelID, szCategoryID, szCategoryName);

@@ -51,6 +51,8 @@ namespace DORVAVIA
         COMMAND_START,
         COMMAND_NOT_FINISH,
         COMMAND_FINISH,
-        COMMAND_SUSPEND
+        COMMAND_SUSPEND,
+        // A page of the web card list was chosen: its cards are to be loaded.
+        GO_TO_PAGE
     }
 }
