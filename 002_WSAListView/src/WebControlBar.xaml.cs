@@ -424,13 +424,14 @@ namespace WSAListView
     }
 
     /// <summary>
-    /// Subscribes to page updates and fills the page-size and date-range combos. The size items sit
-    /// at index 0 to 3, so 50 is the default.
+    /// Subscribes to page updates, once however often it loads, and fills the page-size and
+    /// date-range combos. The size items sit at index 0 to 3, so 50 is the default.
     /// </summary>
     private void WebControlBar_Loaded(object sender, RoutedEventArgs e)
     {
             if (WSBSystem.WSSystem.GetSystem() != null)
             {
+                WSBSystem.WSSystem.GetSystem().GetEvent().OnUpdatePage -= new WSBSystem.WSEvent.EventUpdatePage(WebControlBar_OnUpdatePage);
                 WSBSystem.WSSystem.GetSystem().GetEvent().OnUpdatePage += new WSBSystem.WSEvent.EventUpdatePage(WebControlBar_OnUpdatePage);
 
                 //init pageshow items

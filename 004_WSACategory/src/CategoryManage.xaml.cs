@@ -204,6 +204,7 @@ namespace WSACategory
             m_bRtnOK = true;
             if (WSSystem.GetSystem() != null)
             {
+                SaveDBCategory();
                 // Sequence values must be set before the list goes to SetLocalCategory, so that
                 // the card collection receives the new order along with the objects.
                 SetCategorySeq();                
@@ -519,11 +520,13 @@ namespace WSACategory
             DefaultSort(ref cateBtnListNonAsia);
 
             m_Category_Tmp.Clear();
-            m_Category_Tmp.Add(FirstAsia);
-            m_Category_Tmp.Add(LastAsia);
             ContactListBox.Items.Clear();
-            ContactListBox.Items.Add(FirstAsia);
-            ContactListBox.Items.Add(LastAsia);
+            // Either may be missing from the list.
+            foreach (Category c in new[] { FirstAsia, LastAsia }.Where(x => x != null))
+            {
+                m_Category_Tmp.Add(c);
+                ContactListBox.Items.Add(c);
+            }
 
             // With a Chinese, Japanese or Korean interface, Asian-script names come before the
             // others. For any other UI language the Latin group comes first. Each group is in
@@ -699,8 +702,8 @@ namespace WSACategory
                     Guid projectDBID = WSSystem.GetSystem().GetCurrProject().DBID;
                     List<Category> cateCmd = new List<Category>();
                     cateCmd.Clear();
-                    // An edit is carried out as a delete followed by a re-add under the same ID.
-                    // Default categories are never re-added.
+                    // An edit renames the category where it stands, so its cards keep it. Default
+                    // categories are never added.
                     foreach (KeyValuePair<Category, CategoryAction> obj in m_EditCategory)
                     {
                         if (obj.Value == CategoryAction.ACT_ADD)
@@ -713,8 +716,7 @@ namespace WSACategory
                         }
                         else //edit
                         {
-                            WSSystem.GetSystem().GetDB().GetDB(projectDBID).DeleteCategory(obj.Key.CategoryID);
-                            cateCmd.Add(obj.Key);
+                            WSSystem.GetSystem().GetDB().SetCategoryName(projectDBID, obj.Key.LabelID, obj.Key.CategoryID, obj.Key.CategoryName);
                         }
                     }
 

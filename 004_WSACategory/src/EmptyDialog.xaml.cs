@@ -19,6 +19,7 @@ namespace WSACategory
     public partial class EmptyDialog : Window
     {
         private int m_Count = 0;
+        private bool m_bTransaction = false;
         private BackgroundWorker backgroundWorker;
         private string m_CategoryID;
 
@@ -55,12 +56,13 @@ namespace WSACategory
         }
 
         /// <summary>
-        /// Runs on every finish, including cancel. It ends the transaction before refreshing
-        /// category counts and closing.
+        /// Runs on every finish, including cancel. It ends the transaction, if one was begun, before
+        /// refreshing category counts and closing.
         /// </summary>
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
+            if (m_bTransaction)
+                WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
 
             WSSystem.GetSystem().GetEvent().NotifyUpdateAllCategoryNumber(sender, e);
 
@@ -99,10 +101,10 @@ namespace WSACategory
                     QueryCondiction t2 = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(t1, false);
 
                     WSResult ret = WSSystem.GetSystem().GetDB().GetCard(projectID, t2, out cards);
-                    this.m_Count = cards.Count;
                     if (ret.Success)
                     {
-                        WSSystem.GetSystem().GetDB().BeginTransaction(projectID);
+                        this.m_Count = cards.Count;
+                        m_bTransaction = WSSystem.GetSystem().GetDB().BeginTransaction(projectID).Success;
                         // An empty result skips the loop, so the percentage below never divides by
                         // zero.
                         for (int i = 0; i < cards.Count; i++)

@@ -18,6 +18,7 @@ namespace WSACategory
         BackgroundWorker backgroundWorker;
         int m_Count = 0;
         bool bActivated = false;
+        bool bTransaction = false;
         /// <summary>
         /// The worker is only wired up here. It is started from OnActivated.
         /// </summary>
@@ -46,11 +47,12 @@ namespace WSACategory
 
         /// <summary>
         /// This runs after a normal finish, a cancel, a failed restore or an empty result. So the
-        /// transaction end, the refreshes and Close happen on every path.
+        /// refreshes and Close happen on every path, and the transaction ends if one was begun.
         /// </summary>
         void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
+            if (bTransaction)
+                WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
 
             WSSystem.GetSystem().GetEvent().NotifyUpdateAllCategoryNumber(sender, e);
             WSSystem.GetSystem().GetEvent().NotifyListViewReloadData(null);
@@ -60,10 +62,11 @@ namespace WSACategory
 
         void backgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // ProgressPercentage carries the number of cards done, not a percentage. The 3rd of 10
-            // cards shows "( 3 / 10 )".
+            // ProgressPercentage carries the number of cards done, not a percentage, so the bar
+            // runs to the card count. The 3rd of 10 cards shows "( 3 / 10 )".
             if (e.ProgressPercentage > 0)
             {
+                theProgressControl.theProgress.Maximum = m_Count;
                 theProgressControl.theProgress.Value = e.ProgressPercentage;
                 theProgressControl.theStatus.Content = "( " + e.ProgressPercentage.ToString() + " / " + m_Count.ToString() + " )";
             }
@@ -99,7 +102,7 @@ namespace WSACategory
                             m_Count = theWSCardList.Count();
                             int counter = 0;
                             // We need bigTime for a performance boost.
-                            WSSystem.GetSystem().GetDB().BeginTransaction(ProjectID);
+                            bTransaction = WSSystem.GetSystem().GetDB().BeginTransaction(ProjectID).Success;
                             foreach (WSCard theCard in theWSCardList)
                             {
                                 // Incremented before the cancel check, so it is the 1-based

@@ -32,7 +32,6 @@ namespace WSBSystem
         public event EventGetCard OnGetCard;
         public event EventHandler OnUpdateAllCategoryNumber;
         public event Action<string> OnListViewReloadData;
-        public event Action<object> OnWebPageChange;
         public event Action<int> OnSetSelectCategoryModeIndex;
 
         public void NotifyShowLoadingIcon(object sender, Visibility visibility, string caller)
@@ -63,9 +62,12 @@ namespace WSBSystem
             OnListViewReloadData?.Invoke(cardID);
         }
 
+        /// <summary>
+        /// A page of the web cards was loaded: the page bar updates.
+        /// </summary>
         public void NotifyWebPageChange(object sender)
         {
-            OnWebPageChange?.Invoke(sender);
+            OnUpdatePage?.Invoke(sender, EventArgs.Empty);
         }
 
         public void NotifySetSelectCategoryModeIndex(int index)

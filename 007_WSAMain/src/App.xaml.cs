@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Windows;
+using WSBSystem;
+using WSBUtility;
 
 namespace WSAMain
 {
@@ -11,7 +13,8 @@ namespace WSAMain
     {
         protected override void OnStartup(StartupEventArgs e)
         {
-            KernelStart.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Cards"));
+            EnviObj env = KernelStart.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Cards"));
+            new WSSystem(env);
             base.OnStartup(e);
         }
     }
