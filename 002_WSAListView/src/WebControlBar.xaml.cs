@@ -172,7 +172,7 @@ namespace WSAListView
         // call fails.
         WSSystem.GetSystem().GetGlobalObj().CardCollection.iCurrentWebPage = iPage;
         System.Threading.Thread.Sleep(1);
-        WSCard testCard = new WSCard(CARD_USE_FOR.kCard_MyPublicContact);
+        WSCard testCard = new WSCard(CARD_USE_FOR.WSCARD_USE_FOR_COMPANY);
         WAGetSharedContactsConfig getSharedConfig = new WAGetSharedContactsConfig();
         // A single space in the category ID or owner ID is treated as empty.
         getSharedConfig.CategoryID = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID == " " ? "" : WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID;
@@ -287,7 +287,7 @@ namespace WSAListView
       try
       {
         DateRange dateRange = (DateRange)e.Argument;
-        WSCard testCard = new WSCard(CARD_USE_FOR.kCard_MyPublicContact);
+        WSCard testCard = new WSCard(CARD_USE_FOR.WSCARD_USE_FOR_COMPANY);
         WAGetSharedContactsConfig getSharedConfig = new WAGetSharedContactsConfig();
         getSharedConfig.accountGuid = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().OwnerID == " " ? "" : WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().OwnerID ;
         getSharedConfig.CategoryID = WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID == " " ? "" : WSBSystem.WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID ;
@@ -424,13 +424,14 @@ namespace WSAListView
     }
 
     /// <summary>
-    /// Subscribes to page updates and fills the page-size and date-range combos. The size items sit
-    /// at index 0 to 3, so 50 is the default.
+    /// Subscribes to page updates, once however often it loads, and fills the page-size and
+    /// date-range combos. The size items sit at index 0 to 3, so 50 is the default.
     /// </summary>
     private void WebControlBar_Loaded(object sender, RoutedEventArgs e)
     {
             if (WSBSystem.WSSystem.GetSystem() != null)
             {
+                WSBSystem.WSSystem.GetSystem().GetEvent().OnUpdatePage -= new WSBSystem.WSEvent.EventUpdatePage(WebControlBar_OnUpdatePage);
                 WSBSystem.WSSystem.GetSystem().GetEvent().OnUpdatePage += new WSBSystem.WSEvent.EventUpdatePage(WebControlBar_OnUpdatePage);
 
                 //init pageshow items

@@ -19,6 +19,7 @@ namespace WSACategory
     public partial class EmptyDialog : Window
     {
         private int m_Count = 0;
+        private bool m_bTransaction = false;
         private BackgroundWorker backgroundWorker;
         private string m_CategoryID;
 
@@ -55,12 +56,13 @@ namespace WSACategory
         }
 
         /// <summary>
-        /// Runs on every finish, including cancel. It ends the transaction before refreshing
-        /// category counts and closing.
+        /// Runs on every finish, including cancel. It ends the transaction, if one was begun, before
+        /// refreshing category counts and closing.
         /// </summary>
         private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
+            if (m_bTransaction)
+                WSSystem.GetSystem().GetDB().EndTransaction(WSSystem.GetSystem().GetCurrProject().DBID);
 
             WSSystem.GetSystem().GetEvent().NotifyUpdateAllCategoryNumber(sender, e);
 
@@ -92,17 +94,17 @@ namespace WSACategory
                     WSSystem.GetSystem().GetDB().SetQueryLabelID(label);
 
                     List<WSCard> cards;
-                    WSField field = new WSField(WCFieldID.CARD_MAIN_FIELD_CATEGORYIDS, m_CategoryID);
+                    WSField field = new WSField(WCFieldID.CategoryID, m_CategoryID);
                     // Matches cards whose category IDs field is LIKE m_CategoryID, within the
                     // current label.
                     QueryCondiction t1 = WSSystem.GetSystem().GetDB().SetQueryCondiction(field, Compare_Condiction.LIKE, false);
                     QueryCondiction t2 = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(t1, false);
 
                     WSResult ret = WSSystem.GetSystem().GetDB().GetCard(projectID, t2, out cards);
-                    this.m_Count = cards.Count;
                     if (ret.Success)
                     {
-                        WSSystem.GetSystem().GetDB().BeginTransaction(projectID);
+                        this.m_Count = cards.Count;
+                        m_bTransaction = WSSystem.GetSystem().GetDB().BeginTransaction(projectID).Success;
                         // An empty result skips the loop, so the percentage below never divides by
                         // zero.
                         for (int i = 0; i < cards.Count; i++)
@@ -117,7 +119,7 @@ namespace WSACategory
                             // The arithmetic is integer before the double is assigned: card 1 of 3
                             // gives 33, and card 3 of 3 gives 100.
                             double percentage = (i + 1) * 100 / cards.Count;
-                            ret = WSSystem.GetSystem().GetDB().DeleteCard(projectID, cards[i], false, false);
+                            ret = WSSystem.GetSystem().GetDB().DeleteCard(projectID, cards[i], false);
                             // The first failed delete stops the loop, and the cards after it are
                             // left in place.
                             if (!ret.Success)
@@ -130,8 +132,8 @@ namespace WSACategory
                                 // Marks the card as deleted for the next sync.
                                 CardModifyAction action = new CardModifyAction(null, null);
                                 action.ContactID = cards[i].CardID;
-                                action.Action = SyncAction.DELETE;
-                                action.IsUpload = UploadType.DELETE;
+                                action.Action = SyncAction.AD_DELETE;
+                                action.IsUpload = UploadType.UNUPLOADED;
                                 ret = WSSystem.GetSystem().GetDB().ChangeSyncCard(projectID, action);
                             }
                             worker.ReportProgress((int)percentage, i);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using DORVAVIA;
+using WSBSystem;
 using WSBUtility;
 
 namespace WSAMain
@@ -11,21 +12,17 @@ namespace WSAMain
     /// </summary>
     public partial class App : Application
     {
-        /// <summary>
-        /// The open card database and its ID in CardDB.
-        /// </summary>
-        public DBLayer CardDB { get; private set; }
-        public Guid CardDBID { get; private set; }
-
         protected override void OnStartup(StartupEventArgs e)
         {
             EnviObj env = KernelStart.Init(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Cards"));
-            CardDB = new DBLayer(env);
+            WSSystem system = new WSSystem(env);
+            DBLayer cardDB = new DBLayer(env);
             Guid id;
-            WSResult opened = CardDatabaseStart.Open(CardDB, env.ProjectPath, out id);
+            WSResult opened = CardDatabaseStart.Open(cardDB, env.ProjectPath, out id);
             if (!opened.Success)
                 WSLog.WriteLog(env, "App", LOG_LEVEL.ERROR, "The card database did not open: " + opened.RetMsg);
-            CardDBID = id;
+            // WSSystem takes the open card database over; the parts reach it through GetDB().
+            system.OpenProject(cardDB, id);
             base.OnStartup(e);
         }
     }
