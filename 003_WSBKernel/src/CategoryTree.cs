@@ -7,14 +7,28 @@ namespace WSBKernel
 {
     /// <summary>
     /// A category as a node of the tree the windows show; IsExpand, IsChecked and Name notify the
-    /// bindings of their changes.
+    /// bindings of their changes, and so do the other properties the tree panel shows.
     /// </summary>
-    public class CTreeNode : INotifyPropertyChanged
+    public partial class CTreeNode : INotifyPropertyChanged
     {
+        /// <summary>
+        /// How a node stands in the tree. The tree's files name the kinds after several versions;
+        /// the names of one kind share its value. Only HideFromUI changes what is shown.
+        /// </summary>
         public enum StickState
         {
-            Empty,
-            SKDT_ALWAYS_LAST,
+            // A node shown as it is.
+            Empty, Show = Empty, Normal = Empty, None = Empty, Folder = Empty, Fixed = Empty, RootNode = Empty, DOWN = Empty,
+            // The Other node.
+            SKDT_ALWAYS_LAST, UP = SKDT_ALWAYS_LAST,
+            // A node that stays in the tree but is not shown.
+            HideFromUI,
+            // A node shown but left out of the data, such as a placeholder child.
+            HideFromData,
+            // The node of the cards in no category.
+            UnsortedOnly, Noclassified = UnsortedOnly,
+            // A folder a secretary made.
+            AUTO, Virtual = AUTO, FolderFromSecretary = AUTO,
         }
 
         private readonly StickState m_State;
@@ -24,6 +38,7 @@ namespace WSBKernel
 
         public CTreeNode(CTreeNode parent, string id, string name, StickState state, bool isChinese = false)
         {
+            Parent = parent;
             ID = id;
             m_Name = name;
             m_State = state;
@@ -34,7 +49,11 @@ namespace WSBKernel
         public string ID { get; set; }
         public bool IsCheckboxAvailable { get; set; } = true;
         public bool IsFormSecretary { get; set; }
-        public bool IsPinned { get; set; }
+        public bool IsPinned
+        {
+            get { return m_bPinned; }
+            set { m_bPinned = value; Notify(nameof(IsPinned)); }
+        }
         public ObservableCollection<CTreeNode> Members { get; private set; } = new ObservableCollection<CTreeNode>();
 
         public string Name
@@ -72,7 +91,7 @@ namespace WSBKernel
     /// <summary>
     /// The category tree: its top nodes, each holding its members.
     /// </summary>
-    public class CategoryTree
+    public partial class CategoryTree
     {
         public ObservableCollection<CTreeNode> RootNodes { get; private set; } = new ObservableCollection<CTreeNode>();
 

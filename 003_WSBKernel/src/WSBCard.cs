@@ -233,7 +233,10 @@ namespace WSBKernel
         CUF_MODIFY_PARTIAL_TO_DB=3,
         CUF_GET_FROM_DB=4,
         CUF_MAIL_SELECT=5,
-        WSCARD_USE_FOR_COMPANY=6
+        WSCARD_USE_FOR_COMPANY=6,
+        // A card moved into a secretary's category; a shared card fetched for the list.
+        CARD_FOR_APPOINTMENT=7,
+        useForMobile=8
 
     }
     public enum COUNTRY_IN_ADDRESS_DISPLAY

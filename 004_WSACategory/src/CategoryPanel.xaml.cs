@@ -1,6 +1,3 @@
-using WSADialogWindow;
-using WSBBoltProtocal;
-using WSBBusinessLogic;
 using WSBGlobal;
 using WSBKernel;
 using WSBSystem;
@@ -18,8 +15,6 @@ using System.Windows.Threading;
 using System.Windows.Markup;
 using System.Collections.ObjectModel;
 using WSABaseUI;
-using static WSADialogWindow.RecentDisplayDlg;
-using WSAUtilityClass;
 using System.Security.Cryptography.X509Certificates;
 namespace WSACategory
 {
@@ -281,11 +276,11 @@ namespace WSACategory
         {
             // m_bGetCardFinish is false while a card query runs and becomes true when the query
             // ends or is broken off.
-            if (e.state == SQLCommandState.SCS_START)
+            if (e.state == SQLCommandState.COMMAND_START)
             {
                 m_bGetCardFinish = false;
             }
-            else if (e.state == SQLCommandState.SCS_BREAK || e.state == SQLCommandState.SCS_END)
+            else if (e.state == SQLCommandState.COMMAND_SUSPEND || e.state == SQLCommandState.COMMAND_FINISH)
             {
                 m_bGetCardFinish = true;
             }

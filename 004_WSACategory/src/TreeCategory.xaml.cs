@@ -15,8 +15,6 @@ using WSAUtilityUI;
 using System.Windows.Markup;
 using static WSBKernel.CTreeNode;
 using WebApiLib;
-using static WebApiLib.GetSharedWithMeCategoryV2Result;
-using static WebApiLib.GetMultiLayerCatListResult;
 using static WebApiLib.CATEGORYTYPE;
 using static WSBSystem.PublicCategoryType;
 using WSABaseUI;
@@ -75,7 +73,7 @@ namespace WSACategory
                         // its guid becomes the ID of the local root node, which is how first-layer
                         // folders are recognised below.
                         var ThisAccountRoot = datastr.data.Find(x => x.categoryType == CATEGORYTYPE.ROOT);
-                        root = new CTreeNode(node, ThisAccountRoot.guid, WSSystem.GetSystem().GetUIString("WSYSTEM.mlg", 33),
+                        CTreeNode root = new CTreeNode(node, ThisAccountRoot.guid, WSSystem.GetSystem().GetUIString("WSYSTEM.mlg", 33),
                             StickState.Folder, isChinese);
                         root.IsBold = true;
                         root.MyColor = Brushes.Purple;
@@ -101,7 +99,7 @@ namespace WSACategory
                                 switch (SCate.categoryType)
                                 {
                                     case CATEGORYTYPE.ROOT:
-                                        defaultAllCount = SCate.Count;
+                                        defaultAllCount = root.Count = SCate.Count;
                                         break;
                                     case CATEGORYTYPE.DEFAULT_ALL:
                                         break;
@@ -580,7 +578,7 @@ namespace WSACategory
                         }
                         else
                         {
-                            WSResult tmpResult2 = WSSystem.GetSystem().GetDB().DeleteCategory(WSSystem.GetSystem().GetCurrProject().DBID, targetNode.ID, true, false);
+                            WSResult tmpResult2 = WSSystem.GetSystem().GetDB().DeleteCategory(WSSystem.GetSystem().GetCurrProject().DBID, targetNode.ID, true);
                             if (tmpResult2.Success)
                             {
                                 if (!myTree.DeleteNode(targetNode)) WriteLog(LOG_LEVEL.ERROR, "Delete tree node fail: " + targetNode.Name);

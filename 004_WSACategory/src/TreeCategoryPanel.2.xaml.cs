@@ -39,9 +39,9 @@ namespace WSACategory
                 var secretaryInfo = WSBSystem.WSSystem.GetSystem().GetGlobalObj().Dictionary_SecretaryInfo;
                 if (secretaryInfo.Count > 0)
                 {
-                    SecretaryInfo info = secretaryInfo[AccountID];
-                    if (info != null)
-                        AccountName = secretaryInfo[AccountID].CategoryName.Replace("To ", "").ToString();
+                    SecretaryInfo info;
+                    if (secretaryInfo.TryGetValue(AccountID, out info) && info != null)
+                        AccountName = info.CategoryName.Replace("To ", "").ToString();
                 }
   
                 // When the account list from the web service has the account, its name replaces
@@ -51,9 +51,9 @@ namespace WSACategory
 
                 if (dictionary.Count > 0)
                 {
-                    UserAccountsData.Datum info = dictionary[AccountID];
-                    if (info != null)
-                        AccountName = dictionary[AccountID].name;
+                    UserAccountsData.Datum info;
+                    if (dictionary.TryGetValue(AccountID, out info) && info != null)
+                        AccountName = info.name;
 
                 }
 
@@ -160,7 +160,7 @@ namespace WSACategory
 
                     CTreeNode FromNode = new CTreeNode(null, ToDefault, RootName, CTreeNode.StickState.AUTO, bUILanguage);
                     int cardCount = 0;
-                    WSBSystem.WSSystem.GetSystem().GetDB().GetCardNumber(gCalendarID, (int)WCLabelID.HadSecretary, ToDefault, ref cardCount, AccountID,true);
+                    WSBSystem.WSSystem.GetSystem().GetDB().GetCardNumber(gCalendarID, (int)WCLabelID.LABEL_SECRETARY, ToDefault, ref cardCount, AccountID,true);
                     FromNode.IsFormSecretary = true;
                     FromNode.IsBold = true;
                     FromNode.Count = cardCount;
@@ -185,6 +185,7 @@ namespace WSACategory
 
                     Action action = () =>
                     {
+                        this.myTree.Clear();
                         this.myTree.RootNodes.Add(FromNode);
                         this.defaultCategories.Clear();
                         loadingIcon.Visibility = Visibility.Hidden;
@@ -216,9 +217,9 @@ namespace WSACategory
             {
                 Guid gCalendarID = WSSystem.GetSystem().GetCurrProject().DBID;
                 WSSystem.GetSystem().GetDB().InitialQueryCondiction();
-                WSField wsFieldCATE = new WSField((int)WCDBFieldIDValue.WCGLOBAL_WCAPPOINTMENT_CATEGORY);
+                WSField wsFieldCATE = new WSField((WCFieldID)WCDBFieldIDValue.WCGLOBAL_WCAPPOINTMENT_CATEGORY);
                 wsFieldCATE.SetStringFromDB(OldCate);
-                QueryCondiction queryCondictionCate = WSSystem.GetSystem().GetDB().SetQueryCondiction(wsFieldCATE, Compare_Condiction.MUST_EQUAL, false);
+                QueryCondiction queryCondictionCate = WSSystem.GetSystem().GetDB().SetQueryCondiction(wsFieldCATE, Compare_Condiction.EQUAL, false);
                 QueryCondiction queryCondictionAll = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(queryCondictionCate, false);
 
                 List<WSCard> cards = new List<WSCard>();
@@ -248,7 +249,7 @@ namespace WSACategory
                         }
                         item.Category.AddCate(newCate.ID, newCate.Name);
                         item.UserFor = CARD_USE_FOR.CARD_FOR_APPOINTMENT;
-                        item.LabelID = WCLabelID.HadSecretary;
+                        item.LabelID = WCLabelID.LABEL_SECRETARY;
                         item.Category.AddCate(SecretaryDefaultCate.defaultCate.Account.ID, SecretaryDefaultCate.defaultCate.Account.Name);
                         item.Category.AddCate(newCate.ID, newCate.Name);
                         item.Category.AddCate(SecretaryDefaultCate.defaultCate.All.ID, SecretaryDefaultCate.defaultCate.All.Name);
@@ -400,7 +401,7 @@ namespace WSACategory
                             root.IsMyContactNode = true;
 
                         CTreeNode FAVORITE = null;
-                        CTreeNode unChecked = new CTreeNode(null, WCSpecCategory.ConvertID2String(WCSpecCate.Unchecked), WSSystem.GetSystem().GetUIString(RES_WSACATEGORY.ASBuffieID_WSACATEGORY, (int)RES_WSACATEGORY.StringID.WSACATEGORYSTRID_BUTTONUNCHK), CTreeNode.StickState.DOWN, bUILanguage);
+                        CTreeNode unChecked = new CTreeNode(null, WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNCHECK), WSSystem.GetSystem().GetUIString(RES_WSACATEGORY.ASBuffieID_WSACATEGORY, (int)RES_WSACATEGORY.StringID.WSACATEGORYSTRID_BUTTONUNCHK), CTreeNode.StickState.DOWN, bUILanguage);
                         List<CTreeNode> listNode = new List<CTreeNode>();
 
                         // This keeps the full server list for use outside this method.
@@ -605,7 +606,7 @@ namespace WSACategory
                 else
                 {
                     
-                    WSBSystem.WSSystem.GetSystem().GetDB().GetCardNumber(WSBSystem.WSSystem.GetSystem().GetCurrProject().DBID, (int)WCLabelID.HadSecretary, node.ID, ref num, WSBSystem.WSSystem.GetSystem().GetGlobalObj().UserCardID);
+                    WSBSystem.WSSystem.GetSystem().GetDB().GetCardNumber(WSBSystem.WSSystem.GetSystem().GetCurrProject().DBID, (int)WCLabelID.LABEL_SECRETARY, node.ID, ref num, WSBSystem.WSSystem.GetSystem().GetGlobalObj().UserCardID);
                 }
                 node.Count = num;
             }
@@ -730,6 +731,9 @@ namespace WSACategory
 
         private void PinnedListBox_PreviewMouseMove(object sender, MouseEventArgs e)
         {
+            PinnedNode dragged = (e.OriginalSource as FrameworkElement)?.DataContext as PinnedNode;
+            if (e.LeftButton == MouseButtonState.Pressed && dragged != null)
+                DragDrop.DoDragDrop(PinnedListBox, dragged, DragDropEffects.Move);
         }
 
         /// <summary>
@@ -740,8 +744,10 @@ namespace WSACategory
         {
             var lbi = (ListBoxItem)sender;
             var pNode = lbi.DataContext as PinnedNode;
-            if(pNode!=null)
+            var dragged = e.Data.GetData(typeof(PinnedNode)) as PinnedNode;
+            if(pNode!=null && dragged != null && dragged != pNode)
             {
+                pinnedCategory.Move(pinnedCategory.IndexOf(dragged), pinnedCategory.IndexOf(pNode));
                 var _t = new DispatcherTimer();
                 _t.Interval = new TimeSpan(0, 0, 0, 0, 200);
                 _t.Tick += UpdatePinTimer_Tick;

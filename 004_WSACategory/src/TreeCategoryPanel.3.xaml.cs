@@ -58,9 +58,9 @@ namespace WSACategory
             if (isMoving && rtnResult)
             {
                 WebApiLib.GlobalData globalData = new WebApiLib.GlobalData();
-                WAResult result2 = WebApiLib.GlobalV.WAPIService.MultiLayerCateInfo.Categorymove(optionalSelfID,
+                WAResult result2 = WSSystem.GetSystem().GetWebService().GetMultiLayerCateInfo().Categorymove(optionalSelfID,
                                                                                                      sNewCategoryID,
-                                                                                                    parentNode.OwnerAccountID, out globalData
+                                                                                                    parentNode.OwnerAccountID, ref globalData
                                                                                                      );
                 rtnResult = result2.Success;
                 // If the move fails, the freshly created parent would be left empty on the server.
@@ -69,7 +69,7 @@ namespace WSACategory
                 {
                     WriteLog(LOG_LEVEL.Error, "ReCreateSecretaryNode() cannot move category after parent created, retcode=" + result2.RetCode);
                     // 嘗試刪除
-                    result2 = WebApiLib.GlobalV.WAPIService.MultiLayerCateInfo.DeleteCategory(sNewCategoryID, out globalData);
+                    result2 = WSSystem.GetSystem().GetWebService().GetMultiLayerCateInfo().DeleteCategory(sNewCategoryID, ref globalData);
                     if (result2.Success)
                         WriteLog(LOG_LEVEL.Info, "ReCreateSecretaryNode() has successfullly deleted unused parent node."); 
                     else
@@ -509,8 +509,8 @@ namespace WSACategory
             //2.WSSystem中的Project屬性不存在
             if (WSSystem.GetSystem() == null || WSSystem.GetSystem().GetCurrProject() == null) return;
             //宣告實際需計算的類別
-            string sMyFavorite = DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.MyFavorite);
-            string sUnCheck = DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.UnCheck);
+            string sMyFavorite = DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_FAVORITE);
+            string sUnCheck = DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNCHECK);
             // Favourite and Unchecked have no category rows of their own. Each has a dedicated
             // count query, so both are taken out of the per-category loop.
             if (vCategoryID.Contains(sMyFavorite))
@@ -914,9 +914,9 @@ namespace WSACategory
                         else
                         {
                             WSSystem.GetSystem().GetDB().InitialQueryCondiction();
-                            WSField aField = new WSField(WCFieldID.CategoryGuid);
+                            WSField aField = new WSField(WCFieldID.CategoryID);
                             aField.SetStringFromDB(currentNode.ID);
-                            DORVAVIA.QueryCondiction firstQc = WSSystem.GetSystem().GetDB().SetQueryCondiction(aField, DORVAVIA.Compare_Condiction.EqualTo);
+                            DORVAVIA.QueryCondiction firstQc = WSSystem.GetSystem().GetDB().SetQueryCondiction(aField, DORVAVIA.Compare_Condiction.EQUAL);
                             DORVAVIA.QueryCondiction qc = WSSystem.GetSystem().GetDB().CompleteQueryCondiction(firstQc);
                             WSSystem.GetSystem().GetGlobalObj().CardCollection.SetQueryID(qid);
                             //目前操作項目的取名片語法(無查詢條件)

@@ -13,11 +13,9 @@ using System.Windows.Threading;
 using System.Windows.Markup;
 using DORVAVIA;
 
-using WSMsgTranslation;                                 // Windows Security
 using System.Timers;                                    // Take timers from Forms, not the Thread class
 using System.Net;                                       // Object to receive and send message from and to Server
 using System.Net.Sockets;                               // And Sockets
-using EASendMail;
 using System.Web;
 using System.Reflection;
 using WSABaseUI;
@@ -99,10 +97,9 @@ namespace WSACategory
         private CTreeNode getSelectdefaultCategories()
         {
             CTreeNode selectCategory = null;
-            if(defaultCategories != null)
+            if(defaultCategories != null && defaultCategories.Count > 1)
             {
-                // Index 0 is Favorite and index 1 is Unchecked. defaultCategories must hold at
-                // least two entries.
+                // Index 0 is Favorite and index 1 is Unchecked.
                 if(defaultCategories[0].IsSelected)
                 {
                     selectCategory = defaultCategories[0];  // Favorite

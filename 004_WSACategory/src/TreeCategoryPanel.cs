@@ -364,6 +364,7 @@ namespace WSACategory
                 bool HasFrom = false;
 
                 m_vCateGory = new List<Category>();
+                m_vSecretaryCategory = new List<SecretaryCategory>();
                 // The account list is requested with true here and false in
                 // ReloadSecretaryCategory. An unknown account is only logged.
                 var dc = WSSystem.GetSystem().GetWebService().GetAccountsDatumList(true);
@@ -432,8 +433,6 @@ namespace WSACategory
                                         rootSecretaryCate.ModifyTime = Convert.ToDateTime(SCate.updateTime);
                                         rootSecretaryCate.Count = rootcount;
                                         rootSecretaryCate.CategorySHA1 = AccountID;
-                                        // Entries are added to the current m_vSecretaryCategory.
-                                        // This method does not create a new list for it.
                                         m_vSecretaryCategory.Add(rootSecretaryCate);
                                         break;
                                     case CATEGORYTYPE.NormalCategory:
@@ -486,7 +485,7 @@ namespace WSACategory
                                                 node.OwnerAccountID = AccountID;
                                                 node.ParentID = SCate.parentCategoryGuid;
                                                 root.AddMember(node, true);
-                                                LoadChildren(node, SCate, r, AccountID, false);
+                                                LoadChildrenfordownload(node, SCate, r, AccountID, false);
 
                                                 Category cate = new Category(null, null);
                                                 cate.CategoryID = SCate.guid;

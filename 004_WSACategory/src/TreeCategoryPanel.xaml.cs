@@ -132,7 +132,7 @@ namespace WSACategory
             foreach (DORVAVIA.Category cate in getCate)
             {
                 // The built-in categories are excluded so the tree always keeps its fixed nodes.
-                if (cate.CategoryID != DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.Root)
+                if (cate.CategoryID != DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT)
                     && cate.CategoryID != DORVAVIA.WCTDefaultCategory.defaultCate.All.ID
                     && cate.CategoryID != DORVAVIA.WCTDefaultCategory.defaultCate.Favourite.ID
                     && cate.CategoryID != DORVAVIA.WCTDefaultCategory.defaultCate.Other.ID)
@@ -197,7 +197,7 @@ namespace WSACategory
                 if (ret.Success)
                 {
                     ret = WSSystem.GetSystem().GetDB().AddCategory(WSSystem.GetSystem().GetCurrProject().DBID,
-                        (WSBKernel.WCLabelID)WSBKernel.WCLabelID.SecretaryCategory,
+                        (WSBKernel.WCLabelID)WSBKernel.WCLabelID.LABEL_SECRETARY,
                         lsCate, false);
                 }
             }
@@ -281,7 +281,7 @@ namespace WSACategory
                     m_vCateGory.Add(oCate);
 
                     //未分類
-                    CTreeNode unChecked = new CTreeNode(null, WCSpecCategory.ConvertID2String(WCSpecCate.Unsorted), WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 18), CTreeNode.StickState.Show, bUIEN);
+                    CTreeNode unChecked = new CTreeNode(null, WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNCHECK), WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 18), CTreeNode.StickState.Show, bUIEN);
 
                     List<CTreeNode> SecretaryCateMenu = new List<CTreeNode>();
 
@@ -297,7 +297,7 @@ namespace WSACategory
                         // Categories directly under the database Root are attached to All.
                         // Secretary categories at this level are skipped entirely and do not go
                         // into m_vCateGory either.
-                        if (pCate.ParentID == WCSpecCategory.ConvertID2String(WCSpecCate.Root) && pCate.CategoryID != root.ID)
+                        if (pCate.ParentID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) && pCate.CategoryID != root.ID)
                         {                            
                             if (pCate.bSecretary != "1")
                             {
@@ -480,6 +480,7 @@ namespace WSACategory
                 WSBSystem.WAResult res = GetServerCategory(account.AccountID, out resultCateData);
                 if (res.Success)
                 {
+                    TotalDt = resultCateData.data;
                     // Find returns null when there is no ROOT category, and rootid.guid would then
                     // throw into the caller's catch.
                     var rootid = resultCateData.data.Find(x => x.categoryType == WebApiLib.CATEGORYTYPE.ROOT);
@@ -639,7 +640,7 @@ namespace WSACategory
                 defaultCategories.Clear();
                 if (CurreentNode != null)
                 {
-                    ExpandCompanyCategory(selectCTreeNode);
+                    ExpandCompanyCategory(CurreentNode);
                 }
                 else
                 {

@@ -218,7 +218,7 @@ namespace WSACategory
                                                 category.CategoryName = tbEdit.Text;
                                                 category.CreateTime = DateTime.Now;
                                                 category.ModifyTime = category.CreateTime;
-                                                rlt = theTreeView.AddCategoryNode(category, false, false);
+                                                rlt = theTreeView.AddCategoryNode(category, false);
                                                 if (rlt.Success)
                                                 {
                                                     CateItem idNew = new CateItem();
@@ -415,7 +415,7 @@ namespace WSACategory
                                 category.CreateTime = DateTime.Now;
                                 category.ModifyTime = category.CreateTime;
 
-                                rlt = theTreeView.AddCategoryNode(category, false, false);
+                                rlt = theTreeView.AddCategoryNode(category, false);
                                 if (rlt.Success)
                                 {
 

@@ -203,16 +203,16 @@ namespace WSACategory
                 WSSystem.GetSystem().GetGlobalObj().CardCollection.SetMoveTargetCate(cate_item);
                 // Cards listed under DELETION may go to any category except DELETION itself. Cards
                 // from any other category may not go to ALL or to the private All node.
-                if (source.ID != (WCSpecCategory.ConvertID2String(WCSpecCate.DELETION)))
+                if (source.ID != (WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_RECYCLEBIN)))
                 {
-                    if (cate_item.ID != (WCSpecCategory.ConvertID2String(WCSpecCate.ALL))
+                    if (cate_item.ID != (WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT))
                         && cate_item.ID != all_id)
                     {
                         // Google sync is put in UnsyncMode around the modal move and set back to
                         // SyncMode afterwards. ShowDialog blocks until the move ends, so sync
                         // stays paused for its whole length.
                         WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.UnsyncMode);
-                        ProgressDialog dlg = new ProgressDialog(movecards, cate_item, ProgressDialog.LocalWorkType.MoveCard, WCLabelID.NotLabeld, false);
+                        ProgressDialog dlg = new ProgressDialog(movecards, cate_item, ProgressDialog.LocalWorkType.MoveCard, WCLabelID.LABEL_ZERO, false);
                         dlg.Owner = Window.GetWindow(this);
                         dlg.ShowDialog();
                         WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.SyncMode);
@@ -220,10 +220,10 @@ namespace WSACategory
                 }
                 else
                 {
-                    if (cate_item.ID != (WCSpecCategory.ConvertID2String(WCSpecCate.DELETION)))
+                    if (cate_item.ID != (WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_RECYCLEBIN)))
                     {
                         WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.UnsyncMode);
-                        ProgressDialog dlg = new ProgressDialog(movecards, cate_item, ProgressDialog.LocalWorkType.MoveCard, WCLabelID.NotLabeld, false);
+                        ProgressDialog dlg = new ProgressDialog(movecards, cate_item, ProgressDialog.LocalWorkType.MoveCard, WCLabelID.LABEL_ZERO, false);
                         dlg.Owner = Window.GetWindow(this);
                         dlg.ShowDialog();
                         WSSystem.GetSystem().GetCommand().RunGoogleSyncWork(GoogleSyncWork.SyncMode);
@@ -688,8 +688,7 @@ namespace WSACategory
                 // The list is reset before the query, so a failed query leaves it empty rather
                 // than holding the previous category's cards.
                 WSSystem.GetSystem().GetWebService().list_SharedContacts = new List<WSCard>();
-                // A keyword search or an advanced search overrides browsing by category. The
-                // advanced path does not assign publicResult, so its result is not checked below.
+                // A keyword search or an advanced search overrides browsing by category.
                 if (WSSystem.GetSystem().GetGlobalObj().isPublicSearch == PublicSearch.NormalSearch)
                 {
                     publicResult = WSSystem.GetSystem().GetWebService().GetNormalSearchInfo().RunSearchPublicContactbyKeywordSorted(
@@ -702,7 +701,7 @@ namespace WSACategory
                 }
                 else if (WSSystem.GetSystem().GetGlobalObj().isPublicSearch == PublicSearch.AdvancedSearch)
                 {
-                    WSSystem.GetSystem().GetWebService().GetAdvancedSearch().RunAdvSearchPublicContact(
+                    publicResult = WSSystem.GetSystem().GetWebService().GetAdvancedSearch().RunAdvSearchPublicContact(
                         WSSystem.GetSystem().GetGlobalObj().advSearchInfo,
                         pageinfo.pageIndex,
                         WSSystem.PerPageNumber,

@@ -26,6 +26,10 @@ namespace DORVAVIA
         /// The place in the user's order of the categories; -1 when none is set.
         /// </summary>
         public int Sequence { get; set; } = -1;
+        /// <summary>
+        /// "1" marks a category a secretary made; it is kept with the list, not in the table.
+        /// </summary>
+        public string bSecretary { get; set; }
 
         private SQLiteDB m_DB;
         private EnviObj m_enviObj;

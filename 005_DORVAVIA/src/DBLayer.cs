@@ -6,7 +6,7 @@ using WSBUtility;
 using WSBKernel;
 
 namespace DORVAVIA {
-    public class DBLayer {
+    public partial class DBLayer {
         private EnviObj m_EnviObj;
         private List<SQLiteDB> m_DBList;
         private List<SQLiteDB> m_DBListHistory;

@@ -15,14 +15,14 @@ namespace DORVAVIA
     }
 
     /// <summary>
-    /// The fixed categories of the user's own cards: All (every card), Other (a card in no category
+    /// The fixed categories of the user's own cards: All (every card, the local root), Other (a card in no category
     /// of its own) and Favourite, the special categories of the local label.
     /// </summary>
     public static class WCTDefaultCategory
     {
         public static DefaultCate defaultCate = new DefaultCate
         {
-            All = Special(WCSpecCate.SPCATE_LOCAL_MYCONTACT),
+            All = Special(WCSpecCate.SPCATE_LOCAL_ROOT),
             Other = Special(WCSpecCate.SPCATE_LOCAL_UNFILED),
             Favourite = Special(WCSpecCate.SPCATE_LOCAL_FAVORITE),
         };

@@ -82,6 +82,14 @@ namespace DORVAVIA
             return IsSpecial(szCategoryID, 0);
         }
 
+        /// <summary>
+        /// The local cards not checked yet.
+        /// </summary>
+        public static bool IsUnCheck(string szCategoryID)
+        {
+            return szCategoryID == ConvertID2String(WCSpecCate.SPCATE_LOCAL_UNCHECK);
+        }
+
         public static bool IsUnFiled(string szCategoryID)
         {
             return IsSpecial(szCategoryID, 1);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace DORVAVIA
@@ -30,6 +31,22 @@ namespace DORVAVIA
                 TreeNodeCollection siblings = parents.Length > 0 ? parents[0].Nodes : Nodes;
                 siblings.Add(aCategory.CategoryID, aCategory.CategoryName);
             }
+            return res;
+        }
+
+        public TreeNode GetTreeNode(string szCategoryID)
+        {
+            return Nodes.Find(szCategoryID, true).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Renames the category in the database, then its node.
+        /// </summary>
+        public WSResult SetCategoryName(int LabelID, string szCategoryID, string szCategoryName)
+        {
+            WSResult res = m_DB.category.SetCategoryName(LabelID, szCategoryID, szCategoryName);
+            if (res.Success && GetTreeNode(szCategoryID) != null)
+                GetTreeNode(szCategoryID).Text = szCategoryName;
             return res;
         }
 

@@ -12,5 +12,29 @@ namespace WSAUtilityUI
         {
             HorizontalContentAlignment = HorizontalAlignment.Stretch;
         }
+
+        /// <summary>
+        /// Leaves no item selected.
+        /// </summary>
+        public void ClearSelection()
+        {
+            TreeViewItem item = Container(this, SelectedItem);
+            if (item != null)
+                item.IsSelected = false;
+        }
+
+        private static TreeViewItem Container(ItemsControl parent, object data)
+        {
+            if (parent == null || data == null)
+                return null;
+            TreeViewItem item = parent.ItemContainerGenerator.ContainerFromItem(data) as TreeViewItem;
+            foreach (object child in parent.Items)
+            {
+                if (item != null)
+                    break;
+                item = Container(parent.ItemContainerGenerator.ContainerFromItem(child) as ItemsControl, data);
+            }
+            return item;
+        }
     }
 }

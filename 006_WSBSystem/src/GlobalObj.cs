@@ -11,13 +11,19 @@ using WSBUtility;
 namespace WSBSystem
 {
     /// <summary>
-    /// The category mode of the tree: the user's own (keyword) categories, the pinned ones or a secretary's.
+    /// The category mode of the tree: the user's own (keyword) categories, the pinned ones, a
+    /// secretary's, or those other accounts share with the user; and the two modes of a search's
+    /// selection. The tree's files name the modes after several versions; the names of one mode
+    /// share its value.
     /// </summary>
     public enum SwitchCategoryType
     {
-        Keyword,
+        Keyword, STYPE_MY_CATEGORY = Keyword, CATEGORYTYPE_NORAML = Keyword, PrivateCategory = Keyword, PublicCard = Keyword, Cloud = Keyword,
         Pin,
-        Secretary,
+        Secretary, STYPE_SECRETARY = Secretary, SecretaryCategory = Secretary, CATEGORYTYPE_COMPANY = Secretary,
+        Company, STYPE_COMPANY = Company, PublicCategory = Company, CATEGORYTYPE_SHARE = Company,
+        SearchSelectCategory,
+        SearchSelectAll,
     }
 
     public enum PublicSearch
@@ -33,8 +39,8 @@ namespace WSBSystem
     /// </summary>
     public enum PublicCategoryType
     {
-        PublicOwner,
-        PublicCategory,
+        PublicOwner, ALL = PublicOwner, AllCategory = PublicOwner, WEB_SHARED_CATEGORY = PublicOwner,
+        PublicCategory, WWW = PublicCategory, Uncategory = PublicCategory, UNCATEGORY_CARD = PublicCategory,
     }
 
     public static class WCUIDDefine
@@ -55,12 +61,14 @@ namespace WSBSystem
     public class SecretaryInfo
     {
         public string AccountID;
+        public string CategoryID;
+        public string CategoryName;
     }
 
     /// <summary>
     /// The state the windows share.
     /// </summary>
-    public class GlobalObj
+    public partial class GlobalObj
     {
         private List<CategorySeqGroup> m_CategorySeqInfo = new List<CategorySeqGroup>();
 
@@ -108,7 +116,7 @@ namespace WSBSystem
     /// <summary>
     /// The cards the list shows (a page of them for the web cards) and where that list stands.
     /// </summary>
-    public class CardCollection
+    public partial class CardCollection
     {
         private readonly List<WSCard> m_vCard = new List<WSCard>();
         private CateItem m_CurrentCategory;
@@ -178,12 +186,13 @@ namespace WSBSystem
     /// <summary>
     /// The open card database and its settings (setting.xml in the project folder).
     /// </summary>
-    public class Project
+    public partial class Project
     {
         public class Setting
         {
             public List<CategorySeqGroup> CategorySeqInfo = new List<CategorySeqGroup>();
             public DateTime LastCleanRecycleBinTime;
+            public List<SettingValue> Values = new List<SettingValue>();
         }
 
         private static readonly XmlSerializer s_Serializer = new XmlSerializer(typeof(Setting));

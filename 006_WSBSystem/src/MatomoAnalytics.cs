@@ -9,6 +9,7 @@ namespace WSBSystem
         public enum PWCT_OP
         {
             OverWrite_Category,
+            AddToFavorite,
         }
 
         public void TrackOP(PWCT_OP op)

@@ -17,7 +17,7 @@ namespace WSBSystem
     /// The event bus: a window tells the others what happened through a Notify method, and they
     /// listen on the matching event.
     /// </summary>
-    public class WSEvent
+    public partial class WSEvent
     {
         public delegate void EventShowViewComboBox(object sender, Visibility visibility);
         public delegate void EventUpdatePage(object sender, EventArgs e);

@@ -13,7 +13,7 @@ namespace WSBSystem
     /// The program's core, one per process: the folders, the open card database and its project,
     /// the shared state, the event bus, the cloud client and the UI strings.
     /// </summary>
-    public class WSSystem
+    public partial class WSSystem
     {
         private static WSSystem s_System;
 

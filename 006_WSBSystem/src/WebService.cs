@@ -10,7 +10,7 @@ namespace WSBSystem
     /// <summary>
     /// The answer of a cloud call: RetCode is the service's status (200, or 401, 404, ...).
     /// </summary>
-    public class WAResult
+    public partial class WAResult
     {
         public bool Success;
         public int RetCode;
@@ -23,6 +23,10 @@ namespace WSBSystem
         WACONTACTORDERBY_FIRSTNAME = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.CONTACTSIMPLEINFO_SORTBY_FIRSTNAME,
         WACONTACTORDERBY_COMPANY = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.CONTACTSIMPLEINFO_SORTBY_COMPANY,
         WACONTACTORDERBY_LAST_NAME = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.CONTACTSIMPLEINFO_SORTBY_LASTNAME,
+        FIRSTNAME = WACONTACTORDERBY_FIRSTNAME,
+        LASTNAME = WACONTACTORDERBY_LAST_NAME,
+        FIRSTCREATEDDATE = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.FIRSTCREATEDDATE,
+        LASTMODIFIEDDATE = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.LASTMODIFIEDDATE,
     }
 
     public enum WACONTACTSORTDIRECTION
@@ -59,7 +63,7 @@ namespace WSBSystem
     /// <summary>
     /// The program's client of the cloud service (stubs/WebApiLib stands in for it), signed in as the user.
     /// </summary>
-    public class WebService
+    public partial class WebService
     {
         private readonly CloudService m_Server;
         private readonly string m_Token;
@@ -75,6 +79,7 @@ namespace WSBSystem
         {
             m_Server = server;
             m_Token = server.SignIn(Environment.UserName);
+            SignedIn();
         }
 
         public WAResult CheckTokenIsInvalid(bool bShowMessage, bool bCheckOnly = false)
@@ -148,7 +153,7 @@ namespace WSBSystem
     /// <summary>
     /// The cards other accounts share with the user.
     /// </summary>
-    public class PublicContactInfo
+    public partial class PublicContactInfo
     {
         private readonly WebService m_WebService;
 
@@ -189,12 +194,18 @@ namespace WSBSystem
             kContactSimpleInfoSort_ByFirstName = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.CONTACTSIMPLEINFO_SORTBY_FIRSTNAME,
             kContactSimpleInfoSort_ByCompany = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.CONTACTSIMPLEINFO_SORTBY_COMPANY,
             kContactSimpleInfoSort_ByLastName = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.CONTACTSIMPLEINFO_SORTBY_LASTNAME,
+            FIRSTNAME = kContactSimpleInfoSort_ByFirstName,
+            LASTNAME = kContactSimpleInfoSort_ByLastName,
+            FIRSTCREATEDDATE = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.FIRSTCREATEDDATE,
+            LASTMODIFIEDDATE = (int)SearchContactVo.CONTACTSIMPLEINFOSORTFIELD.LASTMODIFIEDDATE,
         }
 
         public enum ClientsortDirection
         {
             SORTDIRECTION_ASCENDING,
             SORTDIRECTION_DESCENDING,
+            ascending = SORTDIRECTION_ASCENDING,
+            descending = SORTDIRECTION_DESCENDING,
         }
 
         private readonly WebService m_WebService;

@@ -26,6 +26,7 @@ namespace WSAMain
             if (!opened.Success)
                 WSLog.WriteLog(env, "App", LOG_LEVEL.ERROR, "The card database did not open: " + opened.RetMsg);
             CardDBID = id;
+            new WSBSystem.WSSystem(env).OpenProject(CardDB, id);
             base.OnStartup(e);
         }
     }

@@ -1,12 +1,45 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using WSACategory;
+using WSBKernel;
+using WSBSystem;
 
 namespace WSAMain
 {
     public partial class MainWindow : Window
     {
+        // The accounts the user is a secretary of, after the two modes of the selector.
+        private readonly List<KeyValuePair<string, string>> m_SecretaryOf;
+
+        /// <summary>
+        /// The category tree on the left; its selector picks the user's own categories, those
+        /// other accounts share with the user, or the categories of an account the user is a
+        /// secretary of. The tree sets the selector back to the own categories when a load fails.
+        /// </summary>
         public MainWindow()
         {
             InitializeComponent();
+            WSSystem system = WSSystem.GetSystem();
+            m_SecretaryOf = system.GetWebService().GetAccountsDatumList(false).Select(a => new KeyValuePair<string, string>(a.Key, a.Value.name)).ToList();
+            CategoryMode.ItemsSource = new[] { "My categories", "Shared with me" }.Concat(m_SecretaryOf.Select(a => "Secretary of " + a.Value));
+            system.GetEvent().OnSetSelectCategoryModeIndex += index => Dispatcher.Invoke(() => CategoryMode.SelectedIndex = index);
+            CategoryMode.SelectedIndex = 0;
+        }
+
+        private void CategoryMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            int mode = CategoryMode.SelectedIndex;
+            if (mode < 0)
+                return;
+            WSSystem.GetSystem().GetGlobalObj().SelectCategoryType = mode == 0 ? SwitchCategoryType.Keyword : mode == 1 ? SwitchCategoryType.Company : SwitchCategoryType.Secretary;
+            if (mode > 1)
+                CategoryPanel.SetSecretaryCategory(new CategorlySimple { ID = m_SecretaryOf[mode - 2].Key, Name = m_SecretaryOf[mode - 2].Value }, TreeCategoryPanel.SecretaryType.ACCOUT);
+            CategoryPanel.SwitchToTreeOnlyView(mode != 0);
+            CategoryPanel.ReloadMultiCategory();
+            if (mode == 0)
+                CategoryPanel.LoadLastCategoryModeToUI();
         }
     }
 }

@@ -16,6 +16,10 @@ namespace WebApiLib
         public string name;
         public string token;
         public string cateOrderSyncTime;
+        /// <summary>
+        /// The accounts that act as this account's secretaries: they may change its categories.
+        /// </summary>
+        public List<string> secretaryGuids = new List<string>();
     }
 
     public class CloudCategory
@@ -24,6 +28,15 @@ namespace WebApiLib
         public string name;
         public string parentCategoryGuid;
         public string ownerAccountGuid;
+        /// <summary>
+        /// Its CATEGORYTYPE value; the secretary that made it in another's account; whether the
+        /// owner pinned it and where in the owner's pinned order; when it last changed.
+        /// </summary>
+        public int categoryType;
+        public string secretaryAccountGuid;
+        public bool isToggled;
+        public int toggleOrder;
+        public DateTime updateTime;
     }
 
     /// <summary>
@@ -48,7 +61,7 @@ namespace WebApiLib
         public List<SharedContact> contacts = new List<SharedContact>();
     }
 
-    public class CloudService
+    public partial class CloudService
     {
         public const int OK = 200, UNAUTHORIZED = 401, NOT_FOUND = 404;
 

@@ -16,12 +16,19 @@ namespace WebApiLib
             CONTACTSIMPLEINFO_SORTBY_FIRSTNAME = 1,
             CONTACTSIMPLEINFO_SORTBY_COMPANY = 2,
             CONTACTSIMPLEINFO_SORTBY_LASTNAME = 3,
+            // The tree's names; the two dates keep the order of sharing.
+            FIRSTNAME = CONTACTSIMPLEINFO_SORTBY_FIRSTNAME,
+            LASTNAME = CONTACTSIMPLEINFO_SORTBY_LASTNAME,
+            FIRSTCREATEDDATE = 4,
+            LASTMODIFIEDDATE = 5,
         }
 
         public enum SORTDIRECTION
         {
             SORTDIRECTION_ASCENDING = 0,
             SORTDIRECTION_DESCENDING = 1,
+            ascending = SORTDIRECTION_ASCENDING,
+            descending = SORTDIRECTION_DESCENDING,
         }
 
         public string firstName;
