@@ -209,8 +209,8 @@ namespace WSACategory
                                                 }
                                                 Category category = new Category(null, null);
                                                 category.ParentID = ParentID;
-                                                // The fresh ID is kept on the node, so later commits
-                                                // on this node take the rename path.
+                                                // The fresh ID stays on the node if the add succeeds,
+                                                // so later commits on this node take the rename path.
                                                 category.CategoryID = WSUtility.GetWCID();
                                                 CategoryID = category.CategoryID;
                                                 CategoryName = tbEdit.Text;
@@ -239,6 +239,7 @@ namespace WSACategory
                                                 else
                                                 {
                                                     //新增失敗!!
+                                                    CategoryID = null;
                                                 }
                                             }
                                         }
@@ -346,15 +347,15 @@ namespace WSACategory
         {
             if (!m_bEdit)
                 return;
-            m_bEdit = false;
             TextBox tbEdit = (TextBox)sender;
             // If focus moves into a menu or context menu while this node is the current category,
-            // the handler returns without saving or removing the box.
+            // the handler returns without saving or removing the box, which stays in edit.
             if(e.NewFocus is MenuItem||e.NewFocus is ContextMenu)
             {
                 if(WSSystem.GetSystem().GetGlobalObj().CardCollection.GetCurrentCategory().ID == CategoryID)
                     return;
             }
+            m_bEdit = false;
             // From here the box is always removed by OnLostEdit. The handler is detached so this
             // box commits at most once.
             tbEdit.LostKeyboardFocus -= tbEdit_LostKeyboardFocus;
@@ -434,6 +435,7 @@ namespace WSACategory
                                 else
                                 {
                                     //新增失敗!!
+                                    CategoryID = null;
                                 }
                             }
                         }

@@ -129,7 +129,6 @@ namespace WSBSystem
 
         public void ShowOfflineMessageAndStatus(Window owner)
         {
-            IsOfflineMode = true;
             ShowMessageBox(GetUIString("WSYSTEM.mlg", 36), MessageBoxButton.OK, owner, MessageBoxImage.Information);
         }
 
