@@ -633,8 +633,7 @@ namespace WSACategory
                 myTree.RootNodes.Add(accountNode);
             }
 
-            // Selection is done on the dispatcher after the roots exist. RootNodes[0] throws if no
-            // account shares with the user.
+            // Selection is done on the dispatcher after the roots exist.
             Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
                 defaultCategories.Clear();
@@ -644,7 +643,7 @@ namespace WSACategory
                 }
                 else
                 {
-                    if (string.IsNullOrEmpty(selectedCategoryID))
+                    if (string.IsNullOrEmpty(selectedCategoryID) && myTree.RootNodes.Count > 0)
                         myTree.RootNodes[0].IsSelected = true;
                     else
                         SelectCateory(selectedCategoryID);
