@@ -11,5 +11,4 @@ mkdir -p stubs/bin
 for c in stubs/*/*.c; do gcc -shared -fPIC -O2 -o "stubs/bin/lib$(basename "$c" .c).so" "$c"; done
 dotnet build Cards.sln -c Debug
 export MONO_IOMAP=all
-runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
-xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll "$@"
+xvfb-run -a mono tests/bin/Debug/net48/xunit.console.exe tests/bin/Debug/net48/Tests.dll -noappdomain "$@"
