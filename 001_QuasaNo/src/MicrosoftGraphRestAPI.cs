@@ -35,11 +35,9 @@ namespace QuasaNo
         private HttpWebRequest DownloadFileRequest = null;
 
         // The address roots of the sign-in service and of Graph. The program's configuration
-        // (appSettings "LoginRoot" and "GraphRoot") can point them at another machine. It is read
-        // from its file, because under Mono HttpUtility takes ConfigurationManager.AppSettings over.
-        static readonly KeyValueConfigurationCollection Settings = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings;
-        internal static readonly string LoginRoot = Settings["LoginRoot"]?.Value ?? "https://login.microsoftonline.com";
-        internal static readonly string GraphRoot = Settings["GraphRoot"]?.Value ?? "https://graph.microsoft.com";
+        // (appSettings "LoginRoot" and "GraphRoot") can point them at another machine.
+        internal static readonly string LoginRoot = ConfigurationManager.AppSettings["LoginRoot"] ?? "https://login.microsoftonline.com";
+        internal static readonly string GraphRoot = ConfigurationManager.AppSettings["GraphRoot"] ?? "https://graph.microsoft.com";
         #endregion
 
         // =========================================================================================

@@ -20,8 +20,8 @@ namespace GraphReplacement
             public MemoryStream Data = new MemoryStream();
         }
 
-        /// <summary>The drive's size; what its files don't use is reported as remaining.</summary>
-        public long DriveQuota = 5L << 30;
+        // The drive's size; what its files don't use is reported as remaining.
+        const long DriveQuota = 5L << 30;
         readonly string driveId = NewId();
         readonly List<JObject> items = new List<JObject>();
         readonly Dictionary<string, byte[]> itemContent = new Dictionary<string, byte[]>();
@@ -43,7 +43,7 @@ namespace GraphReplacement
             {
                 string id = NewId();
                 sessions[id] = new Session { Path = m.Groups[1].Value.Trim('/') };
-                return Json(200, new JObject { ["uploadUrl"] = root + "/upload/" + id, ["expirationDateTime"] = DateTime.UtcNow.AddDays(1).ToString("yyyy-MM-dd'T'HH:mm:ss'Z'") });
+                return Json(200, new JObject { ["uploadUrl"] = root + "/upload/" + id });
             }
             if (m.Success && method == "GET" && m.Groups[2].Value == "children")
             {
@@ -81,7 +81,7 @@ namespace GraphReplacement
                 return Error(416, "invalidRange", "Expected the range starting at " + session.Data.Length);
             session.Data.Write(chunk, 0, chunk.Length);
             if (session.Data.Length < long.Parse(range.Groups[3].Value))
-                return Json(202, new JObject { ["nextExpectedRanges"] = new JArray(session.Data.Length + "-") });
+                return new Answer { Status = 202 };
             sessions.Remove(id);
             return Json(201, Store(session.Path, session.Data.ToArray()));
         }

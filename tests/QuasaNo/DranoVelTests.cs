@@ -12,11 +12,11 @@ namespace Tests.QuasaNo
 {
     /// <summary>
     /// The jobs of DranoVel, each against a fresh Graph replacement started on the address root that
-    /// Tests.dll.config gives the part.
+    /// the tests' App.config gives the part.
     /// </summary>
     public class DranoVelTests : IDisposable
     {
-        readonly GraphServer Server = new GraphServer(ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["GraphRoot"].Value, "tester@localhost");
+        readonly GraphServer Server = new GraphServer(ConfigurationManager.AppSettings["GraphRoot"], "tester@localhost");
 
         public DranoVelTests()
         {
@@ -188,12 +188,12 @@ namespace Tests.QuasaNo
             Contact contact = null;
             Succeeds(office.AddContact(null, new Contact { displayName = "Ann" }, ref contact));
             Extension stored = null, read = null;
-            Succeeds(office.NewOrUpdateContactExtension(contact.id, new Extension("Sollano_Extension", "first"), ref stored));
-            Succeeds(office.NewOrUpdateContactExtension(contact.id, new Extension("Sollano_Extension", "second"), ref stored));
-            Succeeds(office.GetContactExtension(contact.id, "Sollano_Extension", ref read));
+            Succeeds(office.NewOrUpdateContactExtension(contact.id, new Extension("Card_Notes", "first"), ref stored));
+            Succeeds(office.NewOrUpdateContactExtension(contact.id, new Extension("Card_Notes", "second"), ref stored));
+            Succeeds(office.GetContactExtension(contact.id, "Card_Notes", ref read));
             Assert.Equal("second", read.extensionValue);
-            Succeeds(office.DeleteContactExtension(contact.id, "Sollano_Extension"));
-            IsNotFound(office.GetContactExtension(contact.id, "Sollano_Extension", ref read));
+            Succeeds(office.DeleteContactExtension(contact.id, "Card_Notes"));
+            IsNotFound(office.GetContactExtension(contact.id, "Card_Notes", ref read));
         }
 
         [Fact]
