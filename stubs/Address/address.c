@@ -99,9 +99,7 @@ static int script_format(const uint16_t *s)
 int AddressFormatID(const uint16_t *street, const uint16_t *city, const uint16_t *state, const uint16_t *zip,
                     uint16_t *country, int formatID, const uint16_t *countryCode, int bcrLang, uint16_t sysLang)
 {
-    (void)bcrLang; (void)sysLang;
-    if (formatID > 0)
-        return formatID;
+    (void)formatID; (void)bcrLang; (void)sysLang;
     const uint16_t *parts[] = { street, city, state, zip, country };
     int script = 0;
     for (int i = 0; i < 5 && !script; i++)

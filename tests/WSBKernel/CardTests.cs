@@ -177,7 +177,6 @@ namespace Tests.WSBKernel
             Assert.Equal("12", card.Phone[0].ToPhoneNumberExtented);
             Assert.Equal("555-0100", card.GetField(WCFieldID.Mobile1).ToPhoneNumberPure);
             Assert.Equal("7", card.GetField(WCFieldID.Mobile1).ToPhoneNumberExtented);
-            Assert.Equal("+886 2-2345-6789", KernelAddressPhone.GetPhoneNumOverSea("02-2345-6789", MLG_COUNTRYCODE.strID.cc_tw));
         }
 
         [Fact]

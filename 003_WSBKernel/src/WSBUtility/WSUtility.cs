@@ -59,11 +59,13 @@ namespace WSBUtility
     public static class RegionHelper
     {
         /// <summary>
-        /// Two-letter code of the system's region, e.g. "us".
+        /// Two-letter code of the system's region as a country key, e.g. "us"; the keys write the
+        /// United Kingdom as "uk".
         /// </summary>
         public static string GetLocationCode()
         {
-            return RegionInfo.CurrentRegion.TwoLetterISORegionName.ToLowerInvariant();
+            string code = RegionInfo.CurrentRegion.TwoLetterISORegionName.ToLowerInvariant();
+            return code == "gb" ? "uk" : code;
         }
     }
 }
