@@ -3,14 +3,15 @@
 CREATE TABLE DbInfo (Version TEXT, DBType TEXT);
 INSERT INTO DbInfo (Version) VALUES ('2.00');
 
--- A card: its label, its categories (the category IDs as one text) and whether it is recycled.
-CREATE TABLE Contact (ContactID TEXT PRIMARY KEY, LabelID INT, CategoryID TEXT, bDelete BOOLEAN DEFAULT 0);
+-- A card: its label, its categories (the category IDs as one text) and whether it is recycled;
+-- the tree panel counts and lists its favourite and unchecked cards by Favorite and Status.
+CREATE TABLE Contact (ContactID TEXT PRIMARY KEY, LabelID INT, CategoryID TEXT, bDelete BOOLEAN DEFAULT 0, Favorite INT, Status INT);
 -- One row per field of a card, FieldType being FieldID / 16.
 CREATE TABLE Fields (ContactID TEXT, FieldType INT, FieldID INT, Value TEXT);
 CREATE INDEX FieldsOfContact ON Fields (ContactID, FieldID);
--- One row per field with its card's row in front: the readers take the columns by position.
+-- One row per field with its card's row in front: the readers take the first seven columns by position.
 CREATE VIEW CardView AS
-    SELECT Contact.LabelID, Contact.CategoryID, Contact.bDelete, Fields.ContactID, Fields.FieldType, Fields.FieldID, Fields.Value
+    SELECT Contact.LabelID, Contact.CategoryID, Contact.bDelete, Fields.ContactID, Fields.FieldType, Fields.FieldID, Fields.Value, Contact.Status
     FROM Contact JOIN Fields ON Fields.ContactID = Contact.ContactID;
 
 -- CategoryID and CategoryName come first: the trees read them as columns 0 and 1.

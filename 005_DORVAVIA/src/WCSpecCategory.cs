@@ -17,7 +17,6 @@ namespace DORVAVIA
         private static readonly Dictionary<WCLabelID, WCSpecCate[]> s_LabelCategories = new Dictionary<WCLabelID, WCSpecCate[]>
         {
             { WCLabelID.LABEL_LOCAL, new[] { WCSpecCate.SPCATE_LOCAL_ROOT, WCSpecCate.SPCATE_LOCAL_UNFILED, WCSpecCate.SPCATE_LOCAL_RECYCLEBIN } },
-            { WCLabelID.LABEL_GOOGLE, new[] { WCSpecCate.SPCATE_GOOGLE_ROOT, WCSpecCate.SPCATE_GOOGLE_OTHER, WCSpecCate.SPCATE_GOOGLE_RECYCLE } },
         };
 
         private readonly WCSpecCate m_ID;

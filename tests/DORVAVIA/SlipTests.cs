@@ -84,15 +84,15 @@ namespace Tests.DORVAVIA
         [Fact]
         public void OpenWithOtherLabelsFailsAndClosesTheFile()
         {
-            CardDatabase db = new CardDatabase(m_fixture.Env);
-            Assert.True(db.Layer.CloseDB(db.ID));
-            Assert.Equal(0, OpenHandles(db.Path.Replace('\\', '/')));
+            string folder = Path.Combine(m_fixture.Env.ProjectPath, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EnviObj env = m_fixture.Env;
+            Assert.True(new SQLiteDB(ref env).CreateFile(folder, "bare.db", new List<DBLabel>()).Success);
+            string path = Path.Combine(folder, "bare.db");
+            Assert.Equal(0, OpenHandles(path));
             Guid id;
-            WSResult result = db.Layer.OpenDB(db.Path, new List<DBLabel> { new DBLabel(WCLabelID.LABEL_GOOGLE) }, false, out id);
-            Assert.Equal((int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST, result.RetCode);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            Assert.Equal(0, OpenHandles(db.Path.Replace('\\', '/')));
+            Assert.Equal((int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST, new DBLayer(env).OpenDB(path, Labels(), false, out id).RetCode);
+            Assert.Equal(0, OpenHandles(path));
         }
 
         [Fact]

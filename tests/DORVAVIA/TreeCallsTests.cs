@@ -55,6 +55,24 @@ namespace Tests.DORVAVIA
         }
 
         [Fact]
+        public void FavouriteAndUncheckedCardsAreCountedAndListed()
+        {
+            CardDatabase db = new CardDatabase(m_fixture.Env);
+            WSCard card = db.AddCard("Ann", "Acme");
+            db.AddCard("Bob", "Bolt");
+            Assert.True(db.DB.ExCuteComand("Update Contact Set Favorite = 0, Status = 0 Where rowid = 1;").Success);
+            foreach (string column in new[] { "Favorite", "Status" })
+            {
+                int number = 0;
+                Assert.True(db.Layer.GetCardNumber(db.ID, new QueryCondiction("Select count(*) From Contact Where " + column + " = 0 and LabelID=1;"), ref number).Success);
+                Assert.Equal(1, number);
+            }
+            Callbacks found = new Callbacks();
+            Assert.True(db.Layer.GetCard(db.ID, new QueryCondiction("Status = 0 and LabelID = 1"), System.Guid.NewGuid(), found.OnCard).Success);
+            Assert.Equal(new[] { card.CardID }, found.Wait().Select(c => c.CardID));
+        }
+
+        [Fact]
         public void SecretaryCategoriesAreKeptByAccount()
         {
             CardDatabase db = new CardDatabase(m_fixture.Env);
