@@ -4,7 +4,7 @@ CREATE TABLE DbInfo (Version TEXT, DBType TEXT);
 INSERT INTO DbInfo (Version) VALUES ('2.00');
 
 -- A card: its label, its categories (the category IDs as one text) and whether it is recycled;
--- the tree panel counts and lists its favourite and unchecked cards by Favorite and Status.
+-- the tree panel counts the favourite and unchecked cards by Favorite and Status, and lists the unchecked ones.
 CREATE TABLE Contact (ContactID TEXT PRIMARY KEY, LabelID INT, CategoryID TEXT, bDelete BOOLEAN DEFAULT 0, Favorite INT, Status INT);
 -- One row per field of a card, FieldType being FieldID / 16.
 CREATE TABLE Fields (ContactID TEXT, FieldType INT, FieldID INT, Value TEXT);

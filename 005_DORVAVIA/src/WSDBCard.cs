@@ -1016,8 +1016,8 @@ namespace DORVAVIA
 
                         foreach (WCFieldID fid in fidList)
                         {
-                            if (fid != WCFieldID.Crt_Time && fid != WCFieldID.WCFID_DELTIME &&
-                                fid != WCFieldID.WCFID_PHOTO && fid != WCFieldID.WCFID_BARCODE &&
+                            if (fid != WCFieldID.Crt_Time || fid != WCFieldID.WCFID_DELTIME ||
+                                fid != WCFieldID.WCFID_PHOTO || fid != WCFieldID.WCFID_BARCODE ||
                                 fid != WCFieldID.WCFID_SIGN)
                             {
                                 Fields myField = new Fields(null);

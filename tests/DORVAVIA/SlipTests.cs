@@ -152,7 +152,7 @@ namespace Tests.DORVAVIA
         }
 
         [Fact]
-        public void SetCardKeepsTheStoredCreationTime()
+        public void SetCardKeepsTheCreationTime()
         {
             CardDatabase db = new CardDatabase(m_fixture.Env);
             WSCard card = db.GetCard(db.AddCard("Ann", "Acme").CardID);
@@ -160,6 +160,10 @@ namespace Tests.DORVAVIA
             card.CreateTime = created.AddYears(-3);
             Assert.True(db.Layer.SetCard(db.ID, card).Success);
             Assert.Equal(created, db.GetCard(card.CardID).CreateTime);
+            // A company card's field rows are all deleted and written again, its creation time with them.
+            card.UserFor = CARD_USE_FOR.WSCARD_USE_FOR_COMPANY;
+            Assert.True(db.Layer.SetCard(db.ID, card).Success);
+            Assert.Equal(card.CreateTime, db.GetCard(card.CardID).CreateTime);
         }
 
         [Fact]
