@@ -84,15 +84,15 @@ namespace Tests.DORVAVIA
         [Fact]
         public void OpenWithOtherLabelsFailsAndClosesTheFile()
         {
-            CardDatabase db = new CardDatabase(m_fixture.Env);
-            Assert.True(db.Layer.CloseDB(db.ID));
-            Assert.Equal(0, OpenHandles(db.Path.Replace('\\', '/')));
+            string folder = Path.Combine(m_fixture.Env.ProjectPath, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            EnviObj env = m_fixture.Env;
+            Assert.True(new SQLiteDB(ref env).CreateFile(folder, "bare.db", new List<DBLabel>()).Success);
+            string path = Path.Combine(folder, "bare.db");
+            Assert.Equal(0, OpenHandles(path));
             Guid id;
-            WSResult result = db.Layer.OpenDB(db.Path, new List<DBLabel> { new DBLabel(WCLabelID.LABEL_GOOGLE) }, false, out id);
-            Assert.Equal((int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST, result.RetCode);
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            Assert.Equal(0, OpenHandles(db.Path.Replace('\\', '/')));
+            Assert.Equal((int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST, new DBLayer(env).OpenDB(path, Labels(), false, out id).RetCode);
+            Assert.Equal(0, OpenHandles(path));
         }
 
         [Fact]
@@ -152,7 +152,7 @@ namespace Tests.DORVAVIA
         }
 
         [Fact]
-        public void SetCardKeepsTheStoredCreationTime()
+        public void SetCardKeepsTheCreationTime()
         {
             CardDatabase db = new CardDatabase(m_fixture.Env);
             WSCard card = db.GetCard(db.AddCard("Ann", "Acme").CardID);
@@ -160,6 +160,10 @@ namespace Tests.DORVAVIA
             card.CreateTime = created.AddYears(-3);
             Assert.True(db.Layer.SetCard(db.ID, card).Success);
             Assert.Equal(created, db.GetCard(card.CardID).CreateTime);
+            // A company card's field rows are all deleted and written again, its creation time with them.
+            card.UserFor = CARD_USE_FOR.WSCARD_USE_FOR_COMPANY;
+            Assert.True(db.Layer.SetCard(db.ID, card).Success);
+            Assert.Equal(card.CreateTime, db.GetCard(card.CardID).CreateTime);
         }
 
         [Fact]
