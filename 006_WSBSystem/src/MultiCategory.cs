@@ -239,11 +239,11 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// How many cards the account shares with the user; -1 when the service doesn't say.
+        /// How many cards the account shares with the user.
         /// </summary>
         public int GetAccountShareCount(string accountGuid)
         {
-            int count = -1;
+            int count = 0;
             m_WebService.Call((s, t) => s.GetAccountShareCount(t, accountGuid, out count));
             return count;
         }

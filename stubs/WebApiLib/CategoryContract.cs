@@ -94,7 +94,6 @@ namespace WebApiLib
         public enum SubscriptType
         {
             NotSubscription,
-            Subscription,
         }
 
         public class Datum

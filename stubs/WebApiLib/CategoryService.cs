@@ -19,8 +19,9 @@ namespace WebApiLib
         public const int MaxDepth = 3;
 
         /// <summary>
-        /// The IDs an account's root, favourite and other categories are made with, where the client
-        /// names them; the service makes new ones for those it doesn't.
+        /// The IDs the client's own root, favourite and other categories are made with, where it
+        /// names them: they go to the first account given categories (the program loads its own
+        /// first), and every other account's get new ones, so no two accounts share an ID.
         /// </summary>
         public string[] DefaultCategoryGuids = new string[3];
 
@@ -357,9 +358,10 @@ namespace WebApiLib
         {
             if (!Store.categories.Exists(c => c.ownerAccountGuid == ownerGuid))
             {
-                string root = New(ownerGuid, "", null, CATEGORYTYPE.ROOT, DefaultCategoryGuids[0]).guid;
-                New(ownerGuid, "", root, CATEGORYTYPE.FAVORITE, DefaultCategoryGuids[1]);
-                New(ownerGuid, "", root, CATEGORYTYPE.OTHER, DefaultCategoryGuids[2]);
+                string[] guids = Store.categories.Exists(c => DefaultCategoryGuids.Contains(c.guid)) ? new string[3] : DefaultCategoryGuids;
+                string root = New(ownerGuid, "", null, CATEGORYTYPE.ROOT, guids[0]).guid;
+                New(ownerGuid, "", root, CATEGORYTYPE.FAVORITE, guids[1]);
+                New(ownerGuid, "", root, CATEGORYTYPE.OTHER, guids[2]);
                 Save();
             }
             return Store.categories.FindAll(c => c.ownerAccountGuid == ownerGuid);

@@ -37,11 +37,15 @@ namespace Tests.WSBSystem
             };
             DateTime emptied = new DateTime(2024, 5, 6, 7, 8, 9);
             system.SetLastCleanRecycleBinTime(emptied);
+            system.GetCurrProject().SetSettingValue("PinnedCategory.setting", new List<string> { "b", "a" });
 
             WSSystem restarted = new WSSystem(m_fixture.Env);
             restarted.OpenProject(null, dbid);
             Assert.Equal(new[] { "b:Suppliers:0", "a:Clients:1" }, restarted.GetGlobalObj().GetCategorySeqInfo.Select(g => g.CategoryID + ":" + g.CategoryName + ":" + g.Seq));
             Assert.Equal(emptied, restarted.GetCurrProject().LastCleanRecycleBinTime);
+            List<string> pinned = null;
+            Assert.True(restarted.GetCurrProject().GetSettingValue("PinnedCategory.setting", ref pinned));
+            Assert.Equal(new[] { "b", "a" }, pinned);
         }
 
         [Fact]

@@ -42,6 +42,9 @@ namespace Tests.WebApiLib
             Assert.Equal(CloudService.OK, m_Service.GetAllByAccount(ann, me, out list));
             Assert.Equal(new[] { "all", "fav", "other" }, list.data.Select(d => d.guid));
             Assert.Equal(CATEGORYTYPE.ALL_CATEGORY, list.data[0].categoryType);
+            string bob = m_Service.SignIn("bob");
+            Assert.Equal(CloudService.OK, m_Service.GetAllByAccount(bob, AccountGuid(bob), out list));
+            Assert.Empty(list.data.Select(d => d.guid).Intersect(new[] { "all", "fav", "other" }));
 
             string one = Create(ann, me, "One", null), two = Create(ann, me, "Two", one), three = Create(ann, me, "Three", two);
             Assert.Equal(CloudService.OK, m_Service.GetAllByAccount(ann, me, out list));
@@ -113,7 +116,7 @@ namespace Tests.WebApiLib
             m_Service.Store.accounts.Find(a => a.guid == bobGuid).secretaryGuids.Add(annGuid);
             Dictionary<string, UserAccountsData.Datum> bosses;
             Assert.Equal(CloudService.OK, m_Service.GetSecretaryOfAccounts(ann, out bosses));
-            Assert.Equal(UserAccountsData.SubscriptType.NotSubscription, bosses[bobGuid].accountSubscriptionStatus);
+            Assert.Equal(new[] { bobGuid }, bosses.Keys);
             guid = Create(ann, bobGuid, "From Ann", null);
             Assert.Equal(CloudService.OK, m_Service.GetAllByAccount(bob, bobGuid, out list));
             Assert.Equal(annGuid, list.data.Find(d => d.guid == guid).secretaryAccountGuid);
