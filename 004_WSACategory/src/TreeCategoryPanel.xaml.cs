@@ -132,7 +132,7 @@ namespace WSACategory
             foreach (DORVAVIA.Category cate in getCate)
             {
                 // The built-in categories are excluded so the tree always keeps its fixed nodes.
-                if (cate.CategoryID != DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT)
+                if (cate.CategoryID != DORVAVIA.WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY)
                     && cate.CategoryID != DORVAVIA.WCTDefaultCategory.defaultCate.All.ID
                     && cate.CategoryID != DORVAVIA.WCTDefaultCategory.defaultCate.Favourite.ID
                     && cate.CategoryID != DORVAVIA.WCTDefaultCategory.defaultCate.Other.ID)
@@ -297,7 +297,7 @@ namespace WSACategory
                         // Categories directly under the database Root are attached to All.
                         // Secretary categories at this level are skipped entirely and do not go
                         // into m_vCateGory either.
-                        if (pCate.ParentID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_ROOT) && pCate.CategoryID != root.ID)
+                        if (pCate.ParentID == WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY) && pCate.CategoryID != root.ID)
                         {                            
                             if (pCate.bSecretary != "1")
                             {

@@ -57,6 +57,10 @@ namespace WSBSystem
             m_DB = db;
             m_Project = new Project(dbid, m_Env.ProjectPath);
             m_GlobalObj.SetCategorySeqInfo(m_Project.CategorySeqInfo);
+            // The secretary records the project keeps (the tree panel reads and saves them there).
+            List<SecretaryInfo> secretaries = new List<SecretaryInfo>();
+            if (m_Project.GetSettingValue("SecretaryList.SettingX", ref secretaries))
+                m_GlobalObj.GetSecretaryInfo.AddRange(secretaries);
         }
 
         public DBLayer GetDB()
