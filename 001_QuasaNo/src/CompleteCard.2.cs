@@ -562,8 +562,8 @@ namespace QuasaNo
                     NameField.Pronu_First_Names = new List<string>();
                     NameField.Pronu_Last_Names = new List<string>();
                     NameField.Nick_Names = new List<string>();
-                    // Contact values are added even when null, so each list ends with exactly one
-                    // entry.
+                    // Each list begins with the contact value, even when null, and the
+                    // extension's slots follow it.
                     NameField.Names.Add(ct.displayName);
                     NameField.First_Names.Add(ct.givenName);
                     NameField.Last_Names.Add(ct.surname);
@@ -604,8 +604,7 @@ namespace QuasaNo
                         if (ct.homePhones.Count > 0) PhoneField.Home_TELs.Add(ct.homePhones[0]);
                         if (ct.homePhones.Count > 1) PhoneField.Home_TELs.Add(ct.homePhones[1]);
                     }
-                    // The mobile list is always reset to one entry, the contact mobile, even when
-                    // that is null.
+                    // The mobile list begins with the contact mobile, even when that is null.
                     PhoneField.Mobiles = new List<string>();
                     PhoneField.Mobiles.Add(ct.mobilePhone);
                     FromSlots(extension.PhoneField, PhoneField);
@@ -618,8 +617,8 @@ namespace QuasaNo
                     AddressField.Office_Addresss = new List<Address>();
                     AddressField.Home_Addresss = new List<Address>();
                     AddressField.Other_Addresss = new List<Address>();
-                    // Each address list gets exactly one entry, which may be the empty Address set
-                    // on the way out.
+                    // Each address list begins with the contact address, which may be the empty
+                    // Address set on the way out.
                     AddressField.Office_Addresss.Add(ct.businessAddress);
                     AddressField.Home_Addresss.Add(ct.homeAddress);
                     AddressField.Other_Addresss.Add(ct.otherAddress);
@@ -645,7 +644,7 @@ namespace QuasaNo
                 {
                     WebField = new CompleteCard_Web();
                     WebField.Office_Webs = new List<string>();
-                    // The web list is reset to the single contact home page, which may be an empty
+                    // The web list begins with the contact home page, which may be an empty
                     // string.
                     WebField.Office_Webs.Add(ct.businessHomePage);
                     FromSlots(extension.WebField, WebField);

@@ -1,98 +1,17 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using System.Linq;
 
 namespace WSBKernel
 {
     /// <summary>
-    /// A category as a node of the tree the windows show; IsExpand, IsChecked and Name notify the
-    /// bindings of their changes, and so do the other properties the tree panel shows.
-    /// </summary>
-    public partial class CTreeNode : INotifyPropertyChanged
-    {
-        /// <summary>
-        /// How a node stands in the tree. The tree's files name the kinds after several versions;
-        /// the names of one kind share its value. Only HideFromUI changes what is shown.
-        /// </summary>
-        public enum StickState
-        {
-            // A node shown as it is.
-            Empty, Show = Empty, Normal = Empty, None = Empty, Folder = Empty, Fixed = Empty, RootNode = Empty, DOWN = Empty,
-            // The Other node.
-            SKDT_ALWAYS_LAST, UP = SKDT_ALWAYS_LAST,
-            // A node that stays in the tree but is not shown.
-            HideFromUI,
-            // A node shown but left out of the data, such as a placeholder child.
-            HideFromData,
-            // The node of the cards in no category.
-            UnsortedOnly, Noclassified = UnsortedOnly,
-            // A folder a secretary made.
-            AUTO, Virtual = AUTO, FolderFromSecretary = AUTO,
-        }
-
-        private readonly StickState m_State;
-        private string m_Name;
-        private bool m_bExpand;
-        private bool m_bChecked;
-
-        public CTreeNode(CTreeNode parent, string id, string name, StickState state, bool isChinese = false)
-        {
-            Parent = parent;
-            ID = id;
-            m_Name = name;
-            m_State = state;
-        }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public string ID { get; set; }
-        public bool IsCheckboxAvailable { get; set; } = true;
-        public bool IsFormSecretary { get; set; }
-        public bool IsPinned
-        {
-            get { return m_bPinned; }
-            set { m_bPinned = value; Notify(nameof(IsPinned)); }
-        }
-        public ObservableCollection<CTreeNode> Members { get; private set; } = new ObservableCollection<CTreeNode>();
-
-        public string Name
-        {
-            get { return m_Name; }
-            set { m_Name = value; Notify(nameof(Name)); }
-        }
-
-        public bool IsExpand
-        {
-            get { return m_bExpand; }
-            set { m_bExpand = value; Notify(nameof(IsExpand)); }
-        }
-
-        public bool IsChecked
-        {
-            get { return m_bChecked; }
-            set { m_bChecked = value; Notify(nameof(IsChecked)); }
-        }
-
-        internal CTreeNode Copy()
-        {
-            CTreeNode copy = (CTreeNode)MemberwiseClone();
-            copy.PropertyChanged = null;
-            copy.Members = new ObservableCollection<CTreeNode>(Members.Select(m => m.Copy()));
-            return copy;
-        }
-
-        private void Notify(string property)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
-        }
-    }
-
-    /// <summary>
     /// The category tree: its top nodes, each holding its members.
     /// </summary>
-    public partial class CategoryTree
+    public class CategoryTree
     {
+        private CTreeNode m_CutNode;
+        private CTreeNode m_LastExpanded;
+
         public ObservableCollection<CTreeNode> RootNodes { get; private set; } = new ObservableCollection<CTreeNode>();
 
         public CategoryTree Clone()
@@ -143,6 +62,83 @@ namespace WSBKernel
         private static IEnumerable<CTreeNode> AllNodes(IEnumerable<CTreeNode> nodes)
         {
             return nodes.SelectMany(n => new[] { n }.Concat(AllNodes(n.Members)));
+        }
+
+        public void Clear()
+        {
+            RootNodes.Clear();
+        }
+
+        public void UpdateCategoryNumber(string id, int count)
+        {
+            CTreeNode node = GetNode(id);
+            if (node != null)
+                node.Count = count;
+        }
+
+        /// <summary>
+        /// Selects the node of this ID, opening the nodes above it.
+        /// </summary>
+        public bool SelectNode(string id)
+        {
+            CTreeNode node = GetNode(id);
+            if (node == null)
+                return false;
+            for (CTreeNode parent = node.Parent; parent != null; parent = parent.Parent)
+                parent.IsExpand = true;
+            node.IsSelected = true;
+            return true;
+        }
+
+        public bool IsRootLevelNodeId(string id)
+        {
+            return RootNodes.Any(n => n.ID == id);
+        }
+
+        /// <summary>
+        /// Takes the node, with its members, out of the tree until Paste puts it back.
+        /// </summary>
+        public void Cut(CTreeNode node)
+        {
+            m_CutNode = GetNode(node.ID);
+            DeleteNode(node);
+        }
+
+        public bool Paste(string targetID)
+        {
+            CTreeNode target = GetNode(targetID);
+            if (target == null || m_CutNode == null)
+                return false;
+            AddNodeAt(targetID, m_CutNode);
+            m_CutNode = null;
+            return true;
+        }
+
+        public void AddNodeAt(string parentID, CTreeNode node)
+        {
+            node.ParentID = parentID;
+            GetNode(parentID)?.AddMember(node, true);
+        }
+
+        /// <summary>
+        /// The node expanded last shares a count that is fetched again when it next expands: it
+        /// becomes -1, not known.
+        /// </summary>
+        public void ClearLastExpandedTreeCount()
+        {
+            if (m_LastExpanded != null)
+                m_LastExpanded.Count = -1;
+        }
+
+        /// <summary>
+        /// Only one node stays expanded: the one expanded before this one closes.
+        /// </summary>
+        public void CollapseLastNodeOnExpand(string id)
+        {
+            CTreeNode node = GetNode(id);
+            if (m_LastExpanded != null && m_LastExpanded != node)
+                m_LastExpanded.IsExpand = false;
+            m_LastExpanded = node;
         }
     }
 }

@@ -1205,8 +1205,8 @@ namespace WSBKernel
             return ER_REG.ER_SUCESS;
         }
         /// <summary>
-        /// Automatic recognition of both sides. The front result is not returned: a front failure
-        /// still lets the back run, and only a back failure changes the result.
+        /// Automatic recognition of both sides. A front failure still lets the back run; then the
+        /// front's result is returned, else the back's.
         /// </summary>
         public ER_REG AutoRecogCard(string strFronFileName, string strBackFileName, WRECOG_CharSet wFrontCharSetSetting, WRECOG_CharSet wBackCharSetSetting, ref WSCard rCard, List<WCUserDefine> rUserDefine)
         {
@@ -1394,6 +1394,8 @@ namespace WSBKernel
                         System.IO.File.Delete(strJpgName);
                     }
                 }
+                if (nReturnV != ER_REG.ER_SUCESS)
+                    return nReturnV;
                 if (nRetnV2 != ER_REG.ER_SUCESS)
                     return nRetnV2;
                 rCard.GeneralPhonetic();

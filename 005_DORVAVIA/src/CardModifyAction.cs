@@ -665,7 +665,7 @@ namespace DORVAVIA
                     aret.RetCode = 18;
                     return aret;
                 }
-                string wstrSql = string.Format("Update CardModifyAction Set Action = {0} , IsUpload = 1 where ContactID ='{1}'", (int)szAction, EscapeSqlValue(szContactID), (int)UploadType.UNUPLOADED);
+                string wstrSql = string.Format("Update CardModifyAction Set Action = {0} , IsUpload = {2} where ContactID ='{1}'", (int)szAction, EscapeSqlValue(szContactID), (int)UploadType.UNUPLOADED);
                 if (m_DB != null)
                     aret = m_DB.ExCuteComand(wstrSql);
             }

@@ -141,7 +141,7 @@ namespace DORVAVIA
             if (aCategory.ParentID.CompareTo(WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_EMPTY)) != 0)
             {
                 //检查父类是否存在
-                szSql = "Select count(*) from Category Where CategoryID like '%" + EscapeSql(aCategory.ParentID.ToString()) + "%' And LabelID = '" + aCategory.LabelID.ToString() + "';";
+                szSql = "Select count(*) from Category Where CategoryID = '" + EscapeSql(aCategory.ParentID.ToString()) + "' And LabelID = '" + aCategory.LabelID.ToString() + "';";
                 resCategory = m_DB.ExCuteComand(szSql, out nCount);
                 if (resCategory.Success)
                 {

@@ -412,7 +412,7 @@ namespace DORVAVIA
 
             int nCateID = 0;
             // The LabelID of the category is looked up first and then used for both the card query
-            // and the delete. If several rows match, the first row read decides.
+            // and the delete.
             String CmdText = "Select LabelID From SecretaryCategory Where CategoryID = '" + EscapeQuote(szCategoryID) + "';";
             if (m_DB.SqlConnect != null)
             {

@@ -5,18 +5,18 @@ using WSBKernel;
 namespace DORVAVIA
 {
     /// <summary>
-    /// A special category of a label (its root, unfiled and recycle bin), stored as a Category row
-    /// whose ID is made from its WCSpecCate value: "00000000-0000-0000-0000-" and the value in
-    /// twelve hex digits. WCSpecCate.SPCATE_EMPTY, the parent of every label's root, is the all-zero ID.
+    /// A special category of a label (its root, unfiled, recycle bin and favourite), stored as a
+    /// Category row whose ID is made from its WCSpecCate value: "00000000-0000-0000-0000-" and the
+    /// value in twelve hex digits. WCSpecCate.SPCATE_EMPTY, the parent of every label's root, is the all-zero ID.
     /// </summary>
     public class WCSpecCategory
     {
         private const string IDPrefix = "00000000-0000-0000-0000-";
 
-        // Root, unfiled and recycle bin of each label that has special categories.
+        // Root, unfiled and recycle bin of each label that has special categories, then the others.
         private static readonly Dictionary<WCLabelID, WCSpecCate[]> s_LabelCategories = new Dictionary<WCLabelID, WCSpecCate[]>
         {
-            { WCLabelID.LABEL_LOCAL, new[] { WCSpecCate.SPCATE_LOCAL_ROOT, WCSpecCate.SPCATE_LOCAL_UNFILED, WCSpecCate.SPCATE_LOCAL_RECYCLEBIN } },
+            { WCLabelID.LABEL_LOCAL, new[] { WCSpecCate.SPCATE_LOCAL_ROOT, WCSpecCate.SPCATE_LOCAL_UNFILED, WCSpecCate.SPCATE_LOCAL_RECYCLEBIN, WCSpecCate.SPCATE_LOCAL_FAVORITE } },
         };
 
         private readonly WCSpecCate m_ID;

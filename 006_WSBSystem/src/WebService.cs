@@ -163,11 +163,14 @@ namespace WSBSystem
         }
 
         /// <summary>
-        /// A page of the cards config.accountGuid shares with the user (null: every account's).
+        /// A page of the cards config.accountGuid shares with the user (null: every account's); for
+        /// the node of an account's uncategorised cards (UNCATEGORY_CARD and the account ID), only
+        /// the cards in no folder.
         /// </summary>
         public WAResult GetSharedContactsByAccount(WAGetSharedContactsConfig config, out List<WSCard> cards)
         {
-            return m_WebService.GetShared(config, null, out cards);
+            bool bUncategory = config.CategoryID != null && config.CategoryID.StartsWith(PublicCategoryType.UNCATEGORY_CARD.ToString(), StringComparison.Ordinal);
+            return m_WebService.GetShared(config, bUncategory ? "" : null, out cards);
         }
 
         /// <summary>

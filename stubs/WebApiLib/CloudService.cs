@@ -109,8 +109,9 @@ namespace WebApiLib
 
         /// <summary>
         /// One page of the contacts shared with the signed-in account by one owner (by every owner when
-        /// ownerAccountGuid is null), only those in the owner's category categoryGuid when it is set, and
-        /// only those shared from timeStart to before timeEnd ("yyyy-MM-dd", either may be empty).
+        /// ownerAccountGuid is null), only those in the owner's category categoryGuid when it is set (in
+        /// none when it is ""), and only those shared from timeStart to before timeEnd ("yyyy-MM-dd",
+        /// either may be empty).
         /// </summary>
         public int GetSharedContacts(string token, string ownerAccountGuid, string categoryGuid, string timeStart, string timeEnd,
             SearchContactVo.CONTACTSIMPLEINFOSORTFIELD sort, bool ascending, int pageIndex, int perPage, out List<SharedContact> page)
@@ -123,13 +124,13 @@ namespace WebApiLib
                     return UNAUTHORIZED;
                 if (ownerAccountGuid != null && !Store.accounts.Exists(a => a.guid == ownerAccountGuid))
                     return NOT_FOUND;
-                if (categoryGuid != null && !Store.categories.Exists(c => c.guid == categoryGuid && c.ownerAccountGuid == ownerAccountGuid))
+                if (!string.IsNullOrEmpty(categoryGuid) && !Store.categories.Exists(c => c.guid == categoryGuid && c.ownerAccountGuid == ownerAccountGuid))
                     return NOT_FOUND;
                 DateTime start = string.IsNullOrEmpty(timeStart) ? DateTime.MinValue : DateTime.Parse(timeStart);
                 DateTime end = string.IsNullOrEmpty(timeEnd) ? DateTime.MaxValue : DateTime.Parse(timeEnd);
                 page = Page(Store.contacts.Where(c => c.sharedToAccountGuid == me.guid
                     && (ownerAccountGuid == null || c.ownerAccountGuid == ownerAccountGuid)
-                    && (categoryGuid == null || c.categoryGuids.Contains(categoryGuid))
+                    && (categoryGuid == null || (categoryGuid == "" ? c.categoryGuids.Count == 0 : c.categoryGuids.Contains(categoryGuid)))
                     && c.sharedTime >= start && c.sharedTime < end), sort, ascending, pageIndex, perPage);
                 return OK;
             }

@@ -28,10 +28,10 @@ namespace Tests.DORVAVIA
         public void CreateOpenAndClose()
         {
             CardDatabase db = new CardDatabase(m_fixture.Env);
-            List<Category> categories;
-            Assert.True(db.Layer.GetAllCategory(db.ID, out categories).Success);
-            Assert.Equal(new[] { Unfiled }, categories.Select(c => c.CategoryID));
-            Assert.Equal("SPCATE LOCAL UNFILED", categories[0].CategoryName);
+            Dictionary<string, Category> categories = null;
+            Assert.True(db.DB.GetAllCategory(ref categories).Success);
+            Assert.Equal(new[] { Root, Unfiled, RecycleBin, WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_FAVORITE) }, categories.Keys);
+            Assert.Equal("SPCATE LOCAL UNFILED", categories[Unfiled].CategoryName);
             Assert.True(db.Layer.SetDataBaseType(db.ID, DBType.WC8).Success);
             db.AddCard("Ann", "Acme");
 
@@ -84,7 +84,7 @@ namespace Tests.DORVAVIA
             WCTreeView tree;
             Assert.True(db.Layer.GetDBTree(db.ID, (int)WCLabelID.LABEL_LOCAL, out tree).Success);
             TreeNode root = tree.Nodes[Root];
-            Assert.Equal(new[] { Unfiled, RecycleBin, "work" }, root.Nodes.Cast<TreeNode>().Select(n => n.Name));
+            Assert.Equal(new[] { Unfiled, RecycleBin, WCSpecCategory.ConvertID2String(WCSpecCate.SPCATE_LOCAL_FAVORITE), "work" }, root.Nodes.Cast<TreeNode>().Select(n => n.Name));
             Assert.Equal("Office", root.Nodes["work"].Text);
             Assert.Equal("Team", root.Nodes["work"].Nodes["team"].Text);
             Assert.Equal(new[] { "team" }, tree.GetSubCategory("work").Select(c => c.CategoryID));
@@ -93,7 +93,7 @@ namespace Tests.DORVAVIA
             Assert.True(db.Layer.DeleteCategory(db.ID, "team").Success);
             List<Category> categories;
             Assert.True(db.Layer.GetAllCategoryByLabel(db.ID, WCLabelID.LABEL_LOCAL, out categories).Success);
-            Assert.Equal(new[] { "Office", "SPCATE LOCAL UNFILED" }, categories.Select(c => c.CategoryName).OrderBy(n => n));
+            Assert.Equal(new[] { "", "Office", "SPCATE LOCAL UNFILED" }, categories.Select(c => c.CategoryName).OrderBy(n => n));
             Assert.Equal(Unfiled, db.GetCard(card.CardID).Category[0].ID);
         }
 
@@ -280,6 +280,9 @@ namespace Tests.DORVAVIA
             List<CardModifyAction> all = null;
             Assert.True(log.GetAllCardModifyAction(ref all, DateTime.MinValue).Success);
             Assert.Equal(new[] { card.CardID + " AC_UPDATE UPLOADED_WITH_MODIFY" }, all.Select(a => a.ContactID + " " + a.Action + " " + a.IsUpload));
+            Assert.True(log.SetCardModifyActionNoTime(card.CardID, SyncAction.AD_DELETE).Success);
+            Assert.True(log.GetAllCardModifyAction(ref all, DateTime.MinValue).Success);
+            Assert.Equal(new[] { card.CardID + " AD_DELETE UNUPLOADED" }, all.Select(a => a.ContactID + " " + a.Action + " " + a.IsUpload));
             Assert.True(log.DeleteAllCardModifyAction().Success);
             Assert.True(log.GetAllCardModifyAction(ref all, DateTime.MinValue).Success);
             Assert.Empty(all);

@@ -117,7 +117,7 @@ namespace Tests.DORVAVIA
             Assert.True(layer.CreateDB(folder, "cards.db", Labels(), out id).Success);
             List<Category> categories;
             Assert.True(layer.GetAllCategory(id, out categories).Success);
-            Assert.Single(categories);
+            Assert.Equal(2, categories.Count);
         }
 
         [Fact]
@@ -205,6 +205,7 @@ namespace Tests.DORVAVIA
             CardDatabase db = new CardDatabase(m_fixture.Env);
             Assert.True(db.Layer.AddCategory(db.ID, WCLabelID.LABEL_LOCAL, "12", "Twelve").Success);
             Assert.True(db.Layer.AddCategory(db.ID, WCLabelID.LABEL_LOCAL, "123", "Hundred").Success);
+            Assert.Equal((int)DBResult.Category_Parent_Hint, db.Layer.AddCategory(db.ID, WCLabelID.LABEL_LOCAL, new List<Category> { new Category { CategoryID = "4", CategoryName = "Four", ParentID = "2" } }).RetCode);
             Assert.True(db.Layer.SetCategoryName(db.ID, (int)WCLabelID.LABEL_LOCAL, "12", "Dozen").Success);
             Assert.True(db.DB.category.SetCategoryParentID("12", "123").Success);
             Assert.True(db.Layer.DeleteCategory(db.ID, "12").Success);

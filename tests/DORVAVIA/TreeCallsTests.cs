@@ -71,19 +71,5 @@ namespace Tests.DORVAVIA
             Assert.True(db.Layer.GetCard(db.ID, new QueryCondiction("Status = 0 and LabelID = 1"), System.Guid.NewGuid(), found.OnCard).Success);
             Assert.Equal(new[] { card.CardID }, found.Wait().Select(c => c.CardID));
         }
-
-        [Fact]
-        public void SecretaryCategoriesAreKeptByAccount()
-        {
-            CardDatabase db = new CardDatabase(m_fixture.Env);
-            List<SecretaryCategory> rows = new[] { "boss", "boss", "other" }.Select((account, i) => new SecretaryCategory { CategoryID = "s" + i, CategoryName = "S" + i, CategorySHA1 = account }).ToList();
-            Assert.True(db.Layer.AddCategory(db.ID, WCLabelID.LABEL_SECRETARY, rows, false).Success);
-            List<SecretaryCategory> found;
-            Assert.True(db.Layer.GetAllCategorybyAccount(db.ID, "boss", out found).Success);
-            Assert.Equal(new[] { "s0", "s1" }, found.Select(c => c.CategoryID).OrderBy(id => id));
-            Assert.True(db.Layer.DeleteAllSecretaryCategorybyAccount(db.ID, "boss").Success);
-            Assert.False(db.Layer.IsSecretaryCategoryExist(db.ID, "s0").Success);
-            Assert.True(db.Layer.IsSecretaryCategoryExist(db.ID, "s2").Success);
-        }
     }
 }

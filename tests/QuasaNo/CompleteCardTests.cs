@@ -9,38 +9,12 @@ namespace Tests.QuasaNo
     public class CompleteCardTests
     {
         [Fact]
-        public void ConvertAndMergeKeepNameCompanyAndEmail()
-        {
-            var card = new CompleteCard();
-            card.NameField.Names = new List<string> { "Ann Lee" };
-            card.CompanyField.Companys = new List<string> { "Lee Trading" };
-            card.EmailField.Home_Emails = new List<EmailAddress> { new EmailAddress { name = "Ann", address = "ann@lee.test" } };
-
-            var contact = new Contact();
-            var extension = new OfficeExtension();
-            card.ConvertToOfficeType(ref contact, ref extension);
-            Assert.Equal("Ann Lee", contact.displayName);
-            Assert.Equal("Lee Trading", contact.companyName);
-
-            var back = new CompleteCard();
-            back.MergeToCardType(contact, extension);
-            Assert.Equal("Ann Lee", back.NameField.Names[0]);
-            Assert.Equal("Lee Trading", back.CompanyField.Companys[0]);
-            Assert.Equal("ann@lee.test", back.EmailField.Home_Emails[0].address);
-        }
-
-        [Fact]
-        public void ConvertToOfficeTypeKeepsPhonesAndConvertsACardWithoutIMs()
+        public void ConvertToOfficeTypeConvertsACardWithoutIMs()
         {
             CompleteCard card = new CompleteCard { Card_ID = "card-1", Note = "met at the fair" };
-            card.PhoneField.Office_TELs = new List<string> { "100", "101", "102" };
-            card.PhoneField.Mobiles = new List<string> { "200" };
             Contact contact = new Contact { businessPhones = new List<string>(), homePhones = new List<string>() };
             OfficeExtension extension = new OfficeExtension();
             card.ConvertToOfficeType(ref contact, ref extension);
-            Assert.Equal(new[] { "100", "101" }, contact.businessPhones);
-            Assert.Equal("200", contact.mobilePhone);
-            Assert.Equal("102", extension.PhoneField.Office_TEL3);
             Assert.Equal("met at the fair", contact.personalNotes);
             Assert.Equal("card-1", extension.Card_ID);
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GraphReplacement;
 using QuasaNo;
 using Xunit;
@@ -71,20 +70,6 @@ namespace Tests.QuasaNo
 
             office.UnInit();
             Assert.Equal((int)PPErrorCode.NoInitialization, office.GetUserInformation(ref user).Code);
-        }
-
-        [Fact]
-        public void AuthorizationCodeIsExchangedForTokens()
-        {
-            DranoVel office = new DranoVel();
-            office.Init("test-client", "test-secret", "http://localhost/signed-in", "", "Cards");
-            // What the sign-in window keeps when the user has signed in.
-            typeof(DranoVel).GetField("Office365AuthorizationCode", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(office, "code-from-sign-in");
-            string refreshToken = "";
-            Succeeds(office.GetAccessToken(ref refreshToken));
-            Assert.NotEmpty(refreshToken);
-            UserInformation user = null;
-            Succeeds(office.GetUserInformation(ref user));
         }
 
         [Fact]

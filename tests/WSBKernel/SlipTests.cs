@@ -12,6 +12,21 @@ namespace Tests.WSBKernel
     [Collection("Kernel")]
     public class SlipTests
     {
+        private readonly KernelFixture m_fixture;
+
+        public SlipTests(KernelFixture fixture)
+        {
+            m_fixture = fixture;
+        }
+
+        [Fact]
+        public void AutoRecognitionAnswersTheEnginesRefusalOfTheFront()
+        {
+            WSCard card = null;
+            WSKernel.ER_REG result = new WSKernel(m_fixture.Env).AutoRecogCard(System.IO.Path.GetTempFileName(), null, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO, ref card, new System.Collections.Generic.List<WCUserDefine>());
+            Assert.Equal(WSKernel.ER_REG.ER_SERIAL_ERROR, result);
+        }
+
         [Fact]
         public void LogoTimeIsRenewedByTheLogoFlag()
         {

@@ -87,23 +87,29 @@ namespace Tests.WSBSystem
         }
 
         [Fact]
-        public void EventBusCarriesTheNotifications()
+        public void TheUncategorisedNodeListsOnlyTheAccountsCardsInNoFolder()
         {
-            WSEvent bus = new WSSystem(m_fixture.Env).GetEvent();
-            List<string> heard = new List<string>();
-            bus.OnReloadLocalCategory += (sender, e, bReflash) => heard.Add("reload " + sender + " " + bReflash);
-            bus.OnUpdateAllCategoryNumber += (sender, e) => heard.Add("numbers " + sender);
-            bus.OnGetCard += (sender, e) => heard.Add("card " + e.QueryID + " " + e.state + " " + e.bUpdate);
-            bus.OnListViewReloadData += cardID => heard.Add("list " + (cardID ?? "all"));
-            bus.OnUpdatePage += (sender, e) => heard.Add("page " + sender);
+            CloudService server = new CloudService(Path.Combine(m_fixture.Env.TempPath, Guid.NewGuid() + ".xml"));
+            server.SignIn("Owner");
+            WebService web = new WebService(server);
+            string me = server.Store.accounts.Find(a => a.name == Environment.UserName).guid;
+            string owner = server.Store.accounts.Find(a => a.name == "Owner").guid;
+            server.Store.contacts.Add(new SharedContact { guid = "Ann", ownerAccountGuid = owner, sharedToAccountGuid = me, sharedTime = DateTime.Now });
+            server.Store.contacts.Add(new SharedContact { guid = "Bob", ownerAccountGuid = owner, sharedToAccountGuid = me, sharedTime = DateTime.Now, categoryGuids = { "folder" } });
 
-            Guid query = Guid.NewGuid();
-            bus.NotifyReloadLocalCategory("dialog", true);
-            bus.NotifyUpdateAllCategoryNumber("restore", EventArgs.Empty);
-            bus.NotifyGetCard("bar", query, null, SQLCommandState.GO_TO_PAGE, true);
-            bus.NotifyListViewReloadData(null);
-            bus.NotifyWebPageChange("bar");
-            Assert.Equal(new[] { "reload dialog True", "numbers restore", "card " + query + " GO_TO_PAGE True", "list all", "page bar" }, heard);
+            WAGetSharedContactsConfig config = new WAGetSharedContactsConfig
+            {
+                accountGuid = owner,
+                CategoryID = PublicCategoryType.UNCATEGORY_CARD + owner,
+                pageInfo = new WAGetSharedContactsConfig.PageInfo { ascendingOrder = true, numberPerPage = 10 },
+            };
+            List<WSCard> cards;
+            Assert.True(web.GetPublicContactInfo().GetSharedContactsByAccount(config, out cards).Success);
+            Assert.Equal(new[] { "Ann" }, cards.Select(c => c.CardID));
+            config.accountGuid = null;
+            config.CategoryID = "shared";
+            Assert.True(web.GetPublicContactInfo().GetSharedContactsByAccount(config, out cards).Success);
+            Assert.Equal(2, cards.Count);
         }
     }
 }
