@@ -1030,7 +1030,7 @@ namespace QuasaNo
             // is cleared again just before the normal return.
             UpLoadFileIsBusy = true;
             string UploadUrl = "";
-            DranoVel_Error ppo_Error = null;
+            DranoVel_Error ppo_Error = new DranoVel_Error("", ErrorType.Success);
 
             try
             {
@@ -1110,7 +1110,7 @@ namespace QuasaNo
                     errCode = -1;
                 }
 
-                // ppo_Error already holds the Create result here, and the exception overwrites it
+                // ppo_Error holds the last result (Success if Create itself threw), and the exception overwrites it
                 // as ErrorType.Exception.
                 ppo_Error.UpdateInfo(ex.Message, ErrorType.Exception, errCode);
             }
@@ -1145,8 +1145,10 @@ namespace QuasaNo
 
 
             UpLoadFileIsBusy = true;
+            try
+            {
             string UploadUrl = "";
-            // Create runs outside any try here, so an exception from it propagates to the caller.
+            // Create runs outside any catch here, so an exception from it propagates to the caller.
             DranoVel_Error ppo_Error = RestApiObject.UpLoadFileToOneDrive_Create(Office365AccessToken, FilePathInWeb, FileNameInWeb, ref UploadUrl);
 
             if (ppo_Error.Type == ErrorType.Success)
@@ -1198,9 +1200,12 @@ namespace QuasaNo
                 #endregion
             }
 
-            UpLoadFileIsBusy = false;
-
             return ppo_Error;
+            }
+            finally
+            {
+                UpLoadFileIsBusy = false;
+            }
         }
         #endregion
         #endregion
@@ -1281,7 +1286,8 @@ namespace QuasaNo
                 return new DranoVel_Error("Object Is Busying", ErrorType.SollanoException, (int)PPErrorCode.ObjectIsBusing);
 
             DownLoadFileIsBusy = true;
-
+            try
+            {
 
             // File metadata comes first because DownloadUrl and size drive the chunk loop. On
             // failure the busy flag is cleared before returning, so the next download is not
@@ -1325,10 +1331,12 @@ namespace QuasaNo
             // Rewinds so the caller can read the downloaded bytes from the start.
             FileStream.Position = 0;
 
-
-            DownLoadFileIsBusy = false;
-
             return ppo_Error;
+            }
+            finally
+            {
+                DownLoadFileIsBusy = false;
+            }
         }
         #endregion
         #endregion
@@ -1540,9 +1548,11 @@ namespace QuasaNo
 
                 FrontImg.Position = 0;
                 OneDriveFileInfo FileInfoTmp = new OneDriveFileInfo();
-                // The upload result is not checked here. On failure, FileInfoTmp keeps its default
-                // values and they are written into the extension.
+                // A failed upload stops here, so default file info is never written into the
+                // extension.
                 ppo_Error = UpLoadFile(FolderName, AddedCard.Card_ID + "_f" + FrontFileType, FrontImg, 5242880, ref FileInfoTmp, null);
+                if (ppo_Error.Type != ErrorType.Success)
+                    return ppo_Error;
                 // The OneDrive ID and modify time are stored in the extension so later reads and
                 // deletes can find the image by ID.
                 newExt.PicField.OneDrive_Front_Pic_ID = FileInfoTmp.id;
@@ -1571,6 +1581,8 @@ namespace QuasaNo
                 BackImg.Position = 0;
                 OneDriveFileInfo FileInfoTmp = new OneDriveFileInfo();
                 ppo_Error = UpLoadFile(FolderName, AddedCard.Card_ID + "_b" + BackFileType, BackImg, 5242880, ref FileInfoTmp, null);
+                if (ppo_Error.Type != ErrorType.Success)
+                    return ppo_Error;
                 newExt.PicField.OneDrive_Back_Pic_ID = FileInfoTmp.id;
                 newExt.PicField.OneDrive_Back_Pic_Mdy_Time = FileInfoTmp.lastModifiedDateTime;
             }
@@ -1782,12 +1794,9 @@ namespace QuasaNo
                 ResponsedCard.Crt_Time = responseExtension.CreatedTime;
                 ResponsedCard.Mdy_Time = responseExtension.LastModifyTime;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                if (BackImg != null)
-                    BackImg.Dispose();
-                if (FrontImg != null)
-                    FrontImg.Dispose();
+                ppo_Error = new DranoVel_Error(ex.Message, ErrorType.Exception, -1);
             }
 
             return ppo_Error;

@@ -213,6 +213,10 @@ namespace Tests.QuasaNo
             Succeeds(office.DownLoadFile(big.id, ref info, ref back, null));
             Assert.Equal(data.Length, back.Length);
             Assert.True(data.SequenceEqual(back.ToArray()));
+            // A download that throws leaves the next one free to run.
+            MemoryStream none = null;
+            Assert.Throws<NullReferenceException>(() => office.DownLoadFile(small.id, ref info, ref none, null));
+            Succeeds(office.DownLoadFile(small.id, ref info, ref back, null));
 
             Succeeds(office.DeleteFile(big.id));
             IsNotFound(office.DownLoadFile(big.id, ref info, ref back, null));
