@@ -46,6 +46,7 @@ namespace WSAListView
     {
       InitializeComponent();
       Loaded += new RoutedEventHandler(WebControlBar_Loaded);
+      Unloaded += new RoutedEventHandler(WebControlBar_Unloaded);
      
 
       FirstBtn.Click += new RoutedEventHandler(FirstBtn_Click);
@@ -448,6 +449,14 @@ namespace WSAListView
                 cboDateRange.SelectedIndex = 0;
                 lbview.Content = WSBSystem.WSSystem.GetSystem().GetUIString("WSALISTVIEW.MLG", 14);
             }
+    }
+
+    private void WebControlBar_Unloaded(object sender, RoutedEventArgs e)
+    {
+      if (WSBSystem.WSSystem.GetSystem() != null)
+      {
+        WSBSystem.WSSystem.GetSystem().GetEvent().OnUpdatePage -= new WSBSystem.WSEvent.EventUpdatePage(WebControlBar_OnUpdatePage);
+      }
     }
 
     private void CreatePageShowCnt(int index, string pageSize)
