@@ -129,7 +129,7 @@ namespace WSBKernel
                         UInt16 _fieldLength = BitConverter.ToUInt16(byBuf, position);
                         position += sizeof(UInt16);
 
-                        WCID = (UInt64)BitConverter.ToInt32(byBuf, position);
+                        WCID = BitConverter.ToUInt64(byBuf, position);
                         position += sizeof(UInt64);
                     }
                     break;
