@@ -121,7 +121,7 @@ namespace WSBKernel
 			Finial(false);
 			///add Max Check 
 			
-			if (m_rField.Count > MaxCount)
+			if (MaxCount >= 0 && m_rField.Count > MaxCount)
 			{
 				for (int i = (int)  m_nMaxCount; i < m_rField.Count; i++)
 				{
