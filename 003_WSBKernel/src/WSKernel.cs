@@ -133,6 +133,9 @@ namespace WSBKernel
         [DllImport(@"\Object\WCardSDK.dll", SetLastError = true, CharSet = CharSet.Unicode)]
         private static extern int WCard_StartParser(string strContactInfo);
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
      
         /// <summary>
         /// Returns the number of fields in the engine's last result. Any non-zero engine code,
@@ -243,11 +246,13 @@ namespace WSBKernel
 
                 // On -11 the call is repeated with a buffer of the reported count plus one.
                 // Array.Resize works on the parameter's own reference, so the retry writes into a
-                // new array.
+                // new array; as many IDs as fit are copied back into the caller's.
                 if (nReturnV == -11)
                 {
+                    ushort[] aryCaller = aryCharSetID;
                     Array.Resize(ref aryCharSetID, wnLength + 1);
                     nReturnV = WCard_GetAllCharSet(aryCharSetID, aryCharSetID.Length, &wnLength);
+                    Array.Copy(aryCharSetID, aryCaller, Math.Min(aryCaller.Length, aryCharSetID.Length));
                 }
                 return wnLength;
             }
@@ -272,8 +277,10 @@ namespace WSBKernel
 
                 if (nReturnV == -11)
                 {
+                    ushort[] aryCaller = aryRegion;
                     Array.Resize(ref aryRegion, wRegionLength + 1);
                     nReturnV = WCard_GetRegionByCharSetID(wCharSetID, aryRegion, aryRegion.Length, &wRegionLength, bAutoMode);
+                    Array.Copy(aryRegion, aryCaller, Math.Min(aryCaller.Length, aryRegion.Length));
                 }
                 if (nReturnV == -10)
                 {
@@ -410,6 +417,7 @@ namespace WSBKernel
             IntPtr pDefine = IntPtr.Zero;
             // Always forces the angle (true, 0 degrees) and passes no user definitions.
             int retn = WCard_SingleClipRecog(pMen, 5051, pDefine, true, 0, (ushort)rCharSet);
+            DeleteObject(pMen);
             // Called even though no user-definition handle was passed, so any engine-side
             // user-definition memory is released here as well.
             FreeUserDefineHandle();
@@ -518,6 +526,7 @@ namespace WSBKernel
               // The field type is the KernelID cast to ushort. The angle is forced to 0 and no
               // user definitions are passed.
               int retn = WCard_SingleClipRecog(pMen, (ushort)ktype, pDefine, true, 0, (ushort)rCharSet);
+            DeleteObject(pMen);
 
             FreeUserDefineHandle();
 
