@@ -505,6 +505,7 @@ namespace WSACategory
                                 continue;
                         }
                     }
+                    break;
 
 
                 }
