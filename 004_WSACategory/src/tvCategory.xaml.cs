@@ -536,17 +536,34 @@ namespace WSACategory
                         // hint is shown first, and the completion handler shows the page.
                         WSSystem.GetSystem().GetEvent().NotifyShowLoadingIcon(this, Visibility.Visible, "tvCategory_SelectedItemChanged");
                         WSSystem.GetSystem().GetEvent().NotifySetMiddleButtomVisible(this, false);
+                        if (publicWorker != null && publicWorker.IsBusy)
+                        {
+                            publicWorkerPending = true;
+                            return;
+                        }
                         BackgroundWorker bw = new BackgroundWorker();
                         bw.DoWork += new DoWorkEventHandler(PublicWorker_DoWork);
                         bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(PublicWorker_RunWorkerCompleted);
+                        publicWorker = bw;
                         bw.RunWorkerAsync();
                     }
                 }
             }
         }
 
+        private BackgroundWorker publicWorker;
+        private bool publicWorkerPending;
+
         private void PublicWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // A newer selection arrived while this run was busy; load it instead of showing stale results.
+            if (publicWorkerPending)
+            {
+                publicWorkerPending = false;
+                publicWorker.RunWorkerAsync();
+                return;
+            }
+
             if (bError)
             {
                 WSSystem.GetSystem().GetWebService().ErrorMsg(publicResult, false, null, false); // show error msg.
