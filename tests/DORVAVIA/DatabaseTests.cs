@@ -265,6 +265,19 @@ namespace Tests.DORVAVIA
             List<CardShareAccount> all = null;
             Assert.True(shares.GetAllCardShareAccount(ref all).Success);
             Assert.Equal(new[] { "c1 a1 Ann", "c1 b2 Bo" }, all.Select(a => a.ContactID + " " + a.AccountID + " " + a.AccountName));
+            // A share written under a culture of another calendar is stored in the Gregorian one.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ar-SA");
+                Assert.True(shares.AddCardShareAccount(new CardShareAccount { ContactID = "c3", AccountID = "c3", AccountName = "Cy", ModifyTime = new DateTime(2026, 12, 13) }).Success);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.True(shares.GetAllCardShareAccount(ref all).Success);
+            Assert.Equal(2026, all.Single(a => a.ContactID == "c3").ModifyTime.Year);
         }
 
         [Fact]
