@@ -20,7 +20,7 @@ namespace DORVAVIA
 
             if (objCard != null)
             {
-                objLeft = TargetString;
+                objLeft = TargetString ?? "";
                 objRight = objCard.TargetString;
                 if (string.IsNullOrEmpty(objRight))
                     return 1;
