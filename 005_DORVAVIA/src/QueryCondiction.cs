@@ -130,6 +130,11 @@ namespace DORVAVIA
                         strDBField += aField.ToDBString();
                         strDBField += "'";
                         break;
+                    case Compare_Condiction.LIKE:
+                        strDBField += "Value like '";
+                        strDBField += aField.ToDBString();
+                        strDBField += "'";
+                        break;
                 }
                 m_QueryString = strDBField;
                 return;
@@ -202,6 +207,11 @@ namespace DORVAVIA
                         break;
                     case Compare_Condiction.SMALLER:
                         strDBField += "Value <= '";
+                        strDBField += aField.ToDBString();
+                        strDBField += "'";
+                        break;
+                    case Compare_Condiction.LIKE:
+                        strDBField += "Value like '";
                         strDBField += aField.ToDBString();
                         strDBField += "'";
                         break;
