@@ -672,7 +672,7 @@ namespace DORVAVIA
         {
             WSResult aResult = new WSResult();
             vCard = new List<WSCard>();
-            String SearchCardListCommand = "Select * From CardView WHERE bDelete = 0";
+            String SearchCardListCommand = "Select * From CardView WHERE bDelete = 0 Order By ContactID";
 
             if (m_SqlConnect != null)
             {
@@ -1814,8 +1814,7 @@ namespace DORVAVIA
         }
 
         /// <summary>
-        /// Raw COMMIT, the counterpart of SQLite_Begin. A failed commit is not seen here, for the
-        /// same reason.
+        /// Raw COMMIT, the counterpart of SQLite_Begin. A failed commit is reported in the result.
         /// </summary>
         public WSResult SQLiteCommit()
         {
@@ -1825,8 +1824,9 @@ namespace DORVAVIA
             {
                 try
                 {
-                    ExCuteComand("Commit");
-                    aResult.Success = true;
+                    aResult = ExCuteComand("Commit");
+                    if (!aResult.Success)
+                        aResult.RetCode = (int)Commit_ERROR.ERROR_COMMIT;
                 }
                 catch (Exception ex)
                 {
@@ -2006,6 +2006,7 @@ namespace DORVAVIA
         {
             WSResult aResult = new WSResult();
             DBLabel aLabel = null;
+            WSResult aFailed = null;
             if (vDBLabel == null)
             {
                 aResult.Success = false;
@@ -2040,6 +2041,7 @@ namespace DORVAVIA
                             aCategory.ModifyTime = DateTime.Now;
 
                             aResult = m_Category.AddCategory(aCategory, false);
+                            if (!aResult.Success && aFailed == null) aFailed = aResult;
                             break;
                         }
                     }
@@ -2054,6 +2056,7 @@ namespace DORVAVIA
                             aCategory.CategoryName = wSpec.Name;
 
                             aResult = m_Category.AddCategory(aCategory, false);
+                            if (!aResult.Success && aFailed == null) aFailed = aResult;
                         }
                     }
                 }
@@ -2065,8 +2068,12 @@ namespace DORVAVIA
                 }
             }
 
-            // Success is forced here regardless of any AddCategory result above. Callers therefore
-            // cannot see a failed insert from this method.
+            // The first failed AddCategory result above is returned. Otherwise success is
+            // reported.
+            if (aFailed != null)
+            {
+                return aFailed;
+            }
             aResult.RetCode = (int)RESULT_CODE.SUCCESS;
             aResult.Success = true;
             return aResult;
@@ -2161,7 +2168,7 @@ namespace DORVAVIA
             SQLiteConnectionStringBuilder sqlBuilder = new SQLiteConnectionStringBuilder
             {
                 DataSource = szFileName,
-                DefaultTimeout = 5000,  //busy_timeout  //default 5000
+                DefaultTimeout = 5,  //busy_timeout  //default 5000
                 SyncMode = SynchronizationModes.Off,
                 JournalMode = SQLiteJournalModeEnum.Memory,
                 PageSize = 65536,       //default 4096  //65536
