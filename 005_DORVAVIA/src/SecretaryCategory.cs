@@ -125,7 +125,7 @@ namespace DORVAVIA
         }
         /// <summary>
         /// Writes the "yyyy-MM-dd HH:mm:ss.fff" layout that the readers parse back. The parts are
-        /// formatted with the current culture's calendar. On an exception the error is logged and
+        /// formatted with the invariant culture's Gregorian calendar. On an exception the error is logged and
         /// "" is returned, and that empty text is then stored as the time.
         /// </summary>
         public string GetDateTimeNow2Formte(DateTime dt)
@@ -133,8 +133,8 @@ namespace DORVAVIA
             string strRet = "";
             try
             {
-                strRet = String.Format("{0}-{1}-{2} {3}", dt.ToString("yyyy"), dt.ToString("MM"),
-                    dt.ToString("dd"), dt.ToString("HH:mm:ss.fff"));
+                strRet = String.Format("{0}-{1}-{2} {3}", dt.ToString("yyyy", CultureInfo.InvariantCulture), dt.ToString("MM", CultureInfo.InvariantCulture),
+                    dt.ToString("dd", CultureInfo.InvariantCulture), dt.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture));
                 return strRet;
             }
             catch (Exception ex)
