@@ -105,11 +105,12 @@ namespace DORVAVIA
                     ret = m_Card.AddCard(aCard, false);
                     WSCard result = card;
 
-                    // A failed card is not counted, so listCount never reaches the total and
-                    // FINISH is never sent for that batch.
+                    // A failed card is still counted, so FINISH is sent when the last card of the
+                    // batch fails.
                     if (!ret.Success)
                     {
-                        m_RetcallBack(m_CommandID, ref result, SQLCommandState.COMMAND_NOT_FINISH, percent);
+                        listCount++;
+                        m_RetcallBack(m_CommandID, ref result, listCount < m_vCard.Count ? SQLCommandState.COMMAND_NOT_FINISH : SQLCommandState.COMMAND_FINISH, percent);
                         continue;
                     }
 

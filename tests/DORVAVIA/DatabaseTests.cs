@@ -166,14 +166,22 @@ namespace Tests.DORVAVIA
             List<float> percents = new List<float>();
             var added = new System.Threading.ManualResetEvent(false);
             Guid commandID;
-            Assert.True(db.Layer.AddCard(db.ID, cards, (Guid id, ref WSCard card, SQLCommandState state, float percent) =>
+            DBLayer.ReturnAddCard onAdded = (Guid id, ref WSCard card, SQLCommandState state, float percent) =>
             {
                 percents.Add(percent);
                 if (state == SQLCommandState.COMMAND_FINISH)
                     added.Set();
-            }, out commandID).Success);
+            };
+            Assert.True(db.Layer.AddCard(db.ID, cards, onAdded, out commandID).Success);
             Assert.True(added.WaitOne(10000));
             Assert.Equal(new[] { 50f, 100f }, percents);
+            // A batch whose last card is refused (its category is gone) still finishes.
+            WSCard refused = KernelFixture.NewCard("Cy", "Lee", "Cog");
+            refused.LabelID = WCLabelID.LABEL_LOCAL;
+            refused.Category.AddCate("gone", "Gone");
+            added.Reset();
+            Assert.True(db.Layer.AddCard(db.ID, new List<WSCard> { refused }, onAdded, out commandID).Success);
+            Assert.True(added.WaitOne(10000));
 
             Callbacks read = new Callbacks();
             db.Layer.InitialQueryCondiction();
