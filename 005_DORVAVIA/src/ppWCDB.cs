@@ -414,12 +414,13 @@ namespace DORVAVIA
 
 						wcdb_FreeOneCategoryData(Handle);
 					}
+					else
+						bRet = false;
 				}
 			}
 			catch{throw;}
 
-			// The method returns true when the category itself could not be read, because bRet
-			// starts true. It returns false only when a child list read fails.
+			// The method returns false when the category itself or a child list cannot be read.
 			return bRet;
 		}
 
@@ -1055,12 +1056,13 @@ namespace DORVAVIA
 
 					bRet = wcdb_GetElementDate(pRecH,ref wmFieldID, iSize, ref year ,ref month, ref day);
 					WSField Wfield  = new WSField(fCateId,fFieldType, "");
-					// The date parts are used without any check, even when the read failed. A
-					// failed read leaves year, month and day at 0, and new DateTime(0, 0, 0)
-					// throws ArgumentOutOfRangeException, which the catch in GetOneRecord
-					// rethrows.
-					Wfield.SetValue(new System.DateTime(year,month, day));
-					aCard.SetField(ref Wfield);
+					// A failed read or an empty date leaves year, month and day at 0, and the
+					// field is then not stored on the card.
+					if (bRet && year > 0 && month > 0 && day > 0)
+					{
+						Wfield.SetValue(new System.DateTime(year,month, day));
+						aCard.SetField(ref Wfield);
+					}
 				}
 					break;
 				case WCFieldCateID.EL_CARD_CATEGORY:
