@@ -141,7 +141,7 @@ namespace DORVAVIA
             string strDateTimeNow = "";
             try
             {
-                strDateTimeNow = string.Format("{0}-{1}-{2} {3}", dt.ToString("yyyy"), dt.ToString("MM"), dt.ToString("dd"), dt.ToString("HH:mm:ss.fff"));
+                strDateTimeNow = string.Format("{0}-{1}-{2} {3}", dt.ToString("yyyy", CultureInfo.InvariantCulture), dt.ToString("MM", CultureInfo.InvariantCulture), dt.ToString("dd", CultureInfo.InvariantCulture), dt.ToString("HH:mm:ss.fff", CultureInfo.InvariantCulture));
             }
             catch (Exception e)
             {
@@ -641,7 +641,7 @@ namespace DORVAVIA
                     return aret;
                 }
 
-                string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy"), MdyTime.Date.ToString("MM"), MdyTime.Date.ToString("dd"));
+                string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy", CultureInfo.InvariantCulture), MdyTime.Date.ToString("MM", CultureInfo.InvariantCulture), MdyTime.Date.ToString("dd", CultureInfo.InvariantCulture));
                 if (timeReturn == "0001-01-01")
                     MdyTime = DateTime.UtcNow;
                 string wstrSql = string.Format("Update CardModifyAction Set Action = {0} , ModifyTime = '{1}', IsUpload = {2} where ContactID ='{3}';", (int)szAction, GetDateTimeNow2Formte(MdyTime), (int)szIsUpload, EscapeSqlValue(szContactID));
@@ -687,7 +687,7 @@ namespace DORVAVIA
                     aret.RetCode = 18;
                     return aret;
                 }
-                string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy"), MdyTime.Date.ToString("MM"), MdyTime.Date.ToString("dd"));
+                string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy", CultureInfo.InvariantCulture), MdyTime.Date.ToString("MM", CultureInfo.InvariantCulture), MdyTime.Date.ToString("dd", CultureInfo.InvariantCulture));
                 if (timeReturn == "0001-01-01")
                     MdyTime = DateTime.UtcNow;
                 string wstrSql = string.Format("Update CardModifyAction Set  ModifyTime = '{0}' where ContactID ='{1}';", GetDateTimeNow2Formte(MdyTime), EscapeSqlValue(szContactID));
@@ -712,7 +712,7 @@ namespace DORVAVIA
                     aret.RetCode = 18;
                     return aret;
                 }
-                string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy"), MdyTime.Date.ToString("MM"), MdyTime.Date.ToString("dd"));
+                string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy", CultureInfo.InvariantCulture), MdyTime.Date.ToString("MM", CultureInfo.InvariantCulture), MdyTime.Date.ToString("dd", CultureInfo.InvariantCulture));
                 if (timeReturn == "0001-01-01")
                     MdyTime = DateTime.UtcNow;
                 string wstrSql = string.Format("Update CardModifyAction Set    Action = 4 , IsUpload = 2 ,ModifyTime = '{0}' where ContactID in ({1});", GetDateTimeNow2Formte(MdyTime), vContactID);

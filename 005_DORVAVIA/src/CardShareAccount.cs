@@ -350,10 +350,10 @@ namespace DORVAVIA
             try
             {
                 rs = string.Format("{0}-{1}-{2} {3}",
-                          dt.ToString("yyyy"),
-                          dt.ToString("MM"),
-                          dt.ToString("dd"),
-                          dt.ToString("HH:mm:ss.fff"));
+                          dt.ToString("yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                          dt.ToString("MM", System.Globalization.CultureInfo.InvariantCulture),
+                          dt.ToString("dd", System.Globalization.CultureInfo.InvariantCulture),
+                          dt.ToString("HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture));
             }
             catch (Exception err)
             {

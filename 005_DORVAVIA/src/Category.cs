@@ -161,7 +161,7 @@ namespace DORVAVIA
                             if (isUnCheckDuplicated)//如果不检查同名，直接创建
                             {
                                 szSql = "Insert into Category (LabelId,CategoryID, CategoryName, ParentID, CreateTime, ModifyTime) " +
-                               "Values ('" + aCategory.LabelID.ToString() + "', '" + EscapeSql(aCategory.CategoryID.ToString()) + "', '" + aCategory.CategoryName.Replace("'","''") + "', '" + EscapeSql(aCategory.ParentID) + "', '" + aCategory.CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "', '" + aCategory.ModifyTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "');";
+                               "Values ('" + aCategory.LabelID.ToString() + "', '" + EscapeSql(aCategory.CategoryID.ToString()) + "', '" + aCategory.CategoryName.Replace("'","''") + "', '" + EscapeSql(aCategory.ParentID) + "', '" + aCategory.CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "', '" + aCategory.ModifyTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "');";
 
                                 resCategory = m_DB.ExCuteComand(szSql);
                                 return resCategory;
@@ -173,7 +173,7 @@ namespace DORVAVIA
                                 if (nCount == 0)
                                 {
                                     szSql = "Insert into Category (LabelId,CategoryID, CategoryName, ParentID, CreateTime, ModifyTime) " +
-                                    "Values ('" + aCategory.LabelID.ToString() + "', '" + EscapeSql(aCategory.CategoryID.ToString()) + "', '" + aCategory.CategoryName.Replace("'","''") + "', '" + EscapeSql(aCategory.ParentID) + "', '" + aCategory.CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "', '" + aCategory.ModifyTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "');";
+                                    "Values ('" + aCategory.LabelID.ToString() + "', '" + EscapeSql(aCategory.CategoryID.ToString()) + "', '" + aCategory.CategoryName.Replace("'","''") + "', '" + EscapeSql(aCategory.ParentID) + "', '" + aCategory.CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "', '" + aCategory.ModifyTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "');";
 
                                     resCategory = m_DB.ExCuteComand(szSql);
                                     return resCategory;
@@ -207,7 +207,7 @@ namespace DORVAVIA
 
             // Root-level categories are inserted without a duplicate-name check.
             szSql = "Insert into Category (LabelId,CategoryID, CategoryName, ParentID, CreateTime, ModifyTime) " +
-                "Values ('" + aCategory.LabelID.ToString() + "', '" + EscapeSql(aCategory.CategoryID.ToString()) + "', '" + aCategory.CategoryName.Replace("'","''") + "', '" + EscapeSql(aCategory.ParentID) + "', '" + aCategory.CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "', '" + aCategory.ModifyTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "');";
+                "Values ('" + aCategory.LabelID.ToString() + "', '" + EscapeSql(aCategory.CategoryID.ToString()) + "', '" + aCategory.CategoryName.Replace("'","''") + "', '" + EscapeSql(aCategory.ParentID) + "', '" + aCategory.CreateTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "', '" + aCategory.ModifyTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "');";
 
             resCategory = m_DB.ExCuteComand(szSql);
             return resCategory;
@@ -992,7 +992,7 @@ namespace DORVAVIA
 
             DateTime nowTime = DateTime.Now;
             nowTime = nowTime.ToUniversalTime();
-            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "' where CategoryID = '" + EscapeSql(szCategoryID)+"';";
+            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "' where CategoryID = '" + EscapeSql(szCategoryID)+"';";
             res = this.m_DB.ExCuteComand(szSql);
 
             // The stored UTC time is handed back in local time, matching what the readers return.
@@ -1013,7 +1013,7 @@ namespace DORVAVIA
 
             DateTime nowTime = DateTime.Now;
             nowTime = nowTime.ToUniversalTime();
-            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff") + "' where CategoryID = '" + EscapeSql(szCategoryID) + "';";
+            string szSql = "Update Category Set CategoryName = '" + szCategoryName.Replace("'", "''") + "' , ModifyTime = '" + nowTime.ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "' where CategoryID = '" + EscapeSql(szCategoryID) + "';";
             res = this.m_DB.ExCuteComand(szSql);
 
             return res;
@@ -1033,7 +1033,7 @@ namespace DORVAVIA
                 return res;
             }
 
-            string szSql = "Update Category Set ParentID = '"+ EscapeSql(szParentID)+"' , ModifyTime = '"+ System.DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss.fff") + "' Where CategoryID = '"+EscapeSql(szCategoryID)+"';";
+            string szSql = "Update Category Set ParentID = '"+ EscapeSql(szParentID)+"' , ModifyTime = '"+ System.DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture) + "' Where CategoryID = '"+EscapeSql(szCategoryID)+"';";
             res = this.m_DB.ExCuteComand(szSql);
 
             return res;
