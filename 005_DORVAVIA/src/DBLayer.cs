@@ -2264,7 +2264,7 @@ namespace DORVAVIA {
 
             /// <summary>
             /// Orders by lower-cased TargetString. A null or empty other string sorts this card
-            /// after it. A null this.TargetString would throw on ToLower.
+            /// after it. A null this.TargetString sorts as an empty one.
             /// </summary>
             public int CompareTo(object obj)
             {
@@ -2274,7 +2274,7 @@ namespace DORVAVIA {
 
                 if (aCompareCard != null)
                 {
-                    szFirst = this.TargetString;
+                    szFirst = this.TargetString ?? "";
                     szSecond = aCompareCard.TargetString;
                     if (string.IsNullOrEmpty(szSecond))
                     {
