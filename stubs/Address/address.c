@@ -1,5 +1,5 @@
 /*
- * Replaces the native address library that 003_WSBKernel/src/KernelAddressPhone.cs imports
+ * Replaces the native address library that WSBKernel/src/KernelAddressPhone.cs imports
  * (AddressFormatID, FullAddress, GoogleMapAddress). Strings are UTF-16, as .NET passes them with
  * CharSet.Unicode; output buffers hold 1024 characters.
  *  - AddressFormatID picks the address format (ADDR_FMT) from the country code, or, without one,

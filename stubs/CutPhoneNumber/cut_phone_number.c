@@ -1,5 +1,5 @@
 /*
- * Replaces cut_phone_number_dll.dll, which 003_WSBKernel/src/KernelAddressPhone.cs imports
+ * Replaces cut_phone_number_dll.dll, which WSBKernel/src/KernelAddressPhone.cs imports
  * (_CutExtension_Plus@12, _CutPhoneNumber_Plus@16). gcc cannot export those decorated names, so
  * WSBKernel.dll.config maps them to CutExtension_Plus and CutPhoneNumber_Plus. Strings are UTF-16;
  * output buffers hold 1024 characters.

@@ -1,4 +1,4 @@
-// Replaces the OneDrive part of Microsoft Graph for 001_QuasaNo: the drive (/me/drive), upload sessions that take a
+// Replaces the OneDrive part of Microsoft Graph for QuasaNo: the drive (/me/drive), upload sessions that take a
 // file in chunks by Content-Range, items, a folder's children, and downloads of an item's content by byte range,
 // kept in memory.
 using System;

@@ -1,4 +1,4 @@
-// Replaces Microsoft Graph (graph.microsoft.com) for 001_QuasaNo: the calls MicrosoftGraphRestAPI makes to /me and
+// Replaces Microsoft Graph (graph.microsoft.com) for QuasaNo: the calls MicrosoftGraphRestAPI makes to /me and
 // its photo, to contact folders and to contacts with their photos and open extensions, answered on this machine from
 // state kept in memory. The drive is in Drive.cs, the stand-in of the sign-in service in SignIn.cs.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Microsoft sign-in service (login.microsoftonline.com) for 001_QuasaNo: its token call grants
+// Stand-in for the Microsoft sign-in service (login.microsoftonline.com) for QuasaNo: its token call grants
 // tokens for the authorization-code and refresh-token grants of any client, and its logoutsession call answers.
 // There are no accounts, passwords or consent here; the access tokens it grants are the ones GraphServer accepts.
 using System.Net;

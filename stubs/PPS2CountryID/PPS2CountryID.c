@@ -1,5 +1,5 @@
 /*
- * Replaces PPS2CountryID.dll, which 003_WSBKernel/src/XGlobalStorage.cs imports: IDF loads the
+ * Replaces PPS2CountryID.dll, which WSBKernel/src/XGlobalStorage.cs imports: IDF loads the
  * language table (langcode.txt beside the program: UTF-8 lines "key<TAB>country name", '#' starts
  * a comment), GCID finds the country key of a name in it. Strings are UTF-16.
  */

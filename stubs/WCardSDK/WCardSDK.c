@@ -1,6 +1,6 @@
 /*
  * Plain stand-in for WCardSDK.dll, the business-card recognition engine that
- * 003_WSBKernel/src/WSKernel.cs imports (only the entry points it calls). It recognises nothing:
+ * WSBKernel/src/WSKernel.cs imports (only the entry points it calls). It recognises nothing:
  * the engine's serial-number check stays in force and refuses every serial (-9, "invalid"), and
  * every recognition call answers with that refusal, so recognition stops there. The calls that
  * read a result back find none (-12, "no image recognised").
