@@ -180,7 +180,8 @@ namespace Tests.DORVAVIA
             refused.LabelID = WCLabelID.LABEL_LOCAL;
             refused.Category.AddCate("gone", "Gone");
             added.Reset();
-            Assert.True(db.Layer.AddCard(db.ID, new List<WSCard> { refused }, onAdded, out commandID).Success);
+            CardDatabase other = new CardDatabase(m_fixture.Env);
+            Assert.True(other.Layer.AddCard(other.ID, new List<WSCard> { refused }, onAdded, out commandID).Success);
             Assert.True(added.WaitOne(10000));
 
             Callbacks read = new Callbacks();
