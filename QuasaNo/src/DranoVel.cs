@@ -1661,10 +1661,10 @@ namespace QuasaNo
                         DranoVel_Error rDranoVel_Error = DeleteFile(frontImageID);
                         if (rDranoVel_Error.Type != ErrorType.Success)
                         {
-                            // Code 7 is WebExceptionStatus.ProtocolError. Together with HTTP 404,
-                            // it means the old front image no longer exists in OneDrive. That is
-                            // treated as already deleted, and the update goes on.
-                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                            // A protocol error with HTTP 404 means the old front image no longer
+                            // exists in OneDrive. That is treated as already deleted, and the update
+                            // goes on.
+                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                             {
                                 //OneDriver ID不存在,不處理
                             }
@@ -1721,9 +1721,9 @@ namespace QuasaNo
                         DranoVel_Error rDranoVel_Error = DeleteFile(BackImageID);
                         if (rDranoVel_Error.Type != ErrorType.Success)
                         {
-                            // Code 7 with HTTP 404 here means the old back image is already
+                            // A protocol error with HTTP 404 here means the old back image is already
                             // missing. The update carries on as if the delete had worked.
-                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                             {
                                 //OneDriver ID不存在,不處理
                             }
@@ -1838,7 +1838,7 @@ namespace QuasaNo
                 {
                     // A missing extension (ProtocolError 7 with 404) is not an error. rExt then
                     // stays empty, so the card is built from the contact alone.
-                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                     {
                         //如果找不到該Extension,表示FillA Mobile未同步,不更動。
                     }
@@ -1872,7 +1872,7 @@ namespace QuasaNo
                 {
                     // A contact with no photo returns 404. That is skipped, and the images are
                     // still fetched.
-                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                     {
                         //如果找不到該Extension,表示Photo未同步,不更動。
                     }
@@ -1895,7 +1895,7 @@ namespace QuasaNo
                         rDranoVel_Error = DownLoadFile(frontPicID, ref FrontImgInfo, ref FrontImg, null);
                         if (rDranoVel_Error.Type != ErrorType.Success)
                         {
-                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                             {
                                 //OneDriver ID不存在,不處理
                             }
@@ -1910,7 +1910,7 @@ namespace QuasaNo
                         rDranoVel_Error = DownLoadFile(backPicID, ref BackImgInfo, ref BackImg, null);
                         if (rDranoVel_Error.Type != ErrorType.Success)
                         {
-                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                            if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                             {
                                 //OneDriver ID不存在,不處理
                             }
@@ -1977,7 +1977,7 @@ namespace QuasaNo
             DranoVel_Error rDranoVel_Error = GetContactExtension(rContact.id, "Sollano_Extension", ref rExt);
             if (rDranoVel_Error.Type != ErrorType.Success)
             {
-                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                 {
                     //如果找不到該Extension,表示FillA Mobile未同步,不更動。
                 }
@@ -2004,7 +2004,7 @@ namespace QuasaNo
             rDranoVel_Error = GetContactPhoto(rContact.id, ref PhotoImg);
             if (rDranoVel_Error.Type != ErrorType.Success)
             {
-                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                 {
                     //如果找不到該Extension,表示Photo未同步,不更動。
                 }
@@ -2023,7 +2023,7 @@ namespace QuasaNo
                 rDranoVel_Error = DownLoadFile(frontPicID, ref FrontImgInfo, ref FrontImg, null);
                 if (rDranoVel_Error.Type != ErrorType.Success)
                 {
-                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                     {
                         //OneDriver ID不存在,不處理
                     }
@@ -2038,7 +2038,7 @@ namespace QuasaNo
                 rDranoVel_Error = DownLoadFile(backPicID, ref BackImgInfo, ref BackImg, null);
                 if (rDranoVel_Error.Type != ErrorType.Success)
                 {
-                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                    if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                     {
                         //OneDriver ID不存在,不處理
                     }
@@ -2081,7 +2081,7 @@ namespace QuasaNo
                 {
                     // ProtocolError 7 with HTTP 404 means the image is already gone, so deletion
                     // carries on.
-                    if (ppoErr.Type == ErrorType.WebException && ppoErr.Code == 7 && ppoErr.StatusCode_ForWebException == 404)
+                    if (ppoErr.Type == ErrorType.WebException && ppoErr.Code == (int)System.Net.WebExceptionStatus.ProtocolError && ppoErr.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                     {
                         //本圖片(Front)已從OneDriver中刪除不處理,不影響後續動作
                     }
@@ -2104,7 +2104,7 @@ namespace QuasaNo
                 DranoVel_Error ppoErr = DeleteFile(OneDriverIDTmp);
                 if (ppoErr.Type != ErrorType.Success)
                 {
-                    if (ppoErr.Type == ErrorType.WebException && ppoErr.Code == 7 && ppoErr.StatusCode_ForWebException == 404)
+                    if (ppoErr.Type == ErrorType.WebException && ppoErr.Code == (int)System.Net.WebExceptionStatus.ProtocolError && ppoErr.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                     {
                         //本圖片(Back)已從OneDriver中刪除不處理,不影響後續動作
                     }
@@ -2124,7 +2124,7 @@ namespace QuasaNo
             DranoVel_Error rDranoVel_Error = DeleteContactExtension(DeletedCard.Office365ContactID, "Sollano_Extension");
             if (rDranoVel_Error.Type != ErrorType.Success)
             {
-                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                 {
                     //本聯絡人額外欄位已不存在不處理,不影響後續動作
                 }
@@ -2138,7 +2138,7 @@ namespace QuasaNo
             rDranoVel_Error = DeleteContact(DeletedCard.Office365ContactID);
             if (rDranoVel_Error.Type != ErrorType.Success)
             {
-                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == 7 && rDranoVel_Error.StatusCode_ForWebException == 404)
+                if (rDranoVel_Error.Type == ErrorType.WebException && rDranoVel_Error.Code == (int)System.Net.WebExceptionStatus.ProtocolError && rDranoVel_Error.StatusCode_ForWebException == (int)HttpStatusCode.NotFound)
                 {
                     //本聯絡人已從OneDriver中刪除不處理,不影響後續動作
                 }
