@@ -482,7 +482,6 @@ namespace WSACategory
             {
                 // TotalDt is kept as the flat server list. The LoadChildren overloads later look
                 // up child nodes in it by parent guid.
-                TotalDt = new List<GetOneLayerListResult.Datum>();
                 TotalDt = aGetAllByAccountVo.data;
                 foreach (GetOneLayerListResult.Datum data in aGetAllByAccountVo.data)
                 {

@@ -78,7 +78,6 @@ namespace WSACategory
                         root.IsBold = true;
                         root.MyColor = Brushes.Purple;
 
-                        TotalDt = new List<GetOneLayerListResult.Datum>();
                         TotalDt = datastr.data;
 
                         // A negative count means the account's total has not been fetched yet, so

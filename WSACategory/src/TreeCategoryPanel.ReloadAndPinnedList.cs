@@ -405,7 +405,6 @@ namespace WSACategory
                         List<CTreeNode> listNode = new List<CTreeNode>();
 
                         // This keeps the full server list for use outside this method.
-                        TotalDt = new List<GetOneLayerListResult.Datum>();
                         TotalDt = lsGetAllByAccountVo.data;
 
                         foreach (GetOneLayerListResult.Datum dt in lsGetAllByAccountVo.data)

@@ -117,7 +117,6 @@ namespace WSACategory
                     GetContactNumberSharedByCategoriesResult r;
                     GetCateCountData(AccountID, rr.data, out r);
 
-                    TotalDt = new List<GetOneLayerListResult.Datum>();
                     TotalDt = rr.data;
                     //load child node
                     if ((r.data != null) && (r.data.Count > 0))
@@ -404,7 +403,6 @@ namespace WSACategory
                         //get2  arg count
                         GetContactNumberSharedByCategoriesResult r;
                         GetCateCountData(AccountID, rr.data, out r);
-                        TotalDtfordownload = new List<GetOneLayerListResult.Datum>();
                         TotalDtfordownload = rr.data;
                         //load child node
                         if (r.data.Count > 0)

@@ -259,9 +259,8 @@ namespace WSBKernel
 				result = (strID)System.Enum.Parse(typeof(strID), value);
 				return result;
 			}
-			catch (System.Exception ex)
+			catch (System.Exception)
 			{
-				ex.Message.ToString();
 				return (strID)0;
 			}
 		}

@@ -1018,9 +1018,8 @@ namespace WSBKernel
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.Message.ToString();
                 return false;
             }
         }

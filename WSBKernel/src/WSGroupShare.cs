@@ -123,11 +123,11 @@ namespace WSBKernel
 			
 			if (MaxCount >= 0 && m_rField.Count > MaxCount)
 			{
-				for (int i = (int)  m_nMaxCount; i < m_rField.Count; i++)
+				for (int i = m_nMaxCount; i < m_rField.Count; i++)
 				{
 					strFullField = strFullField + "\r\n" + m_rField[i].ToText(false);
 				}
-				for (int i = m_rField.Count - 1; i >= (int) m_nMaxCount; i--)
+				for (int i = m_rField.Count - 1; i >= m_nMaxCount; i--)
 				{
 					m_rField.RemoveAt(i);
 				}

@@ -256,9 +256,8 @@ namespace WSBKernel
                 }
                 return wnLength;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string stMsg = e.Message.ToString();
                 return 0;
             }
 
@@ -288,9 +287,8 @@ namespace WSBKernel
                 }
                 return wRegionLength;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string stMsg = e.Message.ToString();
                 return 0;
             }
 
@@ -353,9 +351,8 @@ namespace WSBKernel
                         return ER_SS.ER_INTERNEL_ERROR;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string stMsg = e.Message.ToString();
                 return ER_SS.ER_INTERNEL_ERROR;
             }
         }       
@@ -396,9 +393,8 @@ namespace WSBKernel
                         return ER_REG.ER_KERNEL_FAIL;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string stMsg = e.Message.ToString();
                 return ER_REG.ER_INTERNEL_ERROR;
             }
                              
