@@ -206,7 +206,7 @@ namespace DORVAVIA
                     rslt.RetMsg = ex.Message;
                     // Only error code 26 is reported as ReadDataFileIsFailed. Every other SQLite
                     // error is reported as SqlCommandIsFailed, and both are logged at ERROR level.
-                    if (ex.ErrorCode == 26) //讀取資料檔失敗.
+                    if (ex.ErrorCode == (int)SQLiteErrorCode.NotADb) //讀取資料檔失敗.
                         rslt.RetCode = (int)WSReturnCode.ReadDataFileIsFailed;
                     else
                         rslt.RetCode = (int)WSReturnCode.SqlCommandIsFailed;

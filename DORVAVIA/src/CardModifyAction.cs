@@ -107,7 +107,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "Data is invalid.";
-                    aret.RetCode = 18;
+                    aret.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                     return aret;
                 }
                 if (SyncCard.ModifyTime.Year < 1500)
@@ -125,7 +125,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "DB isn't connected.";
-                    aret.RetCode = 5;
+                    aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                     return aret;
                 }
             }
@@ -175,7 +175,7 @@ namespace DORVAVIA
                 }
                 aret.Success = false;
                 aret.RetMsg = "DB isn't connected.";
-                aret.RetCode = 5;
+                aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 return aret;
             }
             catch (Exception e)
@@ -247,8 +247,8 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = e.Message;
-                    if (e.ErrorCode == 26)
-                        aret.RetCode = 25;
+                    if (e.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        aret.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         aret.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction:" + aret.RetMsg);
@@ -261,7 +261,7 @@ namespace DORVAVIA
             {
                 aret.Success = false;
                 aret.RetMsg = "DB isn't connected";
-                aret.RetCode = 5;
+                aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (!(Thread.CurrentThread.CurrentCulture == currCulInfo))
                     Thread.CurrentThread.CurrentCulture = currCulInfo;
                 return aret;
@@ -335,8 +335,8 @@ namespace DORVAVIA
                     aret.Success = false;
                     m_DB.Rollback(ref aTransaction);
                     aret.RetMsg = e.Message;
-                    if (e.ErrorCode == 26)
-                        aret.RetCode = 25;
+                    if (e.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        aret.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         aret.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction:" + aret.RetMsg);
@@ -349,7 +349,7 @@ namespace DORVAVIA
             {
                 aret.Success = false;
                 aret.RetMsg = "DB isn't connected";
-                aret.RetCode = 5;
+                aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (!(Thread.CurrentThread.CurrentCulture == currCulInfo))
                     Thread.CurrentThread.CurrentCulture = currCulInfo;
                 return aret;
@@ -425,8 +425,8 @@ namespace DORVAVIA
                     aret.Success = false;
                     m_DB.Rollback(ref aTransaction);
                     aret.RetMsg = e.Message;
-                    if (e.ErrorCode == 26)
-                        aret.RetCode = 25;
+                    if (e.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        aret.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         aret.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction:" + aret.RetMsg);
@@ -439,7 +439,7 @@ namespace DORVAVIA
             {
                 aret.Success = false;
                 aret.RetMsg = "DB isn't connected";
-                aret.RetCode = 5;
+                aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (!(Thread.CurrentThread.CurrentCulture == currCulInfo))
                     Thread.CurrentThread.CurrentCulture = currCulInfo;
                 return aret;
@@ -508,8 +508,8 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = e.Message;
-                    if (e.ErrorCode == 26)
-                        aret.RetCode = 25;
+                    if (e.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        aret.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         aret.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction:" + aret.RetMsg);
@@ -522,7 +522,7 @@ namespace DORVAVIA
             {
                 aret.Success = false;
                 aret.RetMsg = "DB isn't connected";
-                aret.RetCode = 5;
+                aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (!(Thread.CurrentThread.CurrentCulture == currCulInfo))
                     Thread.CurrentThread.CurrentCulture = currCulInfo;
                 return aret;
@@ -607,8 +607,8 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = e.Message;
-                    if (e.ErrorCode == 26)
-                        aret.RetCode = 25;
+                    if (e.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        aret.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         aret.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction:" + aret.RetMsg);
@@ -621,7 +621,7 @@ namespace DORVAVIA
             {
                 aret.Success = false;
                 aret.RetMsg = "DB isn't connected";
-                aret.RetCode = 5;
+                aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (!(Thread.CurrentThread.CurrentCulture == currCulInfo))
                     Thread.CurrentThread.CurrentCulture = currCulInfo;
                 return aret;
@@ -637,7 +637,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "Data is invalid.";
-                    aret.RetCode = 18;
+                    aret.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                     return aret;
                 }
 
@@ -662,7 +662,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "Data is invalid.";
-                    aret.RetCode = 18;
+                    aret.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                     return aret;
                 }
                 string wstrSql = string.Format("Update CardModifyAction Set Action = {0} , IsUpload = {2} where ContactID ='{1}'", (int)szAction, EscapeSqlValue(szContactID), (int)UploadType.UNUPLOADED);
@@ -684,7 +684,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "Data is invalid.";
-                    aret.RetCode = 18;
+                    aret.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                     return aret;
                 }
                 string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy", CultureInfo.InvariantCulture), MdyTime.Date.ToString("MM", CultureInfo.InvariantCulture), MdyTime.Date.ToString("dd", CultureInfo.InvariantCulture));
@@ -709,7 +709,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "Data is invalid.";
-                    aret.RetCode = 18;
+                    aret.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                     return aret;
                 }
                 string timeReturn = string.Format("{0}-{1}-{2}", MdyTime.Date.ToString("yyyy", CultureInfo.InvariantCulture), MdyTime.Date.ToString("MM", CultureInfo.InvariantCulture), MdyTime.Date.ToString("dd", CultureInfo.InvariantCulture));
@@ -744,7 +744,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "DB isn't connected.";
-                    aret.RetCode = 5;
+                    aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                     return aret;
                 }
             }
@@ -779,7 +779,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "DB isn't connected.";
-                    aret.RetCode = 5;
+                    aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                     return aret;
                 }
             }
@@ -809,7 +809,7 @@ namespace DORVAVIA
                 {
                     aret.Success = false;
                     aret.RetMsg = "DB isn't connected.";
-                    aret.RetCode = 5;
+                    aret.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                     return aret;
                 }
             }

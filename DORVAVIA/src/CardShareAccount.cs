@@ -175,7 +175,7 @@ namespace DORVAVIA
                 {
                     rs.Success = false;
                     rs.RetMsg = err.Message;
-                    if (err.ErrorCode == 26)
+                    if (err.ErrorCode == (int)SQLiteErrorCode.NotADb)
                         rs.RetCode = (int)ErrorCodes.FileIsImcompleted;
                     else rs.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CardShareAccount", LOG_LEVEL.Error, "GetAllCardShareAccount:" + rs.RetMsg);
@@ -449,7 +449,7 @@ namespace DORVAVIA
                 {
                     rs.Success = false;
                     rs.RetMsg = err.Message;
-                    if (err.ErrorCode == 26)
+                    if (err.ErrorCode == (int)SQLiteErrorCode.NotADb)
                         rs.RetCode = (int)ErrorCodes.FileIsImcompleted;
                     else rs.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.GetAllCardWithCategory", LOG_LEVEL.Error, "GetAllCardWithCategory:" + rs.RetMsg);

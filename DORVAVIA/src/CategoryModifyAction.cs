@@ -160,7 +160,7 @@ namespace DORVAVIA
                 {
                     rs.Success = false;
                     rs.RetMsg = err.Message;
-                    if (err.ErrorCode == 26)
+                    if (err.ErrorCode == (int)SQLiteErrorCode.NotADb)
                         rs.RetCode = (int)ErrorCodes.FileIsImcompleted;
                     else rs.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.CategoryModifyAction", LOG_LEVEL.Error, "GetAllCategoryModifyAction:" + rs.RetMsg);

@@ -123,7 +123,7 @@ namespace DORVAVIA
 
         private static WSResult NotOpened()
         {
-            return new WSResult { Success = false, RetCode = 22, RetMsg = "DataBase is not opened" };
+            return new WSResult { Success = false, RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN, RetMsg = "DataBase is not opened" };
         }
     }
 }

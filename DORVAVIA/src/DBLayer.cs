@@ -78,7 +78,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 17;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_INITIAL_FAILED;
                 wsResult.RetMsg = "DB initial failed";
             }
 
@@ -105,7 +105,7 @@ namespace DORVAVIA {
                     wsResult = sqliteDB.category.IsCategoryExist(aCategory.ToString());
                     if (!wsResult.Success)
                     {
-                        if (wsResult.RetCode != 25)
+                        if (wsResult.RetCode != (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE)
                         {
                             wsResult.Success = false;
                             wsResult.RetCode = 13;
@@ -148,7 +148,7 @@ namespace DORVAVIA {
                     DBid = Guid.Empty;
                     WSResult wsResultDBIsOpenedFailed = new WSResult();
                     wsResultDBIsOpenedFailed.Success = false;
-                    wsResultDBIsOpenedFailed.RetCode = 26;
+                    wsResultDBIsOpenedFailed.RetCode = (int)RT_CODE.RTC_DB_ALREADY_OPENED;
                     wsResultDBIsOpenedFailed.RetMsg = "Database is Opened.";
                     WSLog.WriteLog(m_EnviObj, "DBLayer", LOG_LEVEL.LV_WARN, wsResultDBIsOpenedFailed.RetMsg);
                     return wsResultDBIsOpenedFailed;
@@ -223,7 +223,7 @@ namespace DORVAVIA {
                 wsResult = new WSResult();
                 wsResult.Success = false;
                 wsResult.RetMsg = "memory error";
-                wsResult.RetCode = 10;
+                wsResult.RetCode = (int)RT_CODE.RTC_MEMORY_ERROR;
             }
 
             return wsResult;
@@ -266,7 +266,7 @@ namespace DORVAVIA {
 
             WSResult wsResultNullObj = new WSResult();
             wsResultNullObj.Success = false;
-            wsResultNullObj.RetCode = 22;
+            wsResultNullObj.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultNullObj.RetMsg = "DataBase is not opened";
             return wsResultNullObj;
         }
@@ -290,7 +290,7 @@ namespace DORVAVIA {
 
             WSResult wsResultNullObj = new WSResult();
             wsResultNullObj.Success = false;
-            wsResultNullObj.RetCode = 22;
+            wsResultNullObj.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultNullObj.RetMsg = "DataBase is not opened";
             return wsResultNullObj;
         }
@@ -326,7 +326,7 @@ namespace DORVAVIA {
 
             WSResult wsResultNullObj = new WSResult();
             wsResultNullObj.Success = false;
-            wsResultNullObj.RetCode = 22;
+            wsResultNullObj.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultNullObj.RetMsg = "DataBase is not opened";
             return wsResultNullObj;
         }
@@ -350,7 +350,7 @@ namespace DORVAVIA {
 
             WSResult wsResultNullObj = new WSResult();
             wsResultNullObj.Success = false;
-            wsResultNullObj.RetCode = 22;
+            wsResultNullObj.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultNullObj.RetMsg = "DataBase is not opened";
             return wsResultNullObj;
         }
@@ -393,7 +393,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -502,7 +502,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultBeginFailed = new WSResult();
             wsResultBeginFailed.Success = false;
-            wsResultBeginFailed.RetCode = 22;
+            wsResultBeginFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultBeginFailed.RetMsg = "DataBase is not opened";
             return wsResultBeginFailed;
         }
@@ -526,7 +526,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultEndFailed = new WSResult();
             wsResultEndFailed.Success = false;
-            wsResultEndFailed.RetCode = 22;
+            wsResultEndFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultEndFailed.RetMsg = "DataBase is not opened";
             return wsResultEndFailed;
         }
@@ -550,7 +550,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -574,7 +574,7 @@ namespace DORVAVIA {
 
             WSResult wsResultBeginFailed = new WSResult();
             wsResultBeginFailed.Success = false;
-            wsResultBeginFailed.RetCode = 22;
+            wsResultBeginFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultBeginFailed.RetMsg = "DataBase is not opened";
             return wsResultBeginFailed;
         }
@@ -598,7 +598,7 @@ namespace DORVAVIA {
 
             WSResult wsResultEndFailed = new WSResult();
             wsResultEndFailed.Success = false;
-            wsResultEndFailed.RetCode = 22;
+            wsResultEndFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultEndFailed.RetMsg = "DataBase is not opened";
             return wsResultEndFailed;
         }
@@ -868,7 +868,7 @@ namespace DORVAVIA {
             {
                 WSResult wsResultFailed = new WSResult();
                 wsResultFailed.Success = false;
-                wsResultFailed.RetCode = 22;
+                wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResultFailed.RetMsg = "DataBase is not opened";
                 return wsResultFailed;
             }
@@ -905,7 +905,7 @@ namespace DORVAVIA {
             {
                 WSResult wsResultFailed = new WSResult();
                 wsResultFailed.Success = false;
-                wsResultFailed.RetCode = 22;
+                wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResultFailed.RetMsg = "DataBase is not opened";
                 return wsResultFailed;
             }
@@ -931,7 +931,7 @@ namespace DORVAVIA {
             {
                 WSResult wsResultFailed = new WSResult();
                 wsResultFailed.Success = false;
-                wsResultFailed.RetCode = 22;
+                wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResultFailed.RetMsg = "DataBase is not opened";
             }
         }
@@ -964,7 +964,7 @@ namespace DORVAVIA {
                 vCard = null;
                 WSResult wsResultFailed = new WSResult();
                 wsResultFailed.Success = false;
-                wsResultFailed.RetCode = 22;
+                wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResultFailed.RetMsg = "DataBase is not opened";
                 return wsResultFailed;
             }
@@ -1019,7 +1019,7 @@ namespace DORVAVIA {
                 aCard = null;
                 WSResult wsResultFailed = new WSResult();
                 wsResultFailed.Success = false;
-                wsResultFailed.RetCode = 22;
+                wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResultFailed.RetMsg = "DataBase is not opened";
                 return wsResultFailed;
             }
@@ -1054,7 +1054,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -1085,7 +1085,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1113,7 +1113,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1152,7 +1152,7 @@ namespace DORVAVIA {
             else
             {
             myResult.RetMsg = "DataBase is not opened";
-            myResult.RetCode = 22;
+            myResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             }
             return myResult;
         }
@@ -1188,7 +1188,7 @@ namespace DORVAVIA {
             else
             {
                 myResult.RetMsg = "DataBase is not opened";
-                myResult.RetCode = 22;
+                myResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             }
             return myResult;
         }
@@ -1225,7 +1225,7 @@ namespace DORVAVIA {
             else
             {
                 myResult.RetMsg = "DataBase is not opened";
-                myResult.RetCode = 22;
+                myResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             }
             // VCardID is never null on return. If the DB is not open it stays an empty list.
             return myResult;
@@ -1244,7 +1244,7 @@ namespace DORVAVIA {
             else
             {
                 myResult.RetMsg = "DataBase is not opened";
-                myResult.RetCode = 22;
+                myResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             }
             return myResult;
         }
@@ -1336,7 +1336,7 @@ namespace DORVAVIA {
                             // itself failed. Callers must check Success as well as the code to
                             // tell an update apart.
                             wsResult = aDB.SetCard(aCard, false);
-                            wsResult.RetCode = 30;
+                            wsResult.RetCode = (int)RT_CODE.RTC_CARD_EXIST_UPDATE;
 
                             WSLog.WriteLog(m_EnviObj, "DBLayer", LOG_LEVEL.LV_NOTICE, "AddCard() has updated an existing ID: " + aCard.CardID);
                         }
@@ -1344,7 +1344,7 @@ namespace DORVAVIA {
                         {
                             // older card exist, skip
                             wsResult.Success = false;
-                            wsResult.RetCode = 29;
+                            wsResult.RetCode = (int)RT_CODE.RTC_ADD_ERROR_CARDID_EXIST;
                             wsResult.RetMsg = "Last modified time is not lastest.";
 
                             WSLog.WriteLog(m_EnviObj, "DBLayer", LOG_LEVEL.LV_NOTICE, "AddCard() skipped an existing ID: " + aCard.CardID);
@@ -1377,7 +1377,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             // The end log is only written on paths that do not return early. The update and skip
@@ -1415,7 +1415,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             WSLog.WriteLog(m_EnviObj, "DBLayer", LOG_LEVEL.LV_NOTICE, "Add CardID: " + aCard.CardID + " End");
@@ -1450,7 +1450,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1488,7 +1488,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1526,7 +1526,7 @@ namespace DORVAVIA {
 
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1556,7 +1556,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1570,7 +1570,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1601,7 +1601,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1630,7 +1630,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1663,7 +1663,7 @@ namespace DORVAVIA {
                     if (aDBLabel.LabelID != LabelID)
                     {
                         wsResult.Success = false;
-                        wsResult.RetCode = 20;
+                        wsResult.RetCode = (int)RT_CODE.RTC_LABELCATEGORY_INVALID;
                         wsResult.RetMsg = "vDBLabel is invalid.";
                         return wsResult;
                     }
@@ -1673,7 +1673,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -1708,7 +1708,7 @@ namespace DORVAVIA {
             }
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1741,7 +1741,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -1776,7 +1776,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -1795,7 +1795,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -1829,7 +1829,7 @@ namespace DORVAVIA {
             DBTreeview = null;
             WSResult wsResultFailed = new WSResult();
             wsResultFailed.Success = false;
-            wsResultFailed.RetCode = 22;
+            wsResultFailed.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResultFailed.RetMsg = "DataBase is not opened";
             return wsResultFailed;
         }
@@ -1858,7 +1858,7 @@ namespace DORVAVIA {
                 return aDB.AddCategory((int) LabelID, vCategory);
             }
             wsResult.Success = false;
-            wsResult.RetCode = 22;
+            wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResult.RetMsg = "DataBase is not opened";
             return wsResult;
         }
@@ -1916,7 +1916,7 @@ namespace DORVAVIA {
                 return wsResult;
             }
             wsResult.Success = false;
-            wsResult.RetCode = 22;
+            wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResult.RetMsg = "DataBase is not opened";
             return wsResult;
         }
@@ -1950,7 +1950,7 @@ namespace DORVAVIA {
                 return wsResult;
             }
             wsResult.Success = false;
-            wsResult.RetCode = 22;
+            wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
             wsResult.RetMsg = "DataBase is not opened";
             return wsResult;
         }
@@ -1995,7 +1995,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2037,7 +2037,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2064,7 +2064,7 @@ namespace DORVAVIA {
             {
                 wsResult = new WSResult();
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2100,7 +2100,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2117,7 +2117,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2147,7 +2147,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2186,7 +2186,7 @@ namespace DORVAVIA {
             else
             {
                 wsResult.Success = false;
-                wsResult.RetCode = 22;
+                wsResult.RetCode = (int)RT_CODE.RTC_DB_NOT_OPEN;
                 wsResult.RetMsg = "DataBase is not opened";
             }
             return wsResult;
@@ -2453,13 +2453,13 @@ namespace DORVAVIA {
                         //modify dst card with new card
                         aCard.UserFor = CARD_USE_FOR.CUF_MODIFY_ALL_TO_DB;
                         myResult = aDB.SetCard(aCard, bTransaction);
-                        myResult.RetCode = 30;
+                        myResult.RetCode = (int)RT_CODE.RTC_CARD_EXIST_UPDATE;
                     }
                     else
                     {
                         // older card exist, skip
                         myResult.Success = false;
-                        myResult.RetCode = 29;
+                        myResult.RetCode = (int)RT_CODE.RTC_ADD_ERROR_CARDID_EXIST;
                         myResult.RetMsg = "Last modified time is not lastest.";
                     }
 

@@ -1647,7 +1647,7 @@ namespace DORVAVIA
                     aResult.Success = false;
                     aResult.RetMsg = ex.Message;
                     // Error code 26 is mapped to SQL_BUSY, the same mapping used in OpenFile.
-                    if (ex.ErrorCode == 26)
+                    if (ex.ErrorCode == (int)SQLiteErrorCode.NotADb)
                     {
                         aResult.RetCode = (int)RESULT_CODE.SQL_BUSY;
                     }
@@ -2230,7 +2230,7 @@ namespace DORVAVIA
                     // Error code 26 (SQLITE_NOTADB: not a database, or a wrong password) is
                     // reported as SQL_BUSY. Every other SQLite error on open is reported as
                     // NO_CONNECTION_DB.
-                    if (ex.ErrorCode == 26)
+                    if (ex.ErrorCode == (int)SQLiteErrorCode.NotADb)
                     {
                         aResult.RetCode = (int)RESULT_CODE.SQL_BUSY;
                     }

@@ -210,7 +210,7 @@ namespace DORVAVIA
                         // was inserted.
                         WSR.RetMsg = "SecretaryCategory is exist";
                         WSR.Success = false;
-                        WSR.RetCode = 12;
+                        WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_EXIST;
                     }
                 }
                 else
@@ -240,7 +240,7 @@ namespace DORVAVIA
             if (WCSpecCategory.IsSpecCate(szCategoryID))
             {
                 WSR.Success = false;
-                WSR.RetCode = 14;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_READ_ONLY;
                 WSR.RetMsg = "SecretaryCategory is read only";
                 return WSR;
             }
@@ -260,7 +260,7 @@ namespace DORVAVIA
             if (WCSpecCategory.IsSpecCate(szCategoryID))
             {
                 WSR.Success = false;
-                WSR.RetCode = 14;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_READ_ONLY;
                 WSR.RetMsg = "SecretaryCategory is read only";
                 return WSR;
             }
@@ -277,7 +277,7 @@ namespace DORVAVIA
             if (WCSpecCategory.IsSpecCate(szCategoryID))
             {
                 WSR.Success = false;
-                WSR.RetCode = 14;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_READ_ONLY;
                 WSR.RetMsg = "SecretaryCategory is read only";
                 return WSR;
             }
@@ -295,7 +295,7 @@ namespace DORVAVIA
             if (WCSpecCategory.IsSpecCate(szCategoryID))
             {
                 WSR.Success = false;
-                WSR.RetCode = 14;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_READ_ONLY;
                 WSR.RetMsg = "SecretaryCategory is read only";
                 return WSR;
             }
@@ -304,7 +304,7 @@ namespace DORVAVIA
             if (LabelID == 0)
             {
                 WSR.Success = false;
-                WSR.RetCode = 13;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST;
                 WSR.RetMsg = "SecretaryCategory isn't exist.";
                 return WSR;
             }
@@ -405,7 +405,7 @@ namespace DORVAVIA
             if (WCSpecCategory.IsSpecCate(szCategoryID))
             {
                 WSR.Success = false;
-                WSR.RetCode = 14;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_READ_ONLY;
                 WSR.RetMsg = "SecretaryCategory is read only";
                 return WSR;
             }
@@ -443,7 +443,7 @@ namespace DORVAVIA
             if (nCateID == 0)
             {
                 WSR.Success = false;
-                WSR.RetCode = 13;
+                WSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST;
                 WSR.RetMsg = "SecretaryCategory isn't exist.";
                 return WSR;
             }
@@ -564,7 +564,7 @@ namespace DORVAVIA
                 {
                     aWSR.Success = false;
                     aWSR.RetMsg = "SecretaryCategory is not exist.";
-                    aWSR.RetCode = 13;
+                    aWSR.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST;
                     return aWSR;
                 }
             }
@@ -736,8 +736,8 @@ namespace DORVAVIA
                     WSR.RetMsg = WSE.Message;
                     // SQLite error 26 is reported as RetCode 25, and every other SQLite error as
                     // 17.
-                    if (WSE.ErrorCode == 26)
-                        WSR.RetCode = 25;
+                    if (WSE.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        WSR.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         WSR.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.Category", LOG_LEVEL.WARNING, "GetAllCategory:" + WSR.RetMsg);
@@ -750,7 +750,7 @@ namespace DORVAVIA
             {
                 WSR.Success = false;
                 WSR.RetMsg = "DB isn't connected";
-                WSR.RetCode = 5;
+                WSR.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (Thread.CurrentThread.CurrentCulture != currentCulture)
                     Thread.CurrentThread.CurrentCulture = currentCulture;
                 return WSR;
@@ -812,8 +812,8 @@ namespace DORVAVIA
                 {
                     WSR.Success = false;
                     WSR.RetMsg = WSE.Message;
-                    if (WSE.ErrorCode == 26)
-                        WSR.RetCode = 25;
+                    if (WSE.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        WSR.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         WSR.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.Category", LOG_LEVEL.WARNING, "GetAllCategory:" + WSR.RetMsg);
@@ -826,7 +826,7 @@ namespace DORVAVIA
             {
                 WSR.Success = false;
                 WSR.RetMsg = "DB isn't connected";
-                WSR.RetCode = 5;
+                WSR.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (Thread.CurrentThread.CurrentCulture != currentCulture)
                     Thread.CurrentThread.CurrentCulture = currentCulture;
                 return WSR;
@@ -893,8 +893,8 @@ namespace DORVAVIA
                 {
                     WSR.Success = false;
                     WSR.RetMsg = WSE.Message;
-                    if (WSE.ErrorCode == 26)
-                        WSR.RetCode = 25;
+                    if (WSE.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        WSR.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         WSR.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.SecretaryCategory", LOG_LEVEL.WARNING, "GetAllCategory:" + WSR.RetMsg);
@@ -907,7 +907,7 @@ namespace DORVAVIA
             {
                 WSR.Success = false;
                 WSR.RetMsg = "DB isn't connected";
-                WSR.RetCode = 5;
+                WSR.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 if (Thread.CurrentThread.CurrentCulture != currentCulture)
                     Thread.CurrentThread.CurrentCulture = currentCulture;
                 return WSR;
@@ -944,8 +944,8 @@ namespace DORVAVIA
                 {
                     WSR.Success = false;
                     WSR.RetMsg = WSE.Message;
-                    if (WSE.ErrorCode == 26)
-                        WSR.RetCode = 25;
+                    if (WSE.ErrorCode == (int)SQLiteErrorCode.NotADb)
+                        WSR.RetCode = (int)RT_CODE.RTC_NOT_A_DB_OR_PWD_ERROE;
                     else
                         WSR.RetCode = 17;
                     WSLog.WriteLog(m_enviObj, "DORVAVIA.Category", LOG_LEVEL.WARNING, "GetAllCategory:" + WSR.RetMsg);
@@ -956,7 +956,7 @@ namespace DORVAVIA
             {
                 WSR.Success = false;
                 WSR.RetMsg = "DB isn't connected";
-                WSR.RetCode = 5;
+                WSR.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 return WSR;
             }
         }
@@ -1026,7 +1026,7 @@ namespace DORVAVIA
                 else
                 {
                     WSR.RetMsg = "Can't Find Root SecretaryCategory.";
-                    WSR.RetCode = 8;
+                    WSR.RetCode = (int)RT_CODE.RTC_NO_ROOT;
                     WSR.Success = false;
                     return WSR;
                 }
@@ -1138,7 +1138,7 @@ namespace DORVAVIA
             else
             {
                 WSR.Success = false;
-                WSR.RetCode = 5;
+                WSR.RetCode = (int)RT_CODE.RTC_DB_CONNECTION_ERROR;
                 WSR.RetMsg = "DB isn't connected";
                 return WSR;
             }

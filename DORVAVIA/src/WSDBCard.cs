@@ -361,7 +361,7 @@ namespace DORVAVIA
                     else
                     {
                         retVal.Success = false;
-                        retVal.RetCode = 18;
+                        retVal.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                         retVal.RetMsg = "ModifyCardField failed.";
                     }
                     m_mut.ReleaseMutex();
@@ -424,7 +424,7 @@ namespace DORVAVIA
                         else
                         {
                             retVal.RetMsg = "Delete contact failed.";
-                            retVal.RetCode = 1;
+                            retVal.RetCode = (int)RT_CODE.RTC_FAIL;
                             if (bTransacion)
                             {
                                 m_DB.Rollback(ref myTransaction);
@@ -435,7 +435,7 @@ namespace DORVAVIA
                     else
                     {
                         retVal.RetMsg = "Delete fields failed.";
-                        retVal.RetCode = 1;
+                        retVal.RetCode = (int)RT_CODE.RTC_FAIL;
                         if (bTransacion)
                         {
                             m_DB.Rollback(ref myTransaction);
@@ -756,7 +756,7 @@ namespace DORVAVIA
                     else
                     {
                         retVal.Success = false;
-                        retVal.RetCode = 18;
+                        retVal.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
                         retVal.RetMsg = "ModifyCardField failed.";
                     }
                     m_mut.ReleaseMutex();
@@ -890,7 +890,7 @@ namespace DORVAVIA
                 {
                     retVal.Success = false;
                     retVal.RetMsg = "Card is invaild";
-                    retVal.RetCode = 18;
+                    retVal.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
 
                     return retVal;
                 }
@@ -899,7 +899,7 @@ namespace DORVAVIA
                 {
                     retVal.Success = false;
                     retVal.RetMsg = "Card is invaild";
-                    retVal.RetCode = 18;
+                    retVal.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
 
                     return retVal;
                 }
@@ -940,7 +940,7 @@ namespace DORVAVIA
                 {
                     retVal.Success = false;
                     retVal.RetMsg = "Card is invalid";
-                    retVal.RetCode = 18;
+                    retVal.RetCode = (int)RT_CODE.RTC_CARD_INVALID;
 
                     return retVal;
                 }
@@ -970,7 +970,7 @@ namespace DORVAVIA
                         if (myCardCondition.Count <= 0)
                         {
                             retVal.Success = false;
-                            retVal.RetCode = 15;
+                            retVal.RetCode = (int)RT_CODE.RTC_CONTACT_IS_NOT_EXIST;
                             retVal.RetMsg = "Contact isn't exist.";
                             m_DB.WriteLog("WSDBCard", LOG_LEVEL.error, retVal.RetMsg);
 
@@ -1239,7 +1239,7 @@ namespace DORVAVIA
                         if (strCategoryName.Length <= 0)
                         {
                             retVal.Success = false;
-                            retVal.RetCode = 13;
+                            retVal.RetCode = (int)RT_CODE.RTC_CATEGORY_IS_NOT_EXIST;
                             retVal.RetMsg = "Category is not exist";
                             return retVal;
                         }
