@@ -82,7 +82,7 @@ namespace WSACategory
                 return;
             }
             WSSystem.GetSystem().GetWebService().ErrorMsg(result, false, this);
-            if (result.RetCode == 401)
+            if (result.RetCode == (int)System.Net.HttpStatusCode.Unauthorized)
                 return;
             m_ReloadTree(false, false, true);
             m_ReloadPins();

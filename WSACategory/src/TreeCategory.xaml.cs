@@ -568,7 +568,7 @@ namespace WSACategory
                     WAResult tmpResult = WSSystem.GetSystem().GetWebService().GetMultiLayerCateInfo().DeleteCategory(targetNode.ID, ref nMergeCount);
                     // A 404 from the service counts as success: the folder is already gone on the
                     // server, so it is removed locally too.
-                    if (tmpResult.Success || tmpResult.RetCode == 404)
+                    if (tmpResult.Success || tmpResult.RetCode == (int)WebApiRetCode.NOTFOUND)
                     {
                         //2019/04/18 秘書模式
                         if (WSSystem.GetSystem().GetGlobalObj().SelectCategoryType == SwitchCategoryType.CATEGORYTYPE_COMPANY)

@@ -183,13 +183,13 @@ namespace WSACategory
                     // to the general web error handling.
                     switch (result2.RetCode)
                     {
-                        case 460:
+                        case (int)WebApiRetCode.MultiLayerCategoryDuplicate:
                             errMsg = WSBSystem.WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 64);
                             break;
                         case 428:
                             errMsg = WSBSystem.WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 47);
                             break;
-                        case 404:
+                        case (int)WebApiRetCode.NOTFOUND:
                             if (WSSystem.GetSystem().GetGlobalObj().SelectCategoryType == SwitchCategoryType.Secretary)
                             {
                                 // For Secretary a 404 clears bIsReloadOnFail. That value is passed
@@ -282,7 +282,7 @@ namespace WSACategory
                         string szTitle = null;
                         switch (result.RetCode)
                         {
-                            case 404:
+                            case (int)WebApiRetCode.NOTFOUND:
                                 szTitle = WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 75);
                                 break;
                         }
@@ -314,7 +314,7 @@ namespace WSACategory
                         string szTitle = null;
                         switch (result.RetCode)
                         {
-                            case 404:
+                            case (int)WebApiRetCode.NOTFOUND:
                                 szTitle = WSSystem.GetSystem().GetUIString("WSACATEGORY.mlg", 76);
                                 break;
                         }

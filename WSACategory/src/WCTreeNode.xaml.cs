@@ -272,9 +272,9 @@ namespace WSACategory
                                                 rlt = theTreeView.SetCategoryName((int)nLabelID, CategoryID, tbEdit.Text);
                                                 if (!rlt.Success)
                                                 {
-                                                    // RetCode 12 gets the same message as the sibling
+                                                    // A name taken (RTC_CATEGORY_IS_EXIST) gets the same message as the sibling
                                                     // clash found above.
-                                                    if (rlt.RetCode == 12)
+                                                    if (rlt.RetCode == (int)DORVAVIA.RT_CODE.RTC_CATEGORY_IS_EXIST)
                                                     {
                                                         string strMsg = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 14);
                                                         WSSystem.GetSystem().ShowMessageBox(strMsg, MessageBoxButton.OK, null, MessageBoxImage.None);
@@ -482,7 +482,7 @@ namespace WSACategory
                                     rlt = theTreeView.SetCategoryName((int)nLabelID, CategoryID, tbEdit.Text);
                                     if (!rlt.Success)
                                     {
-                                        if (rlt.RetCode == 12)
+                                        if (rlt.RetCode == (int)DORVAVIA.RT_CODE.RTC_CATEGORY_IS_EXIST)
                                         {
                                             string strMsg = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 14);
                                             WSSystem.GetSystem().ShowMessageBox(strMsg, MessageBoxButton.OK, null, MessageBoxImage.None);

@@ -115,7 +115,7 @@ namespace WSACategory
         {
             // Only a cancelled check with code 401 closes the window. Any other failure falls
             // through and still shows the tree.
-            if (e.Cancelled && this.tokenResult.RetCode == 401)
+            if (e.Cancelled && this.tokenResult.RetCode == (int)System.Net.HttpStatusCode.Unauthorized)
             {
                 // The window closes before the error is shown, so the message does not appear over
                 // a dialog that is about to vanish.

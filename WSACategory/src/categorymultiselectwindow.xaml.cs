@@ -117,7 +117,7 @@ namespace WSACategory
             // A token rejected with 401 closes the dialog before any tree is built. Any other
             // outcome, including offline mode, builds the tree from the global tree that is
             // already loaded.
-            if (e.Cancelled && tokenResult.RetCode == 401)
+            if (e.Cancelled && tokenResult.RetCode == (int)System.Net.HttpStatusCode.Unauthorized)
             {
                 Close();
                 WSSystem.GetSystem().GetWebService().ErrorMsg(tokenResult);

@@ -427,7 +427,7 @@ namespace WSACategory
                             switch (wa_result.RetCode)
                             {
                                 // 類別存在相同名稱
-                                case 460:
+                                case (int)WebApiRetCode.MultiLayerCategoryDuplicate:
                                     messageBoxShow = String.Format(WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 50), movingNode.Name);
                                     break;
                                 //40428 類別最大深度超過四層
@@ -435,7 +435,7 @@ namespace WSACategory
                                     messageBoxShow = WSSystem.GetSystem().GetUIString("WSACATEGORY.MLG", 47);
                                     break;
                                 // 404 節點移動 不存在或已異動
-                                case 404:
+                                case (int)WebApiRetCode.NOTFOUND:
                                     // When a secretary node is missing on the server, the tree is
                                     // reloaded only partly (needReloadAll is false). The current
                                     // card selection is then re-sent so the list refreshes.
