@@ -2314,49 +2314,49 @@ namespace DORVAVIA {
                 if (aCard.Name[0].FirstName != null && aCard.Name[0].LastName != null)
                 {
                     //read FirstName and LastName
-                    var aaa1 = vCard.Where(data => (data.Name.Count > 0 &&
+                    var vSameFirstAndLastName = vCard.Where(data => (data.Name.Count > 0 &&
                                                     data.Name[0].FirstName != null &&
                                                     data.Name[0].LastName != null &&
                                                     data.Name[0].FirstName == aCard.Name[0].FirstName &&
                                                     data.Name[0].LastName == aCard.Name[0].LastName)
                                                   );
-                    if (aaa1 != null)
+                    if (vSameFirstAndLastName != null)
                     {
-                        vDestCard.AddRange(aaa1);
+                        vDestCard.AddRange(vSameFirstAndLastName);
                     }
                 }
                 else if (aCard.Name[0].FirstName != null)
                 {
                     //read FirstName
-                    var aaa2 = vCard.Where(data => (data.Name.Count > 0 &&
+                    var vSameFirstName = vCard.Where(data => (data.Name.Count > 0 &&
                                                     data.Name[0].FirstName != null &&
                                                     data.Name[0].FirstName == aCard.Name[0].FirstName)
                                                   );
-                    if (aaa2 != null)
+                    if (vSameFirstName != null)
                     {
-                        vDestCard.AddRange(aaa2);
+                        vDestCard.AddRange(vSameFirstName);
                     }
                 }
                 else if (aCard.Name[0].LastName != null)
                 {
                     //read LastName
-                    var aaa3 = vCard.Where(data => (data.Name.Count > 0 &&
+                    var vSameLastName = vCard.Where(data => (data.Name.Count > 0 &&
                                                     data.Name[0].LastName != null &&
                                                     data.Name[0].LastName == aCard.Name[0].LastName)
                                                   );
-                    if (aaa3 != null)
+                    if (vSameLastName != null)
                     {
-                        vDestCard.AddRange(aaa3);
+                        vDestCard.AddRange(vSameLastName);
                     }
                 }
             }
             else
             {
-                var aaaEmpty = vCard.Where(data => (data.Name.Count == 0)
+                var vWithoutName = vCard.Where(data => (data.Name.Count == 0)
                                                   );
-                if (aaaEmpty != null)
+                if (vWithoutName != null)
                 {
-                    vDestCard.AddRange(aaaEmpty);
+                    vDestCard.AddRange(vWithoutName);
                 }
                 // A card with no name, email, phone or company is compared by its full field text
                 // instead. Cards with the same CardID are excluded from that comparison.
@@ -2383,47 +2383,47 @@ namespace DORVAVIA {
 
             if (IsSameEmptyCard == false)
             {
-                foreach (var demoAA in vCompareCard)
+                foreach (var aCandidate in vCompareCard)
                 {
-                    if (aCompareCard.name == demoAA.name)
+                    if (aCompareCard.name == aCandidate.name)
                     {
                         // Once both cards have an email, only the email decides the match.
                         // Differing emails are not matched, even when phone or company agree.
-                        if (aCompareCard.email.Length > 0 && demoAA.email.Length > 0)
+                        if (aCompareCard.email.Length > 0 && aCandidate.email.Length > 0)
                         {
                             //email no empty, check email
-                            if (aCompareCard.email == demoAA.email)
+                            if (aCompareCard.email == aCandidate.email)
                             {
-                                vDestCard.Add(demoAA.targetWSCard);
+                                vDestCard.Add(aCandidate.targetWSCard);
                             }
                         }
-                        else if (aCompareCard.phone.Length > 0 && demoAA.phone.Length > 0 && aCompareCard.phone == demoAA.phone)
+                        else if (aCompareCard.phone.Length > 0 && aCandidate.phone.Length > 0 && aCompareCard.phone == aCandidate.phone)
                         {
                             //email empty, phone no empty, check phone
-                            vDestCard.Add(demoAA.targetWSCard);
+                            vDestCard.Add(aCandidate.targetWSCard);
                         }
-                        else if (aCompareCard.company.Length > 0 && demoAA.company.Length > 0 && aCompareCard.company == demoAA.company)
+                        else if (aCompareCard.company.Length > 0 && aCandidate.company.Length > 0 && aCompareCard.company == aCandidate.company)
                         {
                             //email empty, company no empty, check company
-                            vDestCard.Add(demoAA.targetWSCard);
+                            vDestCard.Add(aCandidate.targetWSCard);
                         }
-                        else if( aCompareCard.name.Length > 0 && demoAA.name.Length > 0 &&
-                                 aCompareCard.email.Length == 0 && demoAA.email.Length == 0 &&
-                                 aCompareCard.phone.Length == 0 && demoAA.phone.Length == 0 &&
-                                 aCompareCard.company.Length == 0 && demoAA.company.Length == 0)
+                        else if( aCompareCard.name.Length > 0 && aCandidate.name.Length > 0 &&
+                                 aCompareCard.email.Length == 0 && aCandidate.email.Length == 0 &&
+                                 aCompareCard.phone.Length == 0 && aCandidate.phone.Length == 0 &&
+                                 aCompareCard.company.Length == 0 && aCandidate.company.Length == 0)
                         {
-                            vDestCard.Add(demoAA.targetWSCard);
+                            vDestCard.Add(aCandidate.targetWSCard);
                         }
                     }
                 }
             }
             else
             {
-                foreach (var demoAA in vCompareCard)
+                foreach (var aCandidate in vCompareCard)
                 {
-                    if( aCompareCard.TargetString == demoAA.TargetString && aCompareCard.CardID != demoAA.targetWSCard.CardID )
+                    if( aCompareCard.TargetString == aCandidate.TargetString && aCompareCard.CardID != aCandidate.targetWSCard.CardID )
                         {
-                        vDestCard.Add(demoAA.targetWSCard);
+                        vDestCard.Add(aCandidate.targetWSCard);
                         }
                 }
             }
@@ -2491,65 +2491,65 @@ namespace DORVAVIA {
         /// </summary>
         private CompareCard WSCardToCompareCard(WSCard aCard)
         {
-            CompareCard aAACompareCard = new CompareCard();
+            CompareCard aCompareCard = new CompareCard();
             if (aCard.Name.Count > 0)
             {
-                List<String> vvv0 = new List<String>();
-                List<String> vvv1 = new List<String>();
-                List<String> vvv2 = new List<String>();
-                List<String> vvv3 = new List<String>();
+                List<String> vNames = new List<String>();
+                List<String> vEmails = new List<String>();
+                List<String> vCompanies = new List<String>();
+                List<String> vPhones = new List<String>();
 
                 for (int i = 0; i < aCard.Name.Count; i++)
                 {
                     if (!string.IsNullOrEmpty(aCard.Name[i].Name))
-                        vvv0.Add(aCard.Name[i].Name.ToLower());
+                        vNames.Add(aCard.Name[i].Name.ToLower());
                 }
-                vvv0.Sort();
+                vNames.Sort();
 
                 for (int i = 0; i < aCard.EMail.Count; i++)
                 {
                     if (!string.IsNullOrEmpty(aCard.EMail[i].ToString()))
-                        vvv1.Add(aCard.EMail[i].ToString().ToLower());
+                        vEmails.Add(aCard.EMail[i].ToString().ToLower());
                 }
-                vvv1.Sort();
+                vEmails.Sort();
 
                 for (int i = 0; i < aCard.Organization.Count; i++)
                 {
                     if (!string.IsNullOrEmpty(aCard.Organization[i].Company))
-                        vvv2.Add(aCard.Organization[i].Company.ToLower());
+                        vCompanies.Add(aCard.Organization[i].Company.ToLower());
                 }
-                vvv2.Sort();
+                vCompanies.Sort();
 
                 for (int i = 0; i < aCard.Phone.Count; i++)
                 {
 
                     if (!string.IsNullOrEmpty(aCard.Phone[i].ToString()))
-                        vvv3.Add(aCard.Phone[i].ToString().ToLower());
+                        vPhones.Add(aCard.Phone[i].ToString().ToLower());
                 }
-                vvv3.Sort();
+                vPhones.Sort();
 
-                foreach (String s in vvv0)
+                foreach (String s in vNames)
                 {
-                    aAACompareCard.TargetString += "0N" + s;
-                    aAACompareCard.name += "0N" + s;
+                    aCompareCard.TargetString += "0N" + s;
+                    aCompareCard.name += "0N" + s;
                 }
-                foreach (String s in vvv1)
+                foreach (String s in vEmails)
                 {
-                    aAACompareCard.TargetString += "1E" + s;
-                    aAACompareCard.email += "1E" + s;
+                    aCompareCard.TargetString += "1E" + s;
+                    aCompareCard.email += "1E" + s;
                 }
-                foreach (String s in vvv3)
+                foreach (String s in vPhones)
                 {
-                    aAACompareCard.TargetString += "2P" + s;
-                    aAACompareCard.phone += "2P" + s;
+                    aCompareCard.TargetString += "2P" + s;
+                    aCompareCard.phone += "2P" + s;
                 }
-                foreach (String s in vvv2)
+                foreach (String s in vCompanies)
                 {
-                    aAACompareCard.TargetString += "3C" + s;
-                    aAACompareCard.company += "3C" + s;
+                    aCompareCard.TargetString += "3C" + s;
+                    aCompareCard.company += "3C" + s;
                 }
-                aAACompareCard.CardID = aCard.CardID;
-                aAACompareCard.targetWSCard = aCard;
+                aCompareCard.CardID = aCard.CardID;
+                aCompareCard.targetWSCard = aCard;
             }
             else
             {
@@ -2557,55 +2557,55 @@ namespace DORVAVIA {
                 // tagged key with no name part.
                 if (aCard.Phone.Count > 0 || aCard.EMail.Count > 0 || aCard.Organization.Count > 0 )
                 {
-                    List<String> vvv0 = new List<String>();
-                    List<String> vvv1 = new List<String>();
-                    List<String> vvv2 = new List<String>();
+                    List<String> vEmails = new List<String>();
+                    List<String> vCompanies = new List<String>();
+                    List<String> vPhones = new List<String>();
 
                     for (int i = 0; i < aCard.EMail.Count; i++)
                     {
                         if (!string.IsNullOrEmpty(aCard.EMail[i].ToString()))
-                            vvv0.Add(aCard.EMail[i].ToString().ToLower());
+                            vEmails.Add(aCard.EMail[i].ToString().ToLower());
                     }
-                    vvv0.Sort();
+                    vEmails.Sort();
 
                     for (int i = 0; i < aCard.Organization.Count; i++)
                     {
                         if (!string.IsNullOrEmpty(aCard.Organization[i].Company))
-                            vvv1.Add(aCard.Organization[i].Company.ToLower());
+                            vCompanies.Add(aCard.Organization[i].Company.ToLower());
                     }
-                    vvv1.Sort();
+                    vCompanies.Sort();
 
                     for (int i = 0; i < aCard.Phone.Count; i++)
                     {
                         if (!string.IsNullOrEmpty(aCard.Phone[i].ToString()))
-                            vvv2.Add(aCard.Phone[i].ToString().ToLower());
+                            vPhones.Add(aCard.Phone[i].ToString().ToLower());
                     }
-                    vvv2.Sort();
+                    vPhones.Sort();
                     
-                    foreach (String s in vvv0)
+                    foreach (String s in vEmails)
                     {
-                        aAACompareCard.TargetString += "1E" + s;
-                        aAACompareCard.email += "1E" + s;
+                        aCompareCard.TargetString += "1E" + s;
+                        aCompareCard.email += "1E" + s;
                     }
-                    foreach (String s in vvv2)
+                    foreach (String s in vPhones)
                     {
-                        aAACompareCard.TargetString += "2P" + s;
-                        aAACompareCard.phone += "2P" + s;
+                        aCompareCard.TargetString += "2P" + s;
+                        aCompareCard.phone += "2P" + s;
                     }
-                    foreach (String s in vvv1)
+                    foreach (String s in vCompanies)
                     {
-                        aAACompareCard.TargetString += "3C" + s;
-                        aAACompareCard.company += "3C" + s;
+                        aCompareCard.TargetString += "3C" + s;
+                        aCompareCard.company += "3C" + s;
                     }
-                    aAACompareCard.CardID = aCard.CardID;
-                    aAACompareCard.targetWSCard = aCard;
+                    aCompareCard.CardID = aCard.CardID;
+                    aCompareCard.targetWSCard = aCard;
                 }
                 else if (aCard.Phone.Count == 0 && aCard.EMail.Count == 0 && 
                           (aCard.Organization.Count == 0 || (aCard.Organization.Count>0 && aCard.Organization[0].Company.Length == 0)) )
                 {
-                    aAACompareCard.TargetString = CardFieldToString(aCard);
-                    aAACompareCard.targetWSCard = aCard;
-                    aAACompareCard.CardID = aCard.CardID;
+                    aCompareCard.TargetString = CardFieldToString(aCard);
+                    aCompareCard.targetWSCard = aCard;
+                    aCompareCard.CardID = aCard.CardID;
                 }
                 else
                 {
@@ -2616,14 +2616,14 @@ namespace DORVAVIA {
                     throw error2;
                 }
             }
-            return aAACompareCard;
+            return aCompareCard;
         }
         private List<CompareCard> WSCardListToCompareCardList(List<WSCard> vCard)
         {
             List<CompareCard> vCompareCard = new List<CompareCard>();
-            foreach (WSCard ccc in vCard)
+            foreach (WSCard aCard in vCard)
             {
-                vCompareCard.Add(WSCardToCompareCard(ccc));
+                vCompareCard.Add(WSCardToCompareCard(aCard));
             }
             return vCompareCard;
         }
