@@ -232,7 +232,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception e)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message);
                                         }
                                     }
                                 }
@@ -317,7 +317,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception e)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message);
                                         }
                                         vCardModifyAction.Add(aCardModifyAction);
                                     }
@@ -407,7 +407,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception e)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message);
                                         }
                                         vCardModifyAction.Add(aCardModifyAction);
                                     }
@@ -492,7 +492,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception e)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message);
                                         }
                                         vCardModifyAction.Add(aCardModifyAction);
                                     }
@@ -591,7 +591,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception e)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardModifyAction", LOG_LEVEL.LOG_VERBOSE, "GetAllCardModifyAction DateTime:" + e.Message);
                                         }
                                         vCardModifyAction.Add(aCardModifyAction);
                                     }

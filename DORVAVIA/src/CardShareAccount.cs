@@ -433,7 +433,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception err)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardWithCategory", LOG_LEVEL.Error, "GetAllCardWithCategory DateTime:" + err.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CardWithCategory", LOG_LEVEL.Error, "GetAllCardWithCategory DateTime:" + err.Message);
                                         }
                                         vCardWithCategory.Add(aCardWithCategory);
                                     }

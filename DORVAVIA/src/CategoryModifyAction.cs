@@ -144,7 +144,7 @@ namespace DORVAVIA
                                         }
                                         catch (Exception err)
                                         {
-                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CategoryModifyAction", LOG_LEVEL.Error, "GetAllCategoryModifyAction DateTime:" + err.Message.ToString());
+                                            WSLog.WriteLog(m_enviObj, "DORVAVIA.CategoryModifyAction", LOG_LEVEL.Error, "GetAllCategoryModifyAction DateTime:" + err.Message);
                                         }
                                         vCategoryModifyAction.Add(aCateAction);
                                     }
