@@ -31,14 +31,15 @@ namespace WSBKernel
             byte byCountry, bool bCountryCode);
 
         /// <summary>
-        /// Returns null for null or empty input. The country must map to a CALLPHONE_COUNTRYID
-        /// member, because a null result from that lookup makes the byte cast throw
-        /// InvalidOperationException.
+        /// Returns null for null or empty input. A country with no CALLPHONE_COUNTRYID member
+        /// gets the number back as it is.
         /// </summary>
         public static String GetPhoneNumOverSea(string strPhone, MLG_COUNTRYCODE.strID countryID)
         {
             if (String.IsNullOrEmpty(strPhone))
                 return null;
+            if (CountryCodeToCallPhoneCountryID(countryID) == null)
+                return strPhone;
 
             StringBuilder sPhoneSrc = new StringBuilder(strPhone, 1024);
             StringBuilder sPhoneOut = new StringBuilder("", 1024);

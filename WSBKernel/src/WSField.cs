@@ -314,7 +314,7 @@ namespace WSBKernel
         {
             XmlReader reader = XmlReader.Create(new StringReader(strSrc));
             reader.ReadToFollowing("ADDFMT");
-            string addr = reader.Value;
+            string addr = reader.ReadString();
             return addr;
         }
 
@@ -329,7 +329,7 @@ namespace WSBKernel
         {
             get
             {
-                if (GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR)
+                if (GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR && m_rBinField != null)
                 {
                     return m_rBinField.zip;
                 }
@@ -341,7 +341,7 @@ namespace WSBKernel
         {
             get
             {
-                if (GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR)
+                if (GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR && m_rBinField != null)
                 {
                     return m_rBinField.GetAddrStrNoZip();
                 }
@@ -353,7 +353,7 @@ namespace WSBKernel
         {
             get
             {
-                if (GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR)
+                if (GetContentType() == FIELD_CONTENT_TYPE.FCT_RECOGDATA_ADDR && m_rBinField != null)
                 {
                     return m_rBinField.GetAddrStrNoZipNoCountry();
                 }
@@ -544,6 +544,7 @@ namespace WSBKernel
         {
             if (m_strValue != null && m_strValue.Length > 0)
             {
+                CultureInfo callerCulture = Thread.CurrentThread.CurrentCulture;
                 try
                 {
                     CultureInfo orig = Thread.CurrentThread.CurrentCulture;
@@ -580,6 +581,11 @@ namespace WSBKernel
                     else
                         return new DateTime(0);
                 }
+                finally
+                {
+                    // A text that fails under en-US leaves the caller's culture in place too.
+                    Thread.CurrentThread.CurrentCulture = callerCulture;
+                }
             }
             else
             {
@@ -610,11 +616,17 @@ namespace WSBKernel
                             // 强制不用阿拉布的显示
                             CultureInfo tempDT = new CultureInfo("en-us");
                             Thread.CurrentThread.CurrentCulture = tempDT;
-                            DateTime dtRawValue = Convert.ToDateTime(strRawString);
-                            DateTime dtLoacl = dtRawValue.ToLocalTime();
-                            m_strValue = dtLoacl.ToString("s");
-                            // 用后还原
-                            Thread.CurrentThread.CurrentCulture = orig;
+                            try
+                            {
+                                DateTime dtRawValue = Convert.ToDateTime(strRawString);
+                                DateTime dtLoacl = dtRawValue.ToLocalTime();
+                                m_strValue = dtLoacl.ToString("s");
+                            }
+                            finally
+                            {
+                                // 用后还原
+                                Thread.CurrentThread.CurrentCulture = orig;
+                            }
                         }
                         else
                         {

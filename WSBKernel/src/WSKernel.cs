@@ -737,8 +737,8 @@ namespace WSBKernel
         }
 
         /// <summary>
-        /// Parses free text into rCard. It returns ER_INTERNEL_ERROR only when the parse gives zero
-        /// fields.
+        /// Parses free text into rCard. It returns ER_KERNEL_FAIL when the parser does not start
+        /// and ER_INTERNEL_ERROR when the parse gives zero fields.
         /// </summary>
         public ER_REG ParserWord(string strWord, ref WSCard rCard, WRECOG_CharSet rCharset)
         {
@@ -796,6 +796,8 @@ namespace WSBKernel
                     }
                 }
             }
+            else
+                return ER_REG.ER_KERNEL_FAIL;
             return ER_REG.ER_SUCESS;
 
         }

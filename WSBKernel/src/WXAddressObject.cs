@@ -225,8 +225,7 @@ using System.Text;
 			return false;
 		}
 		/// <summary>
-		/// Returns false only for empty input or when no charset can be found. Otherwise it returns
-		/// true, even if no country matched.
+		/// Returns false for empty input, when no charset can be found or when no country matched.
 		/// </summary>
 		public bool SetCountryString(string strCountry)
 		{
@@ -266,10 +265,14 @@ using System.Text;
 					if (!string.IsNullOrEmpty(strID))
 					{
 						SetCountryKey(strID);
+						key = strID;
 					}	
 				}				
 				// Runs even when no key was found, so Fmt can still be revised.
 				CheckAddressFmtByKernel();
+				// Text that names no country goes back to the caller, which keeps it as it is.
+				if (string.IsNullOrEmpty(key))
+					return false;
 			}
 			else
 			{

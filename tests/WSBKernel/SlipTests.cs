@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using System.Threading.Tasks;
 using WSBKernel;
 using Xunit;
@@ -20,11 +22,13 @@ namespace Tests.WSBKernel
         }
 
         [Fact]
-        public void AutoRecognitionAnswersTheEnginesRefusalOfTheFront()
+        public void RecognitionAndParsingAnswerTheEnginesRefusal()
         {
             WSCard card = null;
-            WSKernel.ER_REG result = new WSKernel(m_fixture.Env).AutoRecogCard(System.IO.Path.GetTempFileName(), null, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO, ref card, new System.Collections.Generic.List<WCUserDefine>());
+            WSKernel kernel = new WSKernel(m_fixture.Env);
+            WSKernel.ER_REG result = kernel.AutoRecogCard(System.IO.Path.GetTempFileName(), null, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO, ref card, new System.Collections.Generic.List<WCUserDefine>());
             Assert.Equal(WSKernel.ER_REG.ER_SERIAL_ERROR, result);
+            Assert.Equal(WSKernel.ER_REG.ER_KERNEL_FAIL, kernel.ParserWord("Ann Lee", ref card, WRECOG_CharSet.PP_CHARSET_ENGLISH_AUTO));
         }
 
         [Fact]
@@ -50,6 +54,8 @@ namespace Tests.WSBKernel
             Assert.Equal("62701", card.GetZipCode(WCFieldID.Office_Zipcode1));
             Assert.True(card.RemoveFieldByFieldID(WCFieldID.Other_Address1));
             Assert.Equal(6, WSCard.GetFieldCateMaxCount(WCFieldCateID.ContactSHA1));
+            office.ClearBinInfo();
+            Assert.Equal("", office.ToZip);
         }
 
         [Fact]
@@ -61,12 +67,33 @@ namespace Tests.WSBKernel
         }
 
         [Fact]
+        public void DateTextThatFailsUnderArabicKeepsTheCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                WSField modified = new WSField(WCFieldID.Mdy_Time);
+                modified.SetStringFromDB("no date");
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("ar-SA");
+                Assert.Equal(0, modified.ToDateTimeValue().Ticks);
+                Assert.Equal("ar-SA", Thread.CurrentThread.CurrentCulture.Name);
+                Assert.ThrowsAny<FormatException>(() => modified.SetStringFromDB("no date"));
+                Assert.Equal("ar-SA", Thread.CurrentThread.CurrentCulture.Name);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void CountryDefaultsAndOverseasNumbers()
         {
             Assert.Equal(MLG_COUNTRYCODE.strID.cc_cz, XCountryCode.GetDefaultCountryCodeByUI(WCUI_CharSet.CZECH));
             Assert.Equal(MLG_COUNTRYCODE.strID.cc_sk, XCountryCode.GetDefaultCountryCodeByUI(WCUI_CharSet.SLOVAK));
             Assert.Equal("+91 22 2345 6789", KernelAddressPhone.GetPhoneNumOverSea("022 2345 6789", MLG_COUNTRYCODE.strID.cc_in));
             Assert.Equal("+62 21 345 6789", KernelAddressPhone.GetPhoneNumOverSea("021 345 6789", MLG_COUNTRYCODE.strID.cc_id));
+            Assert.Equal("011 234 5678", KernelAddressPhone.GetPhoneNumOverSea("011 234 5678", MLG_COUNTRYCODE.strID.cc_za));
         }
 
         [Fact]
@@ -80,6 +107,9 @@ namespace Tests.WSBKernel
             Assert.Equal("de", copy.strCountryCode);
             Assert.Equal("Germany", copy.country);
             Assert.Equal("10117", copy.zip);
+            copy.country = "Atlantis";
+            Assert.Equal("Atlantis", copy.country);
+            Assert.Equal("1 Main St", new WSField(WCFieldID.Office_Address1).GetAddrStringBySrc("<CARD><ADDFMT>1 Main St</ADDFMT></CARD>"));
         }
     }
 }
