@@ -291,8 +291,8 @@ namespace QuasaNo
         }
 
         /// <summary>
-        /// Builds the contact from scanned card data. Each extension.data list read below must be
-        /// non-null; a null list throws and stops the conversion there.
+        /// Builds the contact from scanned card data. A null extension.data list is read as an
+        /// empty one.
         /// </summary>
         public void ConvertToOfficeType(ref QuasaNo.Contact ct, ref WCContactData extension)
         {
@@ -300,7 +300,7 @@ namespace QuasaNo
             {
                 ct.id = Office365ContactID;
                 // The display name is taken from the last name only, not a combined full name.
-                if (NameField != null && extension.data.names.Count > 0)
+                if (NameField != null && extension.data.names != null && extension.data.names.Count > 0)
                 {
                     ct.displayName = extension.data.names[0].lastName;
                     ct.givenName = extension.data.names[0].firstName;
@@ -312,7 +312,7 @@ namespace QuasaNo
                     ct.nickName = extension.data.nickname;
                     ct.generation = extension.data.names[0].suffix;
                 }
-                if (extension.data.jobinfos.Count > 0)
+                if (extension.data.jobinfos != null && extension.data.jobinfos.Count > 0)
                 {
                     ct.companyName = extension.data.jobinfos[0].companyName;
                     ct.yomiCompanyName = extension.data.jobinfos[0].companyPronunce;
@@ -321,7 +321,7 @@ namespace QuasaNo
                 }
                 // Contact phone lists are replaced only when the scan has phones; otherwise the
                 // existing contact lists stay as they are.
-                if (extension.data.phones.Count > 0)
+                if (extension.data.phones != null && extension.data.phones.Count > 0)
                 {
                     int OfficeTelcount = 0;
                     int HomeTelcount = 0;
@@ -370,7 +370,7 @@ namespace QuasaNo
                         }
                     }
                 }
-                if (extension.data.addresses.Count > 0)
+                if (extension.data.addresses != null && extension.data.addresses.Count > 0)
                 {
                     int BusinessAddrcount = 0;
                     int HomeAddrcount = 0;
@@ -406,7 +406,7 @@ namespace QuasaNo
                         }
                     }
                 }
-                if (extension.data.emails.Count > 0)
+                if (extension.data.emails != null && extension.data.emails.Count > 0)
                 {
                     int BusinessEmailcount = 0;
                     int HomeEmailcount = 0;
@@ -449,7 +449,7 @@ namespace QuasaNo
                         }
                     }
                 }
-                if (extension.data.urls.Count > 0)
+                if (extension.data.urls != null && extension.data.urls.Count > 0)
                 {
                     int Businessurlcount = 0;
                     // The home page is cleared first, so a scan with URLs but none of business
@@ -483,7 +483,7 @@ namespace QuasaNo
                 }
                 // Repeats the URL pass above with the same rules, so the result is the same
                 // business page.
-                if (extension.data.urls.Count > 0)
+                if (extension.data.urls != null && extension.data.urls.Count > 0)
                 {
                     int Businessurlcount = 0;
                     ct.businessHomePage = "";

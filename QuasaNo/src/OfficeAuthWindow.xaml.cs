@@ -555,6 +555,13 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				{
 					extension.data = new Data();
 				}
+				// A contact without an address or without its e-mail or IM list gets an empty one,
+				// so the merge reaches every field.
+				if ( ct.homeAddress == null ) ct.homeAddress = new QuasaNo.Address();
+				if ( ct.businessAddress == null ) ct.businessAddress = new QuasaNo.Address();
+				if ( ct.otherAddress == null ) ct.otherAddress = new QuasaNo.Address();
+				if ( ct.emailAddresses == null ) ct.emailAddresses = new List<EmailAddress>();
+				if ( ct.imAddresses == null ) ct.imAddresses = new List<string>();
 
 				if ( extension.data.names != null  && extension.data.names.Count > 0 )
 				{
@@ -683,9 +690,6 @@ System.Console.WriteLine(tokenUri); // DEBUG
 					}
 				}
 
-				// homeAddress, businessAddress and otherAddress are read without null checks. A
-				// null one throws, and the catch below ends the merge with extension only partly
-				// updated.
 				if ( extension.data.addresses != null )
 				{
 					RemoveFirst(extension.data.addresses, a => a.type == ADDRESSTYPE.HOME, 1);
@@ -755,8 +759,8 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				}
 
 
-				// emailAddresses must not be null. Up to three addresses are copied, typed by
-				// position: HOME, BUSINESS, OTHER. The entry's name goes into guid.
+				// Up to three addresses are copied, typed by position: HOME, BUSINESS, OTHER. The
+				// entry's name goes into guid.
 				if ( extension.data.emails != null )
 				{
 					RemoveFirst(extension.data.emails, e => true, Math.Min(3, ct.emailAddresses.Count));
@@ -837,8 +841,8 @@ System.Console.WriteLine(tokenUri); // DEBUG
 				}
 
 
-				// imAddresses must not be null. Up to three are copied, all with type AIM, and
-				// they go in front of existing entries in reverse order.
+				// Up to three IM addresses are copied, all with type AIM, and they go in front of
+				// existing entries in reverse order.
 				if ( extension.data.ims != null )
 				{
 					RemoveFirst(extension.data.ims, m => m.type == IMTYPE.AIM, Math.Min(3, ct.imAddresses.Count));

@@ -66,5 +66,18 @@ namespace Tests.QuasaNo
             Assert.Single(scanned.data.urls);
             Assert.Single(scanned.data.ims);
         }
+
+        [Fact]
+        public void ScannedCardListsAndContactAddressesThatAreMissingReadAsEmpty()
+        {
+            WCContactData scanned = new WCContactData { data = new WCContactData.Data() };
+            scanned.MergeToCardType(new Contact { personalNotes = "met at the fair" }, ref scanned);
+            Assert.Equal("met at the fair", scanned.data.note);
+
+            scanned.data = new WCContactData.Data { phones = new List<WCContactData.Phone> { new WCContactData.Phone { type = WCContactData.PHONETYPE.CELL, value = "200" } } };
+            Contact contact = new Contact { emailAddresses = new List<EmailAddress>() };
+            new CompleteCard().ConvertToOfficeType(ref contact, ref scanned);
+            Assert.Equal("200", contact.mobilePhone);
+        }
     }
 }
