@@ -91,10 +91,8 @@ namespace WSACategory
                         {
                             foreach (var SCate in datastr.data)
                             {
-                                // Every folder returned by the service is expected to have a
-                                // matching entry in the count list; a guid with no count entry
-                                // makes Find return null and this line throws.
-                                SCate.Count = ShareResult.data.Find(x => x.guid == SCate.guid).data;
+                                // A folder the service gave no count for shows 0.
+                                SCate.Count = ShareResult.data.Find(x => x.guid == SCate.guid)?.data ?? 0;
                                 switch (SCate.categoryType)
                                 {
                                     case CATEGORYTYPE.ROOT:

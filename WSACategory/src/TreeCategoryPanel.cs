@@ -123,10 +123,8 @@ namespace WSACategory
                     {
                         foreach (var SCate in rr.data)
                         {
-                            // Each category in rr.data needs a matching guid in r.data. If one has
-                            // none, Find returns null, the exception reaches the catch and the
-                            // method returns false.
-                            SCate.Count = r.data.Find(x => x.guid == SCate.guid).data;
+                            // A category with no matching guid in r.data shows 0.
+                            SCate.Count = r.data.Find(x => x.guid == SCate.guid)?.data ?? 0;
                             switch (SCate.categoryType)
                             {
                                 case CATEGORYTYPE.RootCategory:
@@ -409,7 +407,7 @@ namespace WSACategory
                         {
                             foreach (var SCate in rr.data)
                             {
-                                SCate.Count = r.data.Find(x => x.guid == SCate.guid).data;
+                                SCate.Count = r.data.Find(x => x.guid == SCate.guid)?.data ?? 0;
                                 switch (SCate.categoryType)
                                 {
                                     case CATEGORYTYPE.RootCategory:

@@ -499,9 +499,9 @@ namespace WSACategory
                         {
                             foreach (WebApiLib.GetOneLayerListResult.Datum SCate in resultCateData.data)
                             {
-                                // Find returns null for a category the server gave no count for,
-                                // and .data would then throw. Favourite categories are not shown.
-                                SCate.Count = CateCountData.data.Find(x => x.guid == SCate.guid).data;
+                                // A category the server gave no count for shows 0. Favourite
+                                // categories are not shown.
+                                SCate.Count = CateCountData.data.Find(x => x.guid == SCate.guid)?.data ?? 0;
                                 switch (SCate.categoryType)
                                 {
                                     case CATEGORYTYPE.FAVORITE:
@@ -588,14 +588,13 @@ namespace WSACategory
                 //你所有被分享的人的帳號 及 每個帳號下名片個數和目錄
                 waResult = WSSystem.GetSystem().GetWebService().GetPublicContactInfo().GetShareToMeAccounts(out list_Accounts);
 
-                // This branch does not return, so the load goes on with whatever list_Accounts
-                // holds.
                 if (!waResult.Success)
                 {
                     WSSystem.GetSystem().GetEvent().NotifyShowLoadingIcon(this, Visibility.Collapsed, "CompanyCategoryInit");
                     WriteLog(LOG_LEVEL.DEBUG, "GCompanyCategoryInit hide loading icon.");
                     WSSystem.GetSystem().GetWebService().ErrorMsg(waResult, false, Window.GetWindow(this), false);
                     WSSystem.GetSystem().GetEvent().NotifySetSelectCategoryModeIndex(0);
+                    return false;
                 }
             }
             else

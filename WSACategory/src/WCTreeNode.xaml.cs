@@ -320,6 +320,8 @@ namespace WSACategory
             }
             else if (e.Key == Key.Escape)
             {
+                // Cleared first, so the focus the box loses as it goes commits nothing.
+                m_bEdit = false;
                 OnLostEdit();
             }
         }
