@@ -772,22 +772,24 @@ namespace DORVAVIA {
             QueryCondiction r_QueryCondiction = null;
             if (condiction != null)
             {
-                // With one label this builds "LabelID = '2'" and then appends " And <cond>" if the
-                // condition is non-empty, shown here with 2 as an example label value.
+                // With one label this builds "LabelID = '2'" and then appends " And (<cond>)" if the
+                // condition is non-empty, shown here with 2 as an example label value; the
+                // parentheses keep an OR in the condition inside the label filter.
                 if (m_vLabelID.Count == 1)
                 {
                     String szLabelCondiction = "LabelID = '" + ((int)m_vLabelID[0]).ToString() + "'";
                     if (condiction.ToString().Length > 0)
                     {
-                        szLabelCondiction += " And ";
-                        szLabelCondiction += condiction.ToString();
+                        szLabelCondiction += " And (";
+                        szLabelCondiction += condiction.ToString() + ")";
                     }
                     r_QueryCondiction = new QueryCondiction(szLabelCondiction);
                 }
                 else if (m_vLabelID.Count > 1)
                 {
                     String szLabelCondiction = "";
-                    // This yields "(LabelID = 'a' or LabelID = 'b') " followed by any condition.
+                    // This yields "(LabelID = 'a' or LabelID = 'b') " followed by any condition in
+                    // parentheses.
                     // The Length > 1 test skips the "or" before the first entry, since at that
                     // point only "(" is present.
                     szLabelCondiction = "(" + szLabelCondiction;
@@ -804,8 +806,8 @@ namespace DORVAVIA {
 
                     if (condiction.ToString().Length > 0)
                     {
-                        szLabelCondiction += " And ";
-                        szLabelCondiction += condiction.ToString();
+                        szLabelCondiction += " And (";
+                        szLabelCondiction += condiction.ToString() + ")";
                     }
 
                     r_QueryCondiction = new QueryCondiction(szLabelCondiction);

@@ -945,6 +945,7 @@ namespace DORVAVIA
                     return retVal;
                 }
 
+                SQLiteTransaction fieldsTransaction = null;
                 try
                 {
                     m_mut.WaitOne();
@@ -1004,9 +1005,13 @@ namespace DORVAVIA
 
                         string strDelField = "Delete From Fields where ContactID = '" + (CardID == null ? null : CardID.Replace("'", "''")) + "';";
 
+                        // The rows are deleted and written again in one transaction, so a write
+                        // that fails leaves the card's old rows in place.
+                        m_DB.BeginTransaction(ref fieldsTransaction);
                         retVal = m_DB.ExCuteComand(strDelField);
                         if (!retVal.Success)
                         {
+                            m_DB.Rollback(ref fieldsTransaction);
                             m_mut.ReleaseMutex();
                             return retVal;
                         }
@@ -1054,12 +1059,14 @@ namespace DORVAVIA
                                     retVal = this.myField.AddFields(myField);
                                     if (!retVal.Success)
                                     {
+                                        m_DB.Rollback(ref fieldsTransaction);
                                         m_mut.ReleaseMutex();
                                         return retVal;
                                     }
                                 }
                             }
                         }
+                        m_DB.EndTransaction(ref fieldsTransaction);
                     }
                     else
                     {
@@ -1144,6 +1151,8 @@ namespace DORVAVIA
                 }
                 catch (System.Exception ex)
                 {
+                    if (fieldsTransaction != null)
+                        m_DB.Rollback(ref fieldsTransaction);
                     m_mut.ReleaseMutex();
 
                     m_DB.WriteLog("WSDBCard", LOG_LEVEL.error, "SetCard exception :" + ex.ToString());

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SQLite;
 using System.Linq;
 using System.Windows.Forms;
 using DORVAVIA;
@@ -141,7 +142,7 @@ namespace Tests.DORVAVIA
             CardDatabase db = new CardDatabase(m_fixture.Env);
             WSCard ann = db.AddCard("Ann", "Acme", null, "Clients");
             WSCard bob = db.AddCard("Bob", "Bolt", null, "Clients");
-            db.AddCard("Cy", "Core");
+            WSCard cy = db.AddCard("Cy", "Core");
             string clients = ann.Category[0].ID;
             Assert.Equal(2, db.Count(clients));
             Assert.Equal(3, db.Count(Root));
@@ -155,6 +156,18 @@ namespace Tests.DORVAVIA
             List<WSCard> cards;
             Assert.True(db.Layer.GetCard(db.ID, query, out cards).Success);
             Assert.Equal(new[] { "Ann", "Bob" }, cards.Select(c => c.Name[0].FirstName).OrderBy(n => n));
+
+            // Conditions bound by OR stay inside the label filter.
+            using (SQLiteCommand move = new SQLiteCommand("Update Contact Set LabelID = ? Where ContactID = ?;", db.DB.SqlConnect))
+            {
+                move.Parameters.Add(new SQLiteParameter { Value = (int)WCLabelID.LABEL_GOOGLE });
+                move.Parameters.Add(new SQLiteParameter { Value = cy.CardID });
+                Assert.Equal(1, move.ExecuteNonQuery());
+            }
+            query = db.Layer.CompleteQueryCondiction(db.Layer.QueryCondictionBinding(db.Layer.SetQueryCondiction(WCFieldCateID.Company, "Acme", Compare_Condiction.EQUAL),
+                db.Layer.SetQueryCondiction(WCFieldCateID.Company, "Core", Compare_Condiction.EQUAL), Binding_Method.OR_METHOD));
+            Assert.True(db.Layer.GetCard(db.ID, query, out cards).Success);
+            Assert.Equal(new[] { ann.CardID }, cards.Select(c => c.CardID));
         }
 
         [Fact]

@@ -164,6 +164,10 @@ namespace Tests.DORVAVIA
             card.UserFor = CARD_USE_FOR.WSCARD_USE_FOR_COMPANY;
             Assert.True(db.Layer.SetCard(db.ID, card).Success);
             Assert.Equal(card.CreateTime, db.GetCard(card.CardID).CreateTime);
+            // When they can't be written again, the old rows stay.
+            Assert.True(db.DB.ExCuteComand("Create Trigger RefuseFields Before Insert On Fields Begin Select Raise(Abort, 'refused'); End;").Success);
+            Assert.False(db.Layer.SetCard(db.ID, card).Success);
+            Assert.Equal("Ann", db.GetCard(card.CardID).Name[0].FirstName);
         }
 
         [Fact]
