@@ -38,14 +38,15 @@ namespace WSBKernel
         {
             if (String.IsNullOrEmpty(strPhone))
                 return null;
-            if (CountryCodeToCallPhoneCountryID(countryID) == null)
+            CALLPHONE_COUNTRYID? callCountryID = CountryCodeToCallPhoneCountryID(countryID);
+            if (callCountryID == null)
                 return strPhone;
 
             StringBuilder sPhoneSrc = new StringBuilder(strPhone, 1024);
             StringBuilder sPhoneOut = new StringBuilder("", 1024);
 
             CutPhoneNumber_Plus(sPhoneSrc, sPhoneOut,
-                        (byte)CountryCodeToCallPhoneCountryID(countryID), true);
+                        (byte)callCountryID, true);
 
             string strReturn = sPhoneOut.ToString();
 
