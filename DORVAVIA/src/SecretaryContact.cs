@@ -285,10 +285,9 @@ namespace DORVAVIA
         /// <returns>Success/Failed</returns>
         public WSResult GetCategoryCount(string CateID, out int nCount)
         {
-            // LIKE '%{0}%' matches substrings, so CateID "1" also counts rows whose CategoryID is
-            // "12" or "21". An empty CateID counts every row. This needs a DB passed to the
+            // Each row holds one CategoryID, which must match whole. This needs a DB passed to the
             // constructor, since m_DB is used directly.
-            string command = string.Format("Select Count(*) From SecretaryContact Where CategoryID like '%{0}%'", EscapeSql(CateID));
+            string command = string.Format("Select Count(*) From SecretaryContact Where CategoryID = '{0}'", EscapeSql(CateID));
 
             return m_DB.ExCuteComand(command, out nCount);
         }
@@ -311,9 +310,8 @@ namespace DORVAVIA
 
             if (m_DB != null && m_DB.SqlConnect != null)
             {
-                // This is the same substring match as GetCategoryCount, so a short CateID also
-                // returns contacts from longer category IDs that contain it.
-                string command = String.Format("Select * From SecretaryContact where CategoryID like '%{0}%';", EscapeSql(CateID));
+                // The CategoryID matches whole, as in GetCategoryCount.
+                string command = String.Format("Select * From SecretaryContact where CategoryID = '{0}';", EscapeSql(CateID));
 
                 using (SQLiteCommand CategoryPageCommand = new SQLiteCommand(command, m_DB.SqlConnect))
                 {

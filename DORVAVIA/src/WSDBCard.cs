@@ -663,6 +663,10 @@ namespace DORVAVIA
 
                                     }
                                 }
+                                else if (bTransaction)
+                                {
+                                    m_DB.Rollback(ref myTransaction);
+                                }
                             }
                             else
                             {

@@ -673,9 +673,8 @@ namespace QuasaNo
                     FromSlots(extension.DateField, DateField);
                 }
                 Note = ct.personalNotes;
-                // Categories are appended, not replaced, so merging the same contact twice repeats
-                // them. CategoryID must be non-null here.
-                if (ct.categories != null && ct.categories.Count > 0) CategoryID.AddRange(ct.categories);
+                // The contact's categories take the place of the card's.
+                if (ct.categories != null && ct.categories.Count > 0) CategoryID = new List<string>(ct.categories);
 
                 GoogleExtentField1 = extension.GoogleExtentField1;
                 GoogleExtentField2 = extension.GoogleExtentField2;

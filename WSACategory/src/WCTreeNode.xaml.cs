@@ -142,7 +142,7 @@ namespace WSACategory
 
         /// <summary>
         /// Commits the edit on Return. Nothing is stored unless the panel holds only the edit box
-        /// and its text differs from the shown name.
+        /// and its text differs from the shown name, or the node is a new category.
         /// </summary>
         public void SetNormal()
         {
@@ -159,7 +159,7 @@ namespace WSACategory
                     if (obj is TextBox)
                     {
                         TextBox tbEdit = obj as TextBox;
-                        if (tbEdit.Text != theCategory.Text)
+                        if (tbEdit.Text != theCategory.Text || string.IsNullOrEmpty(CategoryID))
                         {
                             if (WSSystem.GetSystem().GetDB() != null)
                             {

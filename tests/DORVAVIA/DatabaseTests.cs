@@ -355,6 +355,7 @@ namespace Tests.DORVAVIA
             int label = (int)WCLabelID.LABEL_SECRETARY;
             Assert.True(contacts.AddContact(new SecretaryContact { ContactID = "c1", CategoryID = "s1", LabelID = label }).Success);
             Assert.True(contacts.AddContact(new SecretaryContact { ContactID = "c2", CategoryID = "s2", LabelID = label }).Success);
+            Assert.True(contacts.AddContact(new SecretaryContact { ContactID = "c3", CategoryID = "s12", LabelID = label }).Success);
             Assert.True(contacts.SetContact(new SecretaryContact { ContactID = "c2", CategoryID = "s1", LabelID = label, bDel = true }).Success);
             int count;
             Assert.True(contacts.GetCategoryCount("s1", out count).Success);
@@ -363,7 +364,9 @@ namespace Tests.DORVAVIA
 
             List<SecretaryContact> all;
             Assert.True(contacts.GetAllContact(out all).Success);
-            Assert.Equal(new[] { "c2 s1 32 True" }, all.Select(c => c.ContactID + " " + c.CategoryID + " " + c.LabelID + " " + c.bDel));
+            Assert.Equal(new[] { "c2 s1 32 True", "c3 s12 32 False" }, all.Select(c => c.ContactID + " " + c.CategoryID + " " + c.LabelID + " " + c.bDel));
+            Assert.True(contacts.GetAllContactbyCategoryID("s1", out all).Success);
+            Assert.Equal(new[] { "c2" }, all.Select(c => c.ContactID));
             Assert.True(contacts.GetAllContactbyCategoryID("s2", out all).Success);
             Assert.Empty(all);
         }

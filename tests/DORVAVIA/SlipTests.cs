@@ -171,6 +171,21 @@ namespace Tests.DORVAVIA
         }
 
         [Fact]
+        public void CategoryChangeWithoutTimeRollsBackWhenTheLabelCantBeWritten()
+        {
+            CardDatabase db = new CardDatabase(m_fixture.Env);
+            WSCard card = db.AddCard("Ann", "Acme", null, "Clients");
+            Assert.True(db.DB.ExCuteComand("Delete From Fields Where FieldID = " + (int)WCFieldID.LabelID + ";").Success);
+            WSCard moved = db.GetCard(card.CardID);
+            moved.Category.RemoveAll();
+            moved.Category.AddCate(Unfiled, null);
+            Assert.False(db.Layer.ModifyCardCategoryWithoutTime(db.ID, moved).Success);
+            Assert.Equal(card.Category[0].ID, db.GetCard(card.CardID).Category[0].ID);
+            Assert.True(db.Layer.BeginTransaction(db.ID).Success);
+            Assert.True(db.Layer.EndTransaction(db.ID).Success);
+        }
+
+        [Fact]
         public void DeletesBeginTheTransactionTheyEnd()
         {
             CardDatabase db = new CardDatabase(m_fixture.Env);

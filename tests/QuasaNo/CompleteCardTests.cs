@@ -12,11 +12,15 @@ namespace Tests.QuasaNo
         public void ConvertToOfficeTypeConvertsACardWithoutIMs()
         {
             CompleteCard card = new CompleteCard { Card_ID = "card-1", Note = "met at the fair" };
+            card.CategoryID.Add("Clients");
             Contact contact = new Contact { businessPhones = new List<string>(), homePhones = new List<string>() };
             OfficeExtension extension = new OfficeExtension();
             card.ConvertToOfficeType(ref contact, ref extension);
             Assert.Equal("met at the fair", contact.personalNotes);
             Assert.Equal("card-1", extension.Card_ID);
+            // Merged back, the contact's categories take the card's place.
+            card.MergeToCardType(contact, extension);
+            Assert.Equal(new[] { "Clients" }, card.CategoryID);
         }
 
         [Fact]
